@@ -1,0 +1,421 @@
+namespace TelbeRen.ValiFrame.Instruments
+{
+  using System;
+  using TelbeRen.ValiFrame;
+  using TelbeRen.ValiFrame.Media;
+  using TelbeRen.ValiFrame.Instruments;
+  using TelbeRen.ValiFrame.Instruments.Internal;
+  using TelbeRen.ValiFrame.Instruments.Internal.Visa;
+  using TelbeRen.ValiFrame.Acquisition;
+  using TelbeRen.ValiFrame.Locking;
+  using TelbeRen.ValiFrame.Plugin;
+
+  public partial class VFAgDso : VFVisaInstrument, IVFRealTimeOscilloscope, IVFOscilloscope, IVFInstrument, IVFTimeBase, IVFTrigger, IVFScopeWaveform, IVFHistogram, IVFMaskTest, IVFMarker, IVFMeasurement, IVFEzjitPlus, IVFPatternSearch, IVFEqualizer
+  {
+    public bool GetTriggerAdvancedPatternMode(out VFTriggerAdvancedPatternSetup patternSetup, int channelLogic, int channelThreshold)
+    {
+      // Every field of an out struct must be assigned before any early return, so all defaults are
+      // set first; on a false return the caller still gets these values.
+      patternSetup.Time = 0.0;
+      patternSetup.ThresholdLevel = 0.0;
+      patternSetup.LtTime = 5E-08;
+      patternSetup.GtTime = 2E-08;
+      patternSetup.PatternLogic = DsoPatternE.eDONT;
+      patternSetup.PatternCondition = DsoTriggerPatternCondition.eENTE;
+      patternSetup.GtMode = DsoPatternGTModeE.ePTIM;
+      // The channel numbers are caller inputs, echoed back so the same struct can be passed to the
+      // setter unchanged.
+      patternSetup.ChannelPatternLogic = channelLogic;
+      patternSetup.ChannelThreshold = channelThreshold;
+      string line = this.QueryString(":TRIGger:ADVanced:PATTern:CONDition?");
+      if (line.Equals(""))
+        return false;
+      // The reply shape selects the condition: one field is an enter/exit choice, two fields give
+      // a keyword plus a time, and three or more give a time range or a glitch pair.
+      string[] strArray1 = line.Split(',');
+      if (strArray1.Length == 1)
+      {
+        if (strArray1[0].StartsWith("EN"))
+          patternSetup.PatternCondition = DsoTriggerPatternCondition.eENTE;
+        else
+          patternSetup.PatternCondition = DsoTriggerPatternCondition.eEXIT;
+      }
+      else if (strArray1.Length == 2)
+      {
+        if (strArray1[0].StartsWith("L"))
+          patternSetup.PatternCondition = DsoTriggerPatternCondition.eLOGI;
+        else
+          patternSetup.PatternCondition = DsoTriggerPatternCondition.eTIME;
+        // double.Parse uses the current culture, so a reply with a "." decimal separator can throw
+        // or misread under a culture that uses ",".
+        patternSetup.Time = double.Parse(strArray1[1]);
+      }
+      else if (strArray1[0].StartsWith("G"))
+      {
+        patternSetup.PatternCondition = DsoTriggerPatternCondition.eTIME;
+        patternSetup.Time = double.Parse(strArray1[1]);
+        if (strArray1[2].StartsWith("P"))
+          patternSetup.GtMode = DsoPatternGTModeE.ePTIM;
+        else
+          patternSetup.GtMode = DsoPatternGTModeE.eNTIM;
+      }
+      else
+      {
+        patternSetup.PatternCondition = DsoTriggerPatternCondition.eGLIT;
+        patternSetup.GtTime = double.Parse(strArray1[1]);
+        patternSetup.LtTime = double.Parse(strArray1[2]);
+      }
+      string command = ":TRIGger:ADVanced:PATTern:LOGic? CHANnel" + patternSetup.ChannelPatternLogic;
+      line = this.QueryString(command);
+      if (line.Equals(""))
+        return false;
+      // Only the first character of the reply is used to decide the logic value.
+      patternSetup.PatternLogic = this.GetPatternLogicByFirstLetter(line[0]);
+      string name = "Pattern threshold level";
+      string str = ":TRIGger:ADVanced:PATTern:THReshold:LEVel? CHANnel" + patternSetup.ChannelThreshold;
+      double num2 = this.QueryDouble(name, str);
+      patternSetup.ThresholdLevel = num2;
+      return true;
+    }
+
+    /// <summary>
+    /// Maps the first letter of a pattern-logic reply to a value. Any letter not listed, including
+    /// an unexpected one, becomes eFALL rather than an error.
+    /// </summary>
+    private DsoPatternE GetPatternLogicByFirstLetter(char firstLetter)
+    {
+      switch (firstLetter)
+      {
+        case 'H':
+          return DsoPatternE.eTRUE;
+        case 'L':
+          return DsoPatternE.eFALS;
+        case 'R':
+          return DsoPatternE.eRISE;
+        case 'D':
+          return DsoPatternE.eDONT;
+        default:
+          return DsoPatternE.eFALL;
+      }
+    }
+
+    public void SetTriggerAdvancedStateMode(VFTriggerAdvancedStateSetup stateSetup)
+    {
+      // The general trigger mode must be advanced before the advanced sub-mode and its settings
+      // are sent, or the instrument would not be in the mode these commands configure.
+      this.SetTriggerMode(DsoTriggerModeE.eADVA);
+      this.SendCommand(":TRIGger:ADVanced:MODE STATe");
+      string str = "";
+      if (stateSetup.DontCare)
+        str = ":TRIGger:ADVanced:STATe:CLOCk DONTcare";
+      else
+        str = ":TRIGger:ADVanced:STATe:CLOCk " + stateSetup.ClockSource.ToString();
+      // All state settings go in one message joined by ";" with full ":" paths, so each command is
+      // rooted and does not depend on the path of the one before it.
+      string command1 = string.Concat(new object[13]{ str, ";:TRIGger:ADVanced:STATe:LOGic CHANnel", stateSetup.ChannelPatternLogic, ",", stateSetup.PatternLogic.ToString(), ";:TRIGger:ADVanced:STATe:LTYPe ", stateSetup.LogicType.ToString(), ";:TRIGger:ADVanced:STATe:SLOPe ", stateSetup.Slope.ToString(), ";:TRIGger:ADVanced:STATe:THReshold:LEVel CHANnel", stateSetup.ChannelThreshold, ",", stateSetup.ThresholdLevel });
+      this.SendCommand(command1);
+    }
+
+    public bool GetTriggerAdvancedStateMode(out VFTriggerAdvancedStateSetup stateSetup, int channelLogic, int channelThreshold)
+    {
+      stateSetup.ThresholdLevel = 0.0;
+      stateSetup.DontCare = false;
+      stateSetup.ClockSource = DsoTriggerSourceE.eNONE;
+      stateSetup.ChannelThreshold = channelThreshold;
+      stateSetup.ChannelPatternLogic = channelLogic;
+      stateSetup.LogicType = DsoTriggerStateLTypeE.eAND;
+      stateSetup.PatternLogic = DsoPatternE.eDONT;
+      stateSetup.Slope = DsoTriggerSlopeE.eRISE;
+      string line = this.QueryString(":TRIGger:ADVanced:STATe:CLOCk?");
+      if (line.Equals(""))
+        return false;
+      // A reply that is neither a channel nor don't-care leaves ClockSource at eNONE and DontCare
+      // false.
+      if (line.StartsWith("CHAN"))
+      {
+        // Takes the last two characters as the channel number, so a reply like "CHANnel1" yields
+        // "l1" and int.Parse throws; it only parses when the reply ends in two digits.
+        int num1 = int.Parse(line.Substring(line.Length - 2));
+        stateSetup.ClockSource = this.GetChannelByNumber(num1);
+      }
+      else if (line.StartsWith("DONT"))
+        stateSetup.DontCare = true;
+      string command1 = ":TRIGger:ADVanced:STATe:LOGic? CHANnel" + stateSetup.ChannelPatternLogic;
+      line = this.QueryString(command1);
+      if (line.Equals(""))
+        return false;
+      stateSetup.PatternLogic = this.GetPatternLogicByFirstLetter(line[0]);
+      line = this.QueryString(":TRIGger:ADVanced:STATe:LTYPe?");
+      if (line.Equals(""))
+        return false;
+      // Any reply not starting with "A" is read as OR.
+      if (line.StartsWith("A"))
+        stateSetup.LogicType = DsoTriggerStateLTypeE.eAND;
+      else
+        stateSetup.LogicType = DsoTriggerStateLTypeE.eOR;
+      line = this.QueryString(":TRIGger:ADVanced:STATe:SLOPe?");
+      if (line.Equals(""))
+        return false;
+      // Any reply not starting with "RIS" is read as falling.
+      if (line.StartsWith("RIS"))
+        stateSetup.Slope = DsoTriggerSlopeE.eRISE;
+      else
+        stateSetup.Slope = DsoTriggerSlopeE.eFALL;
+      string command2 = ":TRIGger:ADVanced:STATe:THReshold:LEVel? CHANnel" + stateSetup.ChannelThreshold;
+      stateSetup.ThresholdLevel = this.QueryDouble("Trigger State Threshold", command2);
+      return true;
+    }
+
+    public void SetTriggerAdvancedDelayMode(VFTriggerAdvancedDelaySetup delaySetup, bool delayByTime)
+    {
+      this.SetTriggerMode(DsoTriggerModeE.eADVA);
+      this.SendCommand(":TRIGger:ADVanced:MODE DELay");
+      // The delay sub-mode is chosen before its parameters are sent, since the time-delay and
+      // event-delay commands live under separate TDLY and EDLY paths.
+      if (delayByTime)
+      {
+        this.SendCommand(":TRIGger:ADVanced:DELay:MODE TDLY");
+        this.SendCommand(string.Concat(new object[10]{ ":TRIGger:ADVanced:DELay:TDLY:ARM:SOURce ", delaySetup.ArmSource.ToString(), ";" + ":TRIGger:ADVanced:DELay:TDLY:ARM:SLOPe ", delaySetup.ArmSlope.ToString(), ";" + ":TRIGger:ADVanced:DELay:TDLY:DELay ", delaySetup.TimeDelay, ";" + ":TRIGger:ADVanced:DELay:TDLY:TRIGger:SOURce ", delaySetup.TriggerSource.ToString(), ";" + ":TRIGger:ADVanced:DELay:TDLY:TRIGger:SLOPe ", delaySetup.TriggerSlope.ToString() }));
+      }
+      else
+      {
+        this.SendCommand(":TRIGger:ADVanced:DELay:MODE EDLY");
+        this.SendCommand(string.Concat(new object[14]{ ":TRIGger:ADVanced:DELay:EDLY:ARM:SOURce ", delaySetup.ArmSource.ToString(), ";" + ":TRIGger:ADVanced:DELay:EDLY:ARM:SLOPe ", delaySetup.ArmSlope.ToString(), ";" + ":TRIGger:ADVanced:DELay:EDLY:EVENt:DELay ", delaySetup.EventNoOfEdges, ";" + ":TRIGger:ADVanced:DELay:EDLY:EVENt:SOURce ", delaySetup.EventSource.ToString(), ";" + ":TRIGger:ADVanced:DELay:EDLY:EVENt:SLOPe ", delaySetup.EventSlope.ToString(), ";" + ":TRIGger:ADVanced:DELay:EDLY:TRIGger:SOURce ", delaySetup.TriggerSource.ToString(), ";" + ":TRIGger:ADVanced:DELay:EDLY:TRIGger:SLOPe ", delaySetup.TriggerSlope.ToString() }));
+      }
+    }
+
+    public bool GetTriggerAdvancedDelayMode(out VFTriggerAdvancedDelaySetup delaySetup, out bool delayByTime)
+    {
+      // Queried before any field is set and with no empty check; an empty reply does not start
+      // with "T" and falls through to the event-delay branch.
+      delayByTime = this.QueryString(":TRIGger:ADVanced:DELay:MODE?").StartsWith("T");
+      delaySetup.TriggerSource = DsoTriggerSourceE.eNONE;
+      delaySetup.TriggerSlope = DsoTriggerSlopeE.eRISE;
+      delaySetup.TimeDelay = 0.0;
+      delaySetup.EventSource = DsoTriggerSourceE.eNONE;
+      delaySetup.EventSlope = DsoTriggerSlopeE.eRISE;
+      delaySetup.EventNoOfEdges = 0;
+      delaySetup.ArmSource = DsoTriggerSourceE.eNONE;
+      delaySetup.ArmSlope = DsoTriggerSlopeE.eRISE;
+      if (delayByTime)
+      {
+        string line = this.QueryString(":TRIGger:ADVanced:DELay:TDLY:ARM:SOURce?");
+        if (line.Equals(""))
+          return false;
+        // int.Parse on the last two characters of the reply; a reply whose final two characters
+        // are not both digits throws instead of returning false.
+        int num1 = int.Parse(line.Substring(line.Length - 2));
+        delaySetup.ArmSource = this.GetChannelByNumber(num1);
+        line = this.QueryString(":TRIGger:ADVanced:DELay:TDLY:ARM:SLOPe?");
+        if (line.Equals(""))
+          return false;
+        // Only a reply starting with "P" maps to rising; anything else is falling.
+        if (line.StartsWith("P"))
+          delaySetup.ArmSlope = DsoTriggerSlopeE.eRISE;
+        else
+          delaySetup.ArmSlope = DsoTriggerSlopeE.eFALL;
+        delaySetup.TimeDelay = this.QueryDouble("Delay for Delay by Time Trigger", ":TRIGger:ADVanced:DELay:TDLY:DELay?");
+        line = this.QueryString(":TRIGger:ADVanced:DELay:TDLY:TRIGger:SOURce?");
+        if (line.Equals(""))
+          return false;
+        int num2 = int.Parse(line.Substring(line.Length - 2));
+        delaySetup.TriggerSource = this.GetChannelByNumber(num2);
+        line = this.QueryString(":TRIGger:ADVanced:DELay:TDLY:TRIGger:SLOPe?");
+        if (line.Equals(""))
+          return false;
+        if (line.StartsWith("P"))
+          delaySetup.TriggerSlope = DsoTriggerSlopeE.eRISE;
+        else
+          delaySetup.TriggerSlope = DsoTriggerSlopeE.eFALL;
+      }
+      else
+      {
+        string line = this.QueryString(":TRIGger:ADVanced:DELay:EDLY:ARM:SOURce?");
+        if (line.Equals(""))
+          return false;
+        int num1 = int.Parse(line.Substring(line.Length - 2));
+        delaySetup.ArmSource = this.GetChannelByNumber(num1);
+        line = this.QueryString(":TRIGger:ADVanced:DELay:EDLY:ARM:SLOPe?");
+        if (line.Equals(""))
+          return false;
+        if (line.StartsWith("P"))
+          delaySetup.ArmSlope = DsoTriggerSlopeE.eRISE;
+        else
+          delaySetup.ArmSlope = DsoTriggerSlopeE.eFALL;
+        // The number of edges is read as an integer; it is not checked for an empty reply the way
+        // the string queries are.
+        delaySetup.EventNoOfEdges = this.QueryInt("Event Delay for Delay by Event Trigger", ":TRIGger:ADVanced:DELay:EDLY:EVENt:DELay?");
+        line = this.QueryString(":TRIGger:ADVanced:DELay:EDLY:EVENt:SOURce?");
+        if (line.Equals(""))
+          return false;
+        int num2 = int.Parse(line.Substring(line.Length - 2));
+        delaySetup.EventSource = this.GetChannelByNumber(num2);
+        line = this.QueryString(":TRIGger:ADVanced:DELay:EDLY:EVENt:SLOPe?");
+        if (line.Equals(""))
+          return false;
+        if (line.StartsWith("P"))
+          delaySetup.EventSlope = DsoTriggerSlopeE.eRISE;
+        else
+          delaySetup.EventSlope = DsoTriggerSlopeE.eFALL;
+        line = this.QueryString(":TRIGger:ADVanced:DELay:EDLY:TRIGger:SOURce?");
+        if (line.Equals(""))
+          return false;
+        int num3 = int.Parse(line.Substring(line.Length - 2));
+        delaySetup.TriggerSource = this.GetChannelByNumber(num3);
+        line = this.QueryString(":TRIGger:ADVanced:DELay:EDLY:TRIGger:SLOPe?");
+        if (line.Equals(""))
+          return false;
+        if (line.StartsWith("P"))
+          delaySetup.TriggerSlope = DsoTriggerSlopeE.eRISE;
+        else
+          delaySetup.TriggerSlope = DsoTriggerSlopeE.eFALL;
+      }
+      return true;
+    }
+
+    public void SetTriggerAdvancedStandardTVMode(VFTriggerAdvancedStandardTVSetup stvSetup)
+    {
+      this.SetTriggerMode(DsoTriggerModeE.eADVA);
+      this.SendCommand(":TRIGger:ADVanced:MODE TV");
+      // Any mode other than eSTV525 sends the 625-line setting.
+      if (stvSetup.Mode == DsoTriggerSTVModedE.eSTV525)
+        this.SendCommand(":TRIGger:ADVanced:TV:MODE L525");
+      else
+        this.SendCommand(":TRIGger:ADVanced:TV:MODE L625");
+      // Only FIELD1 sends field 1; every other value sends field 2.
+      string str = !(stvSetup.Field == DsoTriggerSTVFieldE.FIELD1) ? ":TRIGger:ADVanced:TV:STV:FIELd 2" : ":TRIGger:ADVanced:TV:STV:FIELd 1";
+      object[] objArray = new object[6]{ str + ";:TRIGger:ADVanced:TV:STV:LINE ", stvSetup.LineNumber, ";:TRIGger:ADVanced:TV:STV:SOURce ", stvSetup.Source.ToString(), ";:TRIGger:ADVanced:TV:STV:SPOLarity ", stvSetup.Polarity.ToString() };
+      string command = string.Concat(objArray);
+      this.SendCommand(command);
+    }
+
+    public bool GetTriggerAdvancedStandardTVMode(out VFTriggerAdvancedStandardTVSetup stvSetup)
+    {
+      // Compares against the enum member name, so this only matches if the reply begins with that
+      // exact text; any other reply, including an empty one, is read as the 625-line mode.
+      stvSetup.Mode = !this.QueryString(":TRIGger:ADVanced:TV:MODE?").StartsWith(DsoTriggerSTVModedE.eSTV525.ToString()) ? DsoTriggerSTVModedE.eSTV625 : DsoTriggerSTVModedE.eSTV525;
+      stvSetup.Source = DsoTriggerSourceE.eNONE;
+      stvSetup.Polarity = DsoTriggerSlopeE.eRISE;
+      stvSetup.Field = DsoTriggerSTVFieldE.FIELD1;
+      stvSetup.LineNumber = 0;
+      string line1 = this.QueryString(":TRIGger:ADVanced:TV:STV:FIELd?");
+      if (line1.Equals(""))
+        return false;
+      // A reply not starting with "1" is read as field 2.
+      stvSetup.Field = !line1.StartsWith("1") ? DsoTriggerSTVFieldE.FIELD2 : DsoTriggerSTVFieldE.FIELD1;
+      stvSetup.LineNumber = this.QueryInt("Trigger TV standard line number", ":TRIGger:ADVanced:TV:STV:LINE?");
+      string line2 = this.QueryString(":TRIGger:ADVanced:TV:STV:SOURce?");
+      if (line2.Equals(""))
+        return false;
+      int num = int.Parse(line2.Substring(line2.Length - 2));
+      stvSetup.Source = this.GetChannelByNumber(num);
+      string line3 = this.QueryString(":TRIGger:ADVanced:TV:STV:SPOLarity?");
+      if (line3.Equals(""))
+        return false;
+      stvSetup.Polarity = !line3.StartsWith("P") ? DsoTriggerSlopeE.eFALL : DsoTriggerSlopeE.eRISE;
+      return true;
+    }
+
+    public void SetTriggerAdvancedUserDefinedTVMode(VFTriggerAdvancedUserDefinedTVSetup udtvSetup)
+    {
+      this.SetTriggerMode(DsoTriggerModeE.eADVA);
+      this.SendCommand(":TRIGger:ADVanced:MODE TV");
+      // User-defined TV shares the TV advanced mode with the standard TV setup and is picked by
+      // the UDTV sub-mode.
+      this.SendCommand(":TRIGger:ADVanced:TV:MODE UDTV");
+      object[] objArray = new object[8]{ ":TRIGger:ADVanced:TV:UDTV:ENUMber ", udtvSetup.NumberOfEvents, ";" + ":TRIGger:ADVanced:TV:UDTV:PGTHan ", udtvSetup.MinPulseWidth, ";" + ":TRIGger:ADVanced:TV:UDTV:POLarity ", udtvSetup.Polarity.ToString(), ";:TRIGger:ADVanced:TV:UDTV:SOURce ", udtvSetup.Source.ToString() };
+      string command = string.Concat(objArray);
+      this.SendCommand(command);
+    }
+
+    public bool GetTriggerAdvancedUserDefinedTVMode(out VFTriggerAdvancedUserDefinedTVSetup udtvSetup)
+    {
+      udtvSetup.MinPulseWidth = 0.0;
+      udtvSetup.NumberOfEvents = 0;
+      udtvSetup.Polarity = DsoTriggerSlopeE.eRISE;
+      udtvSetup.Source = DsoTriggerSourceE.eNONE;
+      // The defaults set just above are replaced at once by these queries; they only matter when a
+      // query throws partway through.
+      udtvSetup.NumberOfEvents = this.QueryInt("TV User Trigger Event Number", ":TRIGger:ADVanced:TV:UDTV:ENUMber?");
+      udtvSetup.MinPulseWidth = this.QueryDouble("Trigger TV User Min Pulse Width", ":TRIGger:ADVanced:TV:UDTV:PGTHan?");
+      string line1 = this.QueryString(":TRIGger:ADVanced:TV:UDTV:POLarity?");
+      if (line1.Equals(""))
+        return false;
+      udtvSetup.Polarity = !line1.StartsWith("P") ? DsoTriggerSlopeE.eFALL : DsoTriggerSlopeE.eRISE;
+      string line2 = this.QueryString(":TRIGger:ADVanced:TV:UDTV:SOURce?");
+      if (line2.Equals(""))
+        return false;
+      int num = int.Parse(line2.Substring(line2.Length - 2));
+      udtvSetup.Source = this.GetChannelByNumber(num);
+      return true;
+    }
+
+    public void SetTriggerAdvancedViolationPWidthMode(VFTriggerAdvancedViolationPWidthSetup pwSetup)
+    {
+      this.SetTriggerMode(DsoTriggerModeE.eADVA);
+      this.SendCommand(":TRIGger:ADVanced:MODE VIOLation");
+      this.SendCommand(":TRIGger:ADVanced:VIOLation:MODE PWIDth");
+      this.SendCommand(string.Concat(new object[8]{ ":TRIGger:ADVanced:VIOLation:PWIDth:DIRection ", pwSetup.Direction.ToString(), ";" + ":TRIGger:ADVanced:VIOLation:PWIDth:POLarity ", pwSetup.Polarity.ToString(), ";" + ":TRIGger:ADVanced:VIOLation:PWIDth:SOURce ", pwSetup.Source.ToString(), ";" + ":TRIGger:ADVanced:VIOLation:PWIDth:WIDTh ", pwSetup.Width }));
+      // Sent separately because the trigger-point command sits under the plain pulse-width trigger
+      // path, not the advanced violation path.
+      this.SendCommand(":TRIGger:PWIDth:TPOint " + pwSetup.TriggerPoint.ToString());
+    }
+
+    public bool GetTriggerAdvancedViolationPWidthMode(out VFTriggerAdvancedViolationPWidthSetup pwSetup)
+    {
+      // These defaults are what the caller sees if any query comes back empty and the method
+      // returns false.
+      pwSetup.Width = 1.5E-09;
+      pwSetup.Source = DsoTriggerSourceE.eNONE;
+      pwSetup.Polarity = DsoTriggerSlopeE.eRISE;
+      pwSetup.Direction = DsoTriggerPWViolationDirE.eVIOL;
+      pwSetup.TriggerPoint = DsoTriggerPointE.eEXIT;
+      string line1 = this.QueryString(":TRIGger:ADVanced:VIOLation:PWIDth:DIRection?");
+      if (line1.Equals(""))
+        return false;
+      // Only a reply starting with "G" is guard mode; anything else is read as violation.
+      pwSetup.Direction = !line1.StartsWith("G") ? DsoTriggerPWViolationDirE.eVIOL : DsoTriggerPWViolationDirE.eGUAR;
+      string line2 = this.QueryString(":TRIGger:ADVanced:VIOLation:PWIDth:POLarity?");
+      if (line2.Equals(""))
+        return false;
+      pwSetup.Polarity = !line2.StartsWith("P") ? DsoTriggerSlopeE.eFALL : DsoTriggerSlopeE.eRISE;
+      string line3 = this.QueryString(":TRIGger:ADVanced:VIOLation:PWIDth:SOURce?");
+      if (line3.Equals(""))
+        return false;
+      int num = int.Parse(line3.Substring(line3.Length - 2));
+      pwSetup.Source = this.GetChannelByNumber(num);
+      pwSetup.Width = this.QueryDouble("Trigger Violation PW width", ":TRIGger:ADVanced:VIOLation:PWIDth:WIDTh?");
+      string line4 = this.QueryString(":TRIGger:PWIDth:TPOint?");
+      if (line4.Equals(""))
+        return false;
+      // A reply starting with "E" is exit, any other is enter.
+      pwSetup.TriggerPoint = !line4.StartsWith("E") ? DsoTriggerPointE.eENTE : DsoTriggerPointE.eEXIT;
+      return true;
+    }
+
+    public void SetTriggerAdvancedViolationSetupMode(VFTriggerAdvancedViolationSetupSetup setupModeSetup)
+    {
+      this.SetTriggerMode(DsoTriggerModeE.eADVA);
+      this.SendCommand(":TRIGger:ADVanced:MODE VIOLation");
+      this.SendCommand(":TRIGger:ADVanced:VIOLation:MODE SETup");
+      // The setup-violation sub-mode is sent first, and only the matching block of parameters
+      // follows; a mode value outside the three cases sends no parameters.
+      this.SendCommand(":TRIGger:ADVanced:VIOLation:SETup:MODE " + setupModeSetup.Mode.ToString());
+      switch (setupModeSetup.Mode)
+      {
+        case DsoTriggerSetupViolationModeE.eSETU:
+          // Setup-only mode sends SetupTime and ignores HoldTime.
+          this.SendCommand(string.Concat(new object[20]{ ":TRIGger:ADVanced:VIOLation:SETup:SETup:CSOurce ", setupModeSetup.ClockSource.ToString(), ";" + ":TRIGger:ADVanced:VIOLation:SETup:SETup:CSOurce:EDGE ", setupModeSetup.ClockEdge.ToString(), ";" + ":TRIGger:ADVanced:VIOLation:SETup:SETup:CSOurce:LEVel CHANnel", setupModeSetup.ChannelClockSourceLevel, ",", setupModeSetup.ClockSourceLevel, ";" + ":TRIGger:ADVanced:VIOLation:SETup:SETup:DSOurce ", setupModeSetup.DataSource.ToString(), ";" + ":TRIGger:ADVanced:VIOLation:SETup:SETup:DSOurce:HTHReshold CHANnel", setupModeSetup.ChannelHighThreshold, ",", setupModeSetup.HighThreshold, ";" + ":TRIGger:ADVanced:VIOLation:SETup:SETup:DSOurce:LTHReshold CHANnel", setupModeSetup.ChannelLowThreshold, ",", setupModeSetup.LowThreshold, ";" + ":TRIGger:ADVanced:VIOLation:SETup:SETup:TIME ", setupModeSetup.SetupTime }));
+          break;
+        case DsoTriggerSetupViolationModeE.eHOLD:
+          // Hold-only mode sends HoldTime and ignores SetupTime.
+          this.SendCommand(string.Concat(new object[20]{ ":TRIGger:ADVanced:VIOLation:SETup:HOLD:CSOurce ", setupModeSetup.ClockSource.ToString(), ";" + ":TRIGger:ADVanced:VIOLation:SETup:HOLD:CSOurce:EDGE ", setupModeSetup.ClockEdge.ToString(), ";" + ":TRIGger:ADVanced:VIOLation:SETup:HOLD:CSOurce:LEVel CHANnel", setupModeSetup.ChannelClockSourceLevel, ",", setupModeSetup.ClockSourceLevel, ";" + ":TRIGger:ADVanced:VIOLation:SETup:HOLD:DSOurce ", setupModeSetup.DataSource.ToString(), ";" + ":TRIGger:ADVanced:VIOLation:SETup:HOLD:DSOurce:HTHReshold CHANnel", setupModeSetup.ChannelHighThreshold, ",", setupModeSetup.HighThreshold, ";" + ":TRIGger:ADVanced:VIOLation:SETup:HOLD:DSOurce:LTHReshold CHANnel", setupModeSetup.ChannelLowThreshold, ",", setupModeSetup.LowThreshold, ";" + ":TRIGger:ADVanced:VIOLation:SETup:HOLD:TIME ", setupModeSetup.HoldTime }));
+          break;
+        case DsoTriggerSetupViolationModeE.eSHOL:
+          // Combined mode sends both times, hold first, then setup.
+          this.SendCommand(string.Concat(new object[22]{ ":TRIGger:ADVanced:VIOLation:SETup:SHOLd:CSOurce ", setupModeSetup.ClockSource.ToString(), ";" + ":TRIGger:ADVanced:VIOLation:SETup:SHOLd:CSOurce:EDGE ", setupModeSetup.ClockEdge.ToString(), ";" + ":TRIGger:ADVanced:VIOLation:SETup:SHOLd:CSOurce:LEVel CHANnel", setupModeSetup.ChannelClockSourceLevel, ",", setupModeSetup.ClockSourceLevel, ";" + ":TRIGger:ADVanced:VIOLation:SETup:SHOLd:DSOurce ", setupModeSetup.DataSource.ToString(), ";" + ":TRIGger:ADVanced:VIOLation:SETup:SHOLd:DSOurce:HTHReshold CHANnel", setupModeSetup.ChannelHighThreshold, ",", setupModeSetup.HighThreshold, ";" + ":TRIGger:ADVanced:VIOLation:SETup:SHOLd:DSOurce:LTHReshold CHANnel", setupModeSetup.ChannelLowThreshold, ",", setupModeSetup.LowThreshold, ";" + ":TRIGger:ADVanced:VIOLation:SETup:SHOLd:HoldTIMe ", setupModeSetup.HoldTime, ";" + ":TRIGger:ADVanced:VIOLation:SETup:SHOLd:SetupTIMe ", setupModeSetup.SetupTime }));
+          break;
+      }
+    }
+  }
+}

@@ -1,0 +1,11 @@
+namespace TelbeRen.ValiFrame.Base
+{
+    /// <summary>
+    /// Which measure of spread to use.
+    /// </summary>
+    public enum DispersionMeasureE
+    {
+        StandardDeviation,
+        MedianAbsoluteDeviation
+    }
+}

@@ -1,0 +1,11 @@
+namespace TelbeRen.ValiFrame.Base
+{
+	/// <summary>
+	/// Whether rounding counts significant or fractional digits.
+	/// </summary>
+	public enum RoundingTypeE
+	{
+		SignificantDigits,
+		FractionalDigits
+	}
+}

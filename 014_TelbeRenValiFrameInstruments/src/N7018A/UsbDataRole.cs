@@ -1,0 +1,8 @@
+namespace TelbeRen.ValiFrame.Instruments.N7018A
+{
+    public enum UsbDataRole
+    {
+        DFP,
+        UFP
+    }
+}

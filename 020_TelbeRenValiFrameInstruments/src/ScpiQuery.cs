@@ -1,0 +1,55 @@
+namespace TelbeRen.ValiFrame.Instruments
+{
+    using System;
+    using System.Linq;
+    using TelbeRen.ValiFrame.Base;
+
+    public static class ScpiQuery
+    {
+        public static TValue Query<TValue>(VFVisaInstrument instrument, string command, string parameters = null, TValue offlineValue = default(TValue))
+        {
+            // A null offline value, such as default for a reference type, still sends the query
+            // while the instrument is disconnected.
+            if (!instrument.Connected && (offlineValue != null)) return offlineValue;
+            return ScpiValue.FromInstrument<TValue>(instrument, GetQuery(command, parameters));
+        }
+
+        private static string GetQuery(string command, string parameters)
+        {
+            // Example: command ":FREQ" with parameters "1,2" gives ":FREQ? 1,2".
+            return string.IsNullOrEmpty(parameters) ? $"{command}?" : $"{command}? {parameters}";
+        }
+
+        public static TValue Query<TValue>(VFVisaInstrument instrument, string command, TValue offlineValue = default(TValue), params object[] selectors)
+        {
+            // The dynamic dispatch picks the ToScpiString overload that matches each selector's
+            // runtime type. With no selectors the join is empty, which gives the form without
+            // parameters.
+            var parameters = string.Join(",", selectors.Select(selector => (object)ScpiValue.ToScpiString((dynamic)selector)));
+            return Query<TValue>(instrument, command, parameters, offlineValue);
+        }
+
+        public static Func<TValue> Create<TValue>(VFVisaInstrument instrument, string command, TValue offlineValue = default(TValue))
+        {
+            // No selectors are passed, so this resolves to the overload that takes a string
+            // parameter list, with parameters null.
+            return () => Query<TValue>(instrument, command, offlineValue);
+        }
+
+        public static Func<TSelector, TValue> Create<TSelector, TValue>(VFVisaInstrument instrument, string command, TValue offlineValue = default(TValue))
+        {
+            // The selector goes into the params array, so it is converted through ToScpiString.
+            return (selector) => Query<TValue>(instrument, command, offlineValue, selector);
+        }
+
+        public static Func<TSelector1, TSelector2, TValue> Create<TSelector1, TSelector2, TValue>(VFVisaInstrument instrument, string command, TValue offlineValue = default(TValue))
+        {
+            return (selector1, selector2) => Query<TValue>(instrument, command, offlineValue, selector1, selector2);
+        }
+
+        public static Func<TSelector1, TSelector2, TSelector3, TValue> Create<TSelector1, TSelector2, TSelector3, TValue>(VFVisaInstrument instrument, string command, TValue offlineValue = default(TValue))
+        {
+            return (selector1, selector2, selector3) => Query<TValue>(instrument, command, offlineValue, selector1, selector2, selector3);
+        }
+    }
+}
