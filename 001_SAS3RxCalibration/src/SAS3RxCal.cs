@@ -28,9 +28,9 @@ namespace SAS3RxCalibration {
                 
                 string ctfFilePath = assembly.Location;
                 
-                // Only a backslash counts as a separator. A Location with no backslash gives -1,
-                // and the Remove below then throws.
-                int lastDelimiter = ctfFilePath.LastIndexOf(@"\");
+                // The platform's separator (a backslash on Windows, a slash under Mono on Linux),
+                // so the Remove below finds the directory on both.
+                int lastDelimiter = ctfFilePath.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
                 
 				// Keeps the directory and drops the file name, for example
 				// "C:\bin\SAS3RxCalibration.dll" becomes "C:\bin".

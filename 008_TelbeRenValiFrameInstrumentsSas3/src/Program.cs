@@ -22,10 +22,11 @@ namespace TelbeRen.ValiFrame.Instruments.Sas3EyeOpeningScriptStandalone
             try
             {
                 var WaveformFile = RemoveLeadingAndTrailingBackslashes(args[0]);
-                // Invariant culture so "2.5" parses the same on every machine locale; a comma
-                // decimal would throw and be reported by the catch below.
-                var OverSampleRatio = double.Parse(args[1], CultureInfo.InvariantCulture);
-                var CrosstalkPP = double.Parse(args[2], CultureInfo.InvariantCulture);
+                // Invariant culture so "2.5" parses the same on every machine locale; NumberStyles.Float
+                // allows no thousands separator, so a comma decimal ("2,5") throws and is reported
+                // by the catch below instead of being read as 25.
+                var OverSampleRatio = double.Parse(args[1], NumberStyles.Float, CultureInfo.InvariantCulture);
+                var CrosstalkPP = double.Parse(args[2], NumberStyles.Float, CultureInfo.InvariantCulture);
                 var RxTransferFilePath = new List<string>() { RemoveLeadingAndTrailingBackslashes(args[3]) };
                 var OutputFile = RemoveLeadingAndTrailingBackslashes(args[4]);
                 // Accepts only "true" or "false", case-insensitive; "1" or "yes" throws.

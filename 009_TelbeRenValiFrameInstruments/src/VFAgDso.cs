@@ -713,13 +713,13 @@ namespace TelbeRen.ValiFrame.Instruments
             if (possibleSamplingRate != samplingRate)
             {
                 Log.DebugWarning(string.Format("Sampling rate {0} is not available with {1}. Changed it to sampling rate {2}.", 
-                    new VFValue(samplingRate, UnitType.SamplingRate).StringValue, DsoSeries, new VFValue(possibleSamplingRate, UnitType.SamplingRate).StringValue));
+                    new VFValue(samplingRate, UnitType.SampleRate).StringValue, DsoSeries, new VFValue(possibleSamplingRate, UnitType.SampleRate).StringValue));
                 // Keeps the capture time constant by scaling points with the rate. Example: 1e6
                 // points at a requested 3e9 become 1e6 * (4e9 / 3e9) ≈ 1.333e6 points. SetSampling
                 // then rounds this up.
                 possibleNumberOfSamples = noOfPoints * (possibleSamplingRate / samplingRate);
-                Log.DebugWarning("Changed number of sampling points from " + new VFValue(noOfPoints, UnitType.NumberOfSamplingPoints).StringValue
-                    + " to " + new VFValue(possibleNumberOfSamples, UnitType.NumberOfSamplingPoints).StringValue + " to keep sample interval constant.");
+                Log.DebugWarning("Changed number of sampling points from " + new VFValue(noOfPoints, UnitType.Points).StringValue
+                    + " to " + new VFValue(possibleNumberOfSamples, UnitType.Points).StringValue + " to keep sample interval constant.");
             }
             SetSampling(possibleNumberOfSamples, possibleSamplingRate);
         }

@@ -39,9 +39,9 @@ namespace TelbeRen.ValiFrame.Base
 					// Blocks[2]; a zero or one above Blocks.Length throws
 					// IndexOutOfRangeException.
 					if (Blocks != null && Blocks[BlockNumber[i] - 1].Name != null) {
-						text = text + BlockNumber[i] + ", " + Blocks[BlockNumber[i] - 1].Name + ", " + ((SegmLoops[i].Condition == LoopCond.Count) ? SegmLoops[i].Count.ToString() : SegmLoops[i].Condition.ToString()) + "\r\n";
+						text = text + BlockNumber[i] + ", " + Blocks[BlockNumber[i] - 1].Name + ", " + ((SegmLoops[i].Condition == LoopConditionE.Counted) ? SegmLoops[i].Count.ToString() : SegmLoops[i].Condition.ToString()) + "\r\n";
 					} else {
-						text = text + BlockNumber[i] + ", " + ((SegmLoops[i].Condition == LoopCond.Count) ? SegmLoops[i].Count.ToString() : SegmLoops[i].Condition.ToString()) + "\r\n";
+						text = text + BlockNumber[i] + ", " + ((SegmLoops[i].Condition == LoopConditionE.Counted) ? SegmLoops[i].Count.ToString() : SegmLoops[i].Condition.ToString()) + "\r\n";
 					}
 				}
 				// Only five entries are listed, but the ellipsis appears only when there are more
@@ -56,9 +56,9 @@ namespace TelbeRen.ValiFrame.Base
 					// Start; only the loop at index num is checked, and num advances only when
 					// that loop's End is reached.
 					if (num < SeqLoops.Length && SeqLoops[num].Start == i)	text += "---Y\r\n";
-					text = text + BlockNumber[i] + ", " + ((SegmLoops[i].Condition == LoopCond.Count) ? SegmLoops[i].Count.ToString() : SegmLoops[i].Condition.ToString()) + "\r\n";
+					text = text + BlockNumber[i] + ", " + ((SegmLoops[i].Condition == LoopConditionE.Counted) ? SegmLoops[i].Count.ToString() : SegmLoops[i].Condition.ToString()) + "\r\n";
 					if (num < SeqLoops.Length && SeqLoops[num].End == i) {
-						text = text + "---^ " + ((SeqLoops[num].Condition == LoopCond.Count) ? SeqLoops[num].Count.ToString() : SeqLoops[num].Condition.ToString()) + "\r\n";
+						text = text + "---^ " + ((SeqLoops[num].Condition == LoopConditionE.Counted) ? SeqLoops[num].Count.ToString() : SeqLoops[num].Condition.ToString()) + "\r\n";
 						num++;
 					}
 				}

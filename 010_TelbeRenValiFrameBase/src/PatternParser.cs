@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.IO;
-using TelbeRen.ValiFrame.Base.MipiPatternGenerator;
 
 namespace TelbeRen.ValiFrame.Base
 {

@@ -1,5 +1,4 @@
 using TelbeRen.ValiFrame.Logging;
-using TelbeRen.Products;
 using System;
 using System.IO;
 using System.Reflection;

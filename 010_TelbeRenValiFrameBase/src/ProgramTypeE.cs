@@ -11,6 +11,9 @@ namespace TelbeRen.ValiFrame.Base
 		DebugTool,
 		IPAuxiliary,
 		I2CController,
-		RemoteInstrumentServer
+		RemoteInstrumentServer,
+		TestSequencer,
+		DiagnosticAutomation,
+		DevelopmentAutomation
 	}
 }

@@ -1,8 +1,6 @@
 using System;
 using System.Reflection;
 using TelbeRen.ValiFrame.Logging;
-using TelbeRen.ValiFrame.Base.WibuLicensing;
-using TelbeRen.ValiFrame.Base.KeysightLicenses;
 
 
 namespace TelbeRen.ValiFrame.Base

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using TelbeRen.ValiFrame.Logging;
-using TelbeRen.ValiFrame.Base.KeysightLicenses;
-using TelbeRen.ValiFrame.Base.WibuLicensing;
 
 namespace TelbeRen.ValiFrame.Base
 {

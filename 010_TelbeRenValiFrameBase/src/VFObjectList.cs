@@ -624,9 +624,9 @@ namespace TelbeRen.ValiFrame.Base
 			else if( typeName == typeof(VFInteger ) .ToString()) childObject = new VFInteger(name, 0);
 			else if( typeName == typeof(VFLongInteger ) .ToString()) childObject = new VFLongInteger(name, (long)0);
 			else if( typeName == typeof(VFNumber ) .ToString()) childObject = new VFNumber(name, 0);
-			else if( typeName == typeof(VFValue ) .ToString()) childObject = new VFValue(name, 0, UnitType.Undefined);
-			else if( typeName == typeof(VFValueArray1D ) .ToString()) childObject = new VFValueArray1D(name, UnitType.Undefined);
-			else if( typeName == typeof(VFUncertainValue ) .ToString()) childObject = new VFUncertainValue(name, 0.0, 0.0, UnitType.Undefined);
+			else if( typeName == typeof(VFValue ) .ToString()) childObject = new VFValue(name, 0, UnitType.NoUnit);
+			else if( typeName == typeof(VFValueArray1D ) .ToString()) childObject = new VFValueArray1D(name, UnitType.NoUnit);
+			else if( typeName == typeof(VFUncertainValue ) .ToString()) childObject = new VFUncertainValue(name, 0.0, 0.0, UnitType.NoUnit);
 			else if( typeName == typeof(VFString ) .ToString()) childObject = new VFString(name, "");
 			else if( typeName == typeof(VFFolderPath) .ToString()) childObject = new VFFolderPath(name, "", "");
 			else if( typeName == typeof(VFFilePath) .ToString()) childObject = new VFFilePath(name, "", "", "", "");

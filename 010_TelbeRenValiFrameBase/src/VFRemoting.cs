@@ -24,7 +24,7 @@ namespace TelbeRen.ValiFrame.Base
 
             RemotingConfiguration.CustomErrorsMode = CustomErrorsModes.Off;
 
-            RegisterTcpChannel();
+            RegisterTcpChannel(Port);
             
             ServerStarted = true;
         }
@@ -38,12 +38,14 @@ namespace TelbeRen.ValiFrame.Base
 
         public static void StartClient()
         {
-            if(ClientStarted)
+            // A server's channel serves its own clients too; a client alone listens on any free port,
+            // so it can run beside a server on the same machine.
+            if(ClientStarted || ServerStarted)
             {
                 return;
             }            
 
-            RegisterTcpChannel();
+            RegisterTcpChannel(0);
 
             ClientStarted = true;
         }
@@ -64,7 +66,7 @@ namespace TelbeRen.ValiFrame.Base
             return (T)Activator.GetObject(typeof(T), url);
         }
 
-        private static void RegisterTcpChannel()
+        private static void RegisterTcpChannel(int port)
         {
             var serverProv = new BinaryServerFormatterSinkProvider()
             {
@@ -75,10 +77,10 @@ namespace TelbeRen.ValiFrame.Base
 
             var props = new Hashtable();
             props["name"] = TcpChannelName;
-            props["port"] = Port;
+            props["port"] = port;
             props["machineName"] = Environment.MachineName;
             IChannel tcpChannel = new TcpChannel(props, clientProv, serverProv);
-            ChannelServices.RegisterChannel(tcpChannel, true);
+            ChannelServices.RegisterChannel(tcpChannel, tcpChannel is ISecurableChannel);
         }
 
         public static bool IsValidServerAddress(string address)

@@ -10,7 +10,7 @@ namespace TelbeRen.ValiFrame.Base
 	[TypeConverter(typeof(VFValueTypeConverter))]
     public class VFValue : VFNumber, IComparable<VFValue>
 	{
-		protected UnitType m_unit = UnitType.VALUE_WITHOUT_UNIT;
+		protected UnitType m_unit = UnitType.NoUnit;
 
 		/// <summary>
 		/// Derives Name from the unit; the other constructors take a name and leave it as given.
@@ -27,30 +27,30 @@ namespace TelbeRen.ValiFrame.Base
 			// "Bd", falls into the default name.
 			switch (Unit.Value)
 			{
-				case UnitType.VALUE_WITHOUT_UNIT: Name = "Value without Unit"; break;
-				case UnitType.RATIO: Name = "Ratio Value"; break;
-				case UnitType.PERCENTAGE: Name = "Percentage Value"; break;
-				case UnitType.DECIBEL: Name = "Decibel Value"; break;
-				case UnitType.LENGTH: Name = "Length Value"; break;
-				case UnitType.TIME: Name = "Time Value"; break;
-				case UnitType.FREQUENCY: Name = "Frequency Value"; break;
-				case UnitType.PHASE_NOISE: Name = "Phase Noise Value"; break;
-				case UnitType.VOLTAGE: Name = "Voltage Value"; break;
-				case UnitType.CURRENT: Name = "Current Value"; break;
-				case UnitType.RESISTANCE: Name = "Resistance Value"; break;
-				case UnitType.POWER: Name = "Power Value"; break;
-				case UnitType.POWER_DB: Name = "Logarithmic Power Value"; break;
-                case UnitType.DATA_RATE: Name = "Data Rate Value"; break;
-                case UnitType.TEMPERATURE: Name = "Temperature Value"; break;
-                case UnitType.UNIT_INTERVAL: Name = "Unit Interval Value"; break;
-				case UnitType.ANGLE: Name = "Angle Value"; break;
-                case UnitType.BIT_ERROR_RATIO: Name = "Bit Error Rate Value"; break;
-                case UnitType.TIME_X_BIT: Name = "TBit Value"; break;
-                case UnitType.PARTS_PER_MILLION: Name = "Parts Per Million"; break;
-                case UnitType.VOLT_SEC: Name = "Volt sec"; break;
-                case UnitType.SAMP_RATE: Name = "Sample Rate"; break;
-                case UnitType.POINTS: Name = "Points"; break;
-                case UnitType.SYMBOL_RATE: Name = "Symbol Rate Value"; break;
+				case UnitType.NoUnit: Name = "Value without Unit"; break;
+				case UnitType.Ratio: Name = "Ratio Value"; break;
+				case UnitType.Percentage: Name = "Percentage Value"; break;
+				case UnitType.Decibel: Name = "Decibel Value"; break;
+				case UnitType.Length: Name = "Length Value"; break;
+				case UnitType.Time: Name = "Time Value"; break;
+				case UnitType.Frequency: Name = "Frequency Value"; break;
+				case UnitType.PhaseNoise: Name = "Phase Noise Value"; break;
+				case UnitType.Voltage: Name = "Voltage Value"; break;
+				case UnitType.Current: Name = "Current Value"; break;
+				case UnitType.Resistance: Name = "Resistance Value"; break;
+				case UnitType.Power: Name = "Power Value"; break;
+				case UnitType.LogPower: Name = "Logarithmic Power Value"; break;
+                case UnitType.DataRate: Name = "Data Rate Value"; break;
+                case UnitType.Temperature: Name = "Temperature Value"; break;
+                case UnitType.UnitInterval: Name = "Unit Interval Value"; break;
+				case UnitType.Angle: Name = "Angle Value"; break;
+                case UnitType.BER: Name = "Bit Error Rate Value"; break;
+                case UnitType.TBit: Name = "TBit Value"; break;
+                case UnitType.PartsPerMillion: Name = "Parts Per Million"; break;
+                case UnitType.VoltSec: Name = "Volt sec"; break;
+                case UnitType.SampleRate: Name = "Sample Rate"; break;
+                case UnitType.Points: Name = "Points"; break;
+                case UnitType.SymbolRate: Name = "Symbol Rate Value"; break;
 
 				default: Name = "Value with unknown unit"; break;
 			}
@@ -288,7 +288,7 @@ namespace TelbeRen.ValiFrame.Base
 				throw new ApplicationException(String.Format("'/' operator is not allowed for second operand's type '{0}'", val2.GetType().ToString()));
 			if (val1.Unit != val2.Unit)
 				throw new ApplicationException(String.Format("Different unit types ('{0}' and '{1}') used for '/' operation of two VFValue's", val1.Unit.ToString(), val2.Unit.ToString()));
-			return new VFValue(val1.Name, val1.Value / val2.Value, UnitType.RATIO);
+			return new VFValue(val1.Name, val1.Value / val2.Value, UnitType.Ratio);
 		}
 
 		public static VFValue operator /(VFValue val1, double val2)
@@ -385,20 +385,20 @@ namespace TelbeRen.ValiFrame.Base
 			if (number == VFNumber.NotApplicable) return "N/A";
 			if (number == VFNumber.EmptyString) return "";
 
-			if (unitType == UnitType.VALUE_WITHOUT_UNIT)
+			if (unitType == UnitType.NoUnit)
 				return Convert.ToString(number);
 
-			if (unitType == UnitType.BIT_ERROR_RATIO)
+			if (unitType == UnitType.BER)
 			{
 				FindSuitableUnitExponent(number, out exponent, out newNumber);
 				return String.Format("{" + scalingExpression + "}{1}{2}", newNumber, exponent, VFValue.UnitText(unitType));
 			}
-			else if ((unitType != UnitType.PARTS_PER_MILLION) && (unitType != UnitType.PERCENTAGE))
+			else if ((unitType != UnitType.PartsPerMillion) && (unitType != UnitType.Percentage))
 			{
 				string sPrefix;
 				// Times of one second and above are never scaled to kilo or mega, so 90 s stays
 				// "90 s" and is not shown as "90E-3 ks".
-				if ((unitType == UnitType.TIME) && !(number < 1.0))
+				if ((unitType == UnitType.Time) && !(number < 1.0))
 				{
 					return String.Format("{" + scalingExpression + "} {1}", number, VFValue.UnitText(unitType));
 				}
@@ -429,24 +429,24 @@ namespace TelbeRen.ValiFrame.Base
 			if (value == VFNumber.EmptyString) return "";
 
 			// unit is WITHOUT_UNIT, therefore the number will be returned w/o any modification
-			if (m_unit == UnitType.VALUE_WITHOUT_UNIT)
+			if (m_unit == UnitType.NoUnit)
 			{
 				return Convert.ToString(value);
 			}
 
 			string exponent;
 			double newNumber;
-			if (m_unit == UnitType.BIT_ERROR_RATIO)
+			if (m_unit == UnitType.BER)
 			{
 				FindSuitableUnitExponent(value, out exponent, out newNumber);
 				// Bit error ratios use an exponent instead of a prefix and have no space. For
 				// example, 1e-12 gives "1E-12" followed by its unit text.
 				return String.Format("{0}{1}{2}", newNumber, exponent, VFValue.UnitText(Unit));
 			}
-            else if ((m_unit != UnitType.PARTS_PER_MILLION) && (m_unit != UnitType.PERCENTAGE) && (m_unit != UnitType.DECIBEL) && (m_unit != UnitType.TEMPERATURE))
+            else if ((m_unit != UnitType.PartsPerMillion) && (m_unit != UnitType.Percentage) && (m_unit != UnitType.Decibel) && (m_unit != UnitType.Temperature))
             {
 				string sPrefix;
-                if ((m_unit == UnitType.TIME) && !(value < 1.0))
+                if ((m_unit == UnitType.Time) && !(value < 1.0))
                 {
                     return String.Format("{0} {1}", value, VFValue.UnitText(Unit));
                 }
@@ -577,7 +577,7 @@ namespace TelbeRen.ValiFrame.Base
 			}
 
 			// second, check if there is a unit with a prefix in the string
-			unit = UnitType.VALUE_WITHOUT_UNIT;
+			unit = UnitType.NoUnit;
 
             // An empty unit text is accepted as unitless with factor 1.
             if (str.Length == 0)
@@ -679,7 +679,7 @@ namespace TelbeRen.ValiFrame.Base
 					numberValue = "Invalid";
 					lastDigitPosition = "Invalid".Length;
 					// to be compatible with SetValue when printing to syslog
-					retVal = new VFValue(double.NaN, UnitType.VALUE_WITHOUT_UNIT);
+					retVal = new VFValue(double.NaN, UnitType.NoUnit);
 					
 				}
 				else
@@ -831,22 +831,22 @@ namespace TelbeRen.ValiFrame.Base
 
 			switch (this.Unit.Value)
 			{
-				case UnitType.LENGTH:
-				case UnitType.PHASE_NOISE:
-				case UnitType.RESISTANCE:
-				case UnitType.BIT_ERROR_RATIO:
+				case UnitType.Length:
+				case UnitType.PhaseNoise:
+				case UnitType.Resistance:
+				case UnitType.BER:
 					break;
-				case UnitType.VALUE_WITHOUT_UNIT:
+				case UnitType.NoUnit:
 					{
-						if (unit.Value == UnitType.RATIO)
+						if (unit.Value == UnitType.Ratio)
 						{
 							retValue = new VFValue(name, this.Value, unit);
 						}
-						else if (unit.Value == UnitType.PERCENTAGE)
+						else if (unit.Value == UnitType.Percentage)
 						{
 							retValue = new VFValue(name, this.Value * 100.0, unit);
 						}
-						else if (unit.Value == UnitType.DECIBEL)
+						else if (unit.Value == UnitType.Decibel)
 						{
 							if (this.Value > 0.0)
 							{
@@ -857,17 +857,17 @@ namespace TelbeRen.ValiFrame.Base
 						}
 					}
 					break;
-				case UnitType.RATIO:
+				case UnitType.Ratio:
 					{
-						if (unit.Value == UnitType.VALUE_WITHOUT_UNIT)
+						if (unit.Value == UnitType.NoUnit)
 						{
 							retValue = new VFValue(name, this.Value, unit);
 						}
-						else if (unit.Value == UnitType.PERCENTAGE)
+						else if (unit.Value == UnitType.Percentage)
 						{
 							retValue = new VFValue(name, this.Value * 100.0, unit);
 						}
-						else if (unit.Value == UnitType.DECIBEL)
+						else if (unit.Value == UnitType.Decibel)
 						{
 							if (this.Value > 0.0)
 							{
@@ -876,17 +876,17 @@ namespace TelbeRen.ValiFrame.Base
 						}
 					}
 					break;
-				case UnitType.PERCENTAGE:
+				case UnitType.Percentage:
 					{
-						if (unit.Value == UnitType.VALUE_WITHOUT_UNIT)
+						if (unit.Value == UnitType.NoUnit)
 						{
 							retValue = new VFValue(name, this.Value / 100.0, unit);
 						}
-						else if (unit.Value == UnitType.RATIO)
+						else if (unit.Value == UnitType.Ratio)
 						{
 							retValue = new VFValue(name, this.Value / 100.0, unit);
 						}
-						else if (unit.Value == UnitType.DECIBEL)
+						else if (unit.Value == UnitType.Decibel)
 						{
 							if (this.Value > 0.0)
 							{
@@ -895,17 +895,17 @@ namespace TelbeRen.ValiFrame.Base
 						}
 					}
 					break;
-				case UnitType.DECIBEL:
+				case UnitType.Decibel:
 					{
-						if (unit.Value == UnitType.VALUE_WITHOUT_UNIT)
+						if (unit.Value == UnitType.NoUnit)
 						{
 							retValue = new VFValue(name, Math.Pow(10.0, this.Value / 20.0), unit);
 						}
-						else if (unit.Value == UnitType.RATIO)
+						else if (unit.Value == UnitType.Ratio)
 						{
 							retValue = new VFValue(name, Math.Pow(10.0, this.Value / 20.0), unit);
 						}
-						else if (unit.Value == UnitType.PERCENTAGE)
+						else if (unit.Value == UnitType.Percentage)
 						{
 							// Unlike the other dB conversions, this one also returns null for zero
 							// or negative dB, even though the formula is defined there.
@@ -916,9 +916,9 @@ namespace TelbeRen.ValiFrame.Base
 						}
 					}
 					break;
-				case UnitType.TIME:
+				case UnitType.Time:
 					{
-						if (unit.Value == UnitType.FREQUENCY)
+						if (unit.Value == UnitType.Frequency)
 						{
 							if (this.Value > 0.0)
 							{
@@ -927,9 +927,9 @@ namespace TelbeRen.ValiFrame.Base
 						}
 					}
 					break;
-				case UnitType.FREQUENCY:
+				case UnitType.Frequency:
 					{
-						if (unit.Value == UnitType.TIME)
+						if (unit.Value == UnitType.Time)
 						{
 							if (this.Value > 0.0)
 							{
@@ -938,49 +938,49 @@ namespace TelbeRen.ValiFrame.Base
 						}
 					}
 					break;
-				case UnitType.VOLTAGE:
+				case UnitType.Voltage:
 					{
-						if (unit.Value == UnitType.CURRENT)
+						if (unit.Value == UnitType.Current)
 						{
 							// The conversions between voltage, current and power assume a fixed 50
 							// Ω load. For example, 1 V gives 20 mA and 20 mW.
 							retValue = new VFValue(name, this.Value / 50.0, unit);
 						}
-						else if (unit.Value == UnitType.POWER)
+						else if (unit.Value == UnitType.Power)
 						{
 							retValue = new VFValue(name, this.Value * this.Value / 50.0, unit);
 						}
 					}
 					break;
-				case UnitType.CURRENT:
+				case UnitType.Current:
 					{
-						if (unit.Value == UnitType.VOLTAGE)
+						if (unit.Value == UnitType.Voltage)
 						{
 							retValue = new VFValue(name, this.Value * 50.0, unit);
 						}
-						else if (unit.Value == UnitType.POWER)
+						else if (unit.Value == UnitType.Power)
 						{
 							retValue = new VFValue(name, this.Value * this.Value * 50.0, unit);
 						}
 					}
 					break;
-				case UnitType.POWER:
+				case UnitType.Power:
 					{
-						if (unit.Value == UnitType.VOLTAGE)
+						if (unit.Value == UnitType.Voltage)
 						{
 							if (this.Value >= 0.0)
 							{
 								retValue = new VFValue(name, Math.Sqrt(this.Value * 50.0), unit);
 							}
 						}
-						else if (unit.Value == UnitType.CURRENT)
+						else if (unit.Value == UnitType.Current)
 						{
 							if (this.Value >= 0.0)
 							{
 								retValue = new VFValue(name, Math.Sqrt(this.Value / 50.0), unit);
 							}
 						}
-						else if (unit.Value == UnitType.POWER_DB)
+						else if (unit.Value == UnitType.LogPower)
 						{
 							if (this.Value > 0.0)
 							{
@@ -991,9 +991,9 @@ namespace TelbeRen.ValiFrame.Base
 						}
 					}
 					break;
-				case UnitType.POWER_DB:
+				case UnitType.LogPower:
 					{
-						if (unit.Value == UnitType.POWER)
+						if (unit.Value == UnitType.Power)
 						{	
 							retValue = new VFValue(name, Math.Pow(10.0, this.Value / 10.0), unit);
 						}

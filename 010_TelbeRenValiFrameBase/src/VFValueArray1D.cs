@@ -1,4 +1,3 @@
-using TelbeRen.ValiFrame.Base.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -101,7 +100,7 @@ namespace TelbeRen.ValiFrame.Base
             set { m_Unit = value; }
         }
 
-        protected UnitType m_Unit = UnitType.None;
+        protected UnitType m_Unit = UnitType.NoUnit;
 
         private char m_StringSeparatorChar = ';';
 

@@ -26,8 +26,8 @@ namespace TelbeRen.ValiFrame.Instruments
         protected VFNumberArray1D m_y = new VFNumberArray1D("Y");
         protected VFNumberArray1D m_xInitial = new VFNumberArray1D("Initial X");
         protected VFNumberArray1D m_yInitial = new VFNumberArray1D("Initial Y");
-        private VFInteger m_monotonyX = new VFInteger("X Monotony", (int)MonotonyType.MONOTONIC_INCREASING);
-        private VFInteger m_monotonyY = new VFInteger("Y Monotony", (int)MonotonyType.NO_MONOTONY);
+        private VFInteger m_monotonyX = new VFInteger("X Monotony", (int)MonotonyType.Increasing);
+        private VFInteger m_monotonyY = new VFInteger("Y Monotony", (int)MonotonyType.None);
 
         //----------------------------------------------------------------------
         // Constructors
@@ -1072,7 +1072,7 @@ namespace TelbeRen.ValiFrame.Instruments
             if (count > 1)
             {
                 // Check monotony of x-values
-                if (MonotonyX != MonotonyType.NO_MONOTONY)
+                if (MonotonyX != MonotonyType.None)
                 {
                     MonotonyType actualType;
                     int jumpIndex;
@@ -1092,7 +1092,7 @@ namespace TelbeRen.ValiFrame.Instruments
                 }
 
                 // Check monotony of y-values
-                if (MonotonyY != MonotonyType.NO_MONOTONY)
+                if (MonotonyY != MonotonyType.None)
                 {
                     MonotonyType actualType;
                     int jumpIndex;

@@ -4,7 +4,7 @@ namespace TelbeRen.ValiFrame.Instruments
 	/// Calibration table that only forwards its external table name to the base class; it adds no
 	/// behaviour of its own.
 	/// </summary>
-	public class VFCalTableInSystem : VFCalTable
+	public abstract class VFCalTableInSystem : VFCalTable
 	{
 		public VFCalTableInSystem(string externalCalTableName) : base(externalCalTableName) { }
 	}

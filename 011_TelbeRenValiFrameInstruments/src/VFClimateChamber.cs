@@ -12,11 +12,11 @@ namespace TelbeRen.ValiFrame.Instruments
         /// The temperature and humidity limits default to 0. The derived class is expected to set
         /// the real range.
         /// </summary>
-        private VFValue m_minTemperature            = new VFValue("Min Temperature", 0.000, UnitType.Celsius);
-        private VFValue m_maxTemperature            = new VFValue("Max Temperature", 0.000, UnitType.Celsius);
+        private VFValue m_minTemperature            = new VFValue("Min Temperature", 0.000, UnitType.Temperature);
+        private VFValue m_maxTemperature            = new VFValue("Max Temperature", 0.000, UnitType.Temperature);
 
-        private VFValue m_minHumidity               = new VFValue("Min Humidity", 0.000, UnitType.Percent);
-        private VFValue m_maxHumidity               = new VFValue("Max Humidity", 0.000, UnitType.Percent);
+        private VFValue m_minHumidity               = new VFValue("Min Humidity", 0.000, UnitType.Percentage);
+        private VFValue m_maxHumidity               = new VFValue("Max Humidity", 0.000, UnitType.Percentage);
 
         /// <summary>
         /// The array length must always match NumberOfDigitalChannels. The setter reallocates it,
@@ -27,11 +27,11 @@ namespace TelbeRen.ValiFrame.Instruments
 
         protected VFInteger m_baudRate               = new VFInteger  ("baud rate", 19200);
 
-        private VFMeasurementResult m_temperature    = new VFMeasurementResult("temperature", 25, 1, UnitType.Celsius);
-        private VFValue m_targetTemperature          = new VFValue("target temperature", 25, UnitType.Celsius);
+        private VFMeasurementResult m_temperature    = new VFMeasurementResult("temperature", 25, 1, UnitType.Temperature);
+        private VFValue m_targetTemperature          = new VFValue("target temperature", 25, UnitType.Temperature);
 
-        private VFMeasurementResult m_humidity       = new VFMeasurementResult("humidity", 50, 1, UnitType.Percent);
-        private VFValue m_targetHumidity             = new VFValue("target humidity", 50, UnitType.Percent);
+        private VFMeasurementResult m_humidity       = new VFMeasurementResult("humidity", 50, 1, UnitType.Percentage);
+        private VFValue m_targetHumidity             = new VFValue("target humidity", 50, UnitType.Percentage);
 
         #endregion
 

@@ -10,16 +10,16 @@ namespace TelbeRen.ValiFrame.Instruments
     {
         #region Data members
 
-        private VFValue m_minLevel = new VFValue("Min Level", -1.0, UnitType.Volt);
-        private VFValue m_maxLevel = new VFValue("Max Level", 1.0, UnitType.Volt);
-        private VFValue m_minAmplitude = new VFValue("Min Amplitude", 0.000, UnitType.Volt);
-        private VFValue m_maxAmplitude = new VFValue("Max Amplitude", 0.5, UnitType.Volt);
-        private VFValue m_minOffset = new VFValue("Min Offset", 0, UnitType.Volt);
-        private VFValue m_maxOffset = new VFValue("Max Offset", 0, UnitType.Volt);
-        private VFValue m_minHIL = new VFValue("Min HIL", 0, UnitType.Volt);
-        private VFValue m_maxHIL = new VFValue("Max HIL", 0, UnitType.Volt);
-        private VFValue m_minLOL = new VFValue("Min LOL", 0, UnitType.Volt);
-        private VFValue m_maxLOL = new VFValue("Max LOL", 0, UnitType.Volt);
+        private VFValue m_minLevel = new VFValue("Min Level", -1.0, UnitType.Voltage);
+        private VFValue m_maxLevel = new VFValue("Max Level", 1.0, UnitType.Voltage);
+        private VFValue m_minAmplitude = new VFValue("Min Amplitude", 0.000, UnitType.Voltage);
+        private VFValue m_maxAmplitude = new VFValue("Max Amplitude", 0.5, UnitType.Voltage);
+        private VFValue m_minOffset = new VFValue("Min Offset", 0, UnitType.Voltage);
+        private VFValue m_maxOffset = new VFValue("Max Offset", 0, UnitType.Voltage);
+        private VFValue m_minHIL = new VFValue("Min HIL", 0, UnitType.Voltage);
+        private VFValue m_maxHIL = new VFValue("Max HIL", 0, UnitType.Voltage);
+        private VFValue m_minLOL = new VFValue("Min LOL", 0, UnitType.Voltage);
+        private VFValue m_maxLOL = new VFValue("Max LOL", 0, UnitType.Voltage);
 
 
 
@@ -45,16 +45,16 @@ namespace TelbeRen.ValiFrame.Instruments
 
             // Only volt expectations can be simulated. Any other unit returns false and leaves
             // level null.
-            if (expectedLevel.Unit != UnitType.Volt)
+            if (expectedLevel.Unit != UnitType.Voltage)
             {
-                this.Log.Critical("Expected level unit (\"" + expectedLevel.Unit.ToString() + "\") is not correct. Expected: \"" + UnitType.Volt.ToString() + "\"");
+                this.Log.Critical("Expected level unit (\"" + expectedLevel.Unit.ToString() + "\") is not correct. Expected: \"" + UnitType.Voltage.ToString() + "\"");
                 return false;
 
             }
 
             // The reading is centred on the expected value with its uncertainty as spread, so the
             // result depends only on the caller's expectation.
-            level = new VFMeasurementResult("DC Level", expectedLevel.Value, expectedLevel.Uncertainty, UnitType.Volt);
+            level = new VFMeasurementResult("DC Level", expectedLevel.Value, expectedLevel.Uncertainty, UnitType.Voltage);
 
             // Apply Random Distribution
             level.ApplyGaussianDistribution();

@@ -10,14 +10,14 @@ namespace TelbeRen.ValiFrame.Instruments
         /// Defaults are a 1.5 MHz loop bandwidth, damping 1.0, 1.25 dB peaking, and channel 1
         /// rising edges with a multiplier of 1.
         /// </summary>
-        VFValue m_LoopBandwidth = new VFValue("Loop Bandwidth", 1.5E6, UnitType.Hz);
-        VFValue m_DampingFactor = new VFValue("Damping Factor", 1.0, UnitType.None);
+        VFValue m_LoopBandwidth = new VFValue("Loop Bandwidth", 1.5E6, UnitType.Frequency);
+        VFValue m_DampingFactor = new VFValue("Damping Factor", 1.0, UnitType.NoUnit);
         VFEnum<ScopeSourceE> m_Source = new VFEnum<ScopeSourceE>("Source", ScopeSourceE.CHANnel1);
         VFTransition m_ClockEdges = new VFTransition("Start Edge Direction", TransitionType.Rising);
         private FixedModeE m_FixedMode;
         VFInteger m_ClockMultiplier = new VFInteger("Clock Multiplier", 1);
-        VFValue m_Frequency = new VFValue("Clock Frequency", 2.5, UnitType.Hz);
-        VFValue m_JTFPeaking = new VFValue("JTF Peaking", 1.25, UnitType.dB);
+        VFValue m_Frequency = new VFValue("Clock Frequency", 2.5, UnitType.Frequency);
+        VFValue m_JTFPeaking = new VFValue("JTF Peaking", 1.25, UnitType.Decibel);
 
         /// <summary>   Constructor. </summary>
         public VFScopeClockMethodSetup(string name): base(name)

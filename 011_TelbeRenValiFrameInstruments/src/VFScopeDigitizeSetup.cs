@@ -14,18 +14,18 @@ namespace TelbeRen.ValiFrame.Instruments
         /// Defaults are a 20 GHz sample rate, 4096 samples, channel 1 as the source, channel 4 as
         /// the trigger, and a 2.5 Gb/s data rate.
         /// </summary>
-        VFValue m_SampleRate = new VFValue("Sample Rate", 20E9, UnitType.Hz);
+        VFValue m_SampleRate = new VFValue("Sample Rate", 20E9, UnitType.Frequency);
         VFInteger m_NrOfSamples = new VFInteger("Number of Samples", 4096);
-        VFValue m_TriggerOffset = new VFValue("Trigger Offset", 0.0, UnitType.s);
+        VFValue m_TriggerOffset = new VFValue("Trigger Offset", 0.0, UnitType.Time);
         /// <summary>
         /// The sources are stored as text and converted to ScopeSourceE on each read.
         /// </summary>
         VFString m_Source = new VFString("Source", "CHAN1");
         VFString m_TriggerSource = new VFString("Trigger Source", "CHAN4");
-        VFValue m_TriggerLevel = new VFValue("Trigger Level", 0.0, UnitType.V);
+        VFValue m_TriggerLevel = new VFValue("Trigger Level", 0.0, UnitType.Voltage);
         VFEnum<DsoTriggerSweepE> m_TriggerSweep = new VFEnum<DsoTriggerSweepE>("Trigger Sweep", DsoTriggerSweepE.AUTO);
-        VFValue m_DataRate = new VFValue("Data Rate", 2.5E9, UnitType.bps);
-        VFValue m_Threshold = new VFValue("Threshold", 0.0, UnitType.V);
+        VFValue m_DataRate = new VFValue("Data Rate", 2.5E9, UnitType.DataRate);
+        VFValue m_Threshold = new VFValue("Threshold", 0.0, UnitType.Voltage);
 
         /// <summary>   Constructor. </summary>
         public VFScopeDigitizeSetup(string name): base(name)

@@ -23,8 +23,8 @@ namespace TelbeRen.ValiFrame.Instruments
         /// </summary>
         private VFInteger m_SmoothingPoints = new VFInteger("Smoothing Points", 1);
         private VFBoolean m_ManualScaling = new VFBoolean("Manual Scaling", false);
-        private VFValue m_Range = new VFValue("Range", 1.0, UnitType.None);
-        private VFValue m_Offset = new VFValue("Offset", 0.0, UnitType.None);
+        private VFValue m_Range = new VFValue("Range", 1.0, UnitType.NoUnit);
+        private VFValue m_Offset = new VFValue("Offset", 0.0, UnitType.NoUnit);
 
 
         /// <summary>   Constructor. </summary>

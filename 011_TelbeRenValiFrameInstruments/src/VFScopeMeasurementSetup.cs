@@ -21,9 +21,9 @@ namespace TelbeRen.ValiFrame.Instruments
         VFInteger m_HorizontalStartingPoint = new VFInteger("Horizontal Starting Point", 40);
         VFInteger m_HorizontalStoppingPoint = new VFInteger("Horizontal Stopping Point", 60);
         VFInteger m_NumberOfHitsBeforeStart = new VFInteger("Number of Hits before Start", 1);
-        VFValue m_ThresholdUpperVoltage = new VFValue("Threshold Upper Voltage", 0.0, UnitType.VOLT);
-        VFValue m_ThresholdMiddleVoltage = new VFValue("Threshold Middle Voltage", 0.0, UnitType.VOLT);
-        VFValue m_ThresholdLowerVoltage = new VFValue("Threshold Lower Voltage", 0.0, UnitType.VOLT);
+        VFValue m_ThresholdUpperVoltage = new VFValue("Threshold Upper Voltage", 0.0, UnitType.Voltage);
+        VFValue m_ThresholdMiddleVoltage = new VFValue("Threshold Middle Voltage", 0.0, UnitType.Voltage);
+        VFValue m_ThresholdLowerVoltage = new VFValue("Threshold Lower Voltage", 0.0, UnitType.Voltage);
         VFEnum<ScopeSourceE> m_Source = new VFEnum<ScopeSourceE>("Source", ScopeSourceE.CHANnel1);
         /// <summary>
         /// Percent levels apply only while ThresholdRelative is true, absolute voltages only while
@@ -34,8 +34,8 @@ namespace TelbeRen.ValiFrame.Instruments
         VFInteger m_ThresholdLowerPercentage = new VFInteger("Threshold Lower Percentage", 40);
         VFBoolean m_ThresholdRelative = new VFBoolean("Threshold Relative", true);
         VFEnum<ThresholdMethodE> m_ThresholdMethod = new VFEnum<ThresholdMethodE>("Threshold Method", ThresholdMethodE.Standard);
-        VFValue m_ThresholdHysteresisRange = new VFValue("Threshold Hysteresis Range", 0.1, UnitType.VOLT);
-        VFValue m_ThresholdHysteresisLevel = new VFValue("Threshold Hysteresis level", 0.0, UnitType.VOLT);
+        VFValue m_ThresholdHysteresisRange = new VFValue("Threshold Hysteresis Range", 0.1, UnitType.Voltage);
+        VFValue m_ThresholdHysteresisLevel = new VFValue("Threshold Hysteresis level", 0.0, UnitType.Voltage);
 
         public VFScopeMeasurementSetup(string name, DsoMeasParTypeE[] parameterList)
             : base(name)

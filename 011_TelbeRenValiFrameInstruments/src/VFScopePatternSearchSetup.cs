@@ -12,18 +12,18 @@ namespace TelbeRen.ValiFrame.Instruments
         /// Defaults: 20 GSa/s, 4096 samples, pattern "01010101" at 2.5 Gb/s. At 20 GSa/s one 2.5
         /// Gb/s bit spans 8 samples, so 4096 samples cover 512 bits.
         /// </summary>
-        private VFValue m_SampleRate = new VFValue("Sample Rate", 20000000000.0, UnitType.SamplesPerSecond);
+        private VFValue m_SampleRate = new VFValue("Sample Rate", 20000000000.0, UnitType.SampleRate);
         private VFInteger m_NrOfSamples = new VFInteger("Number of Samples", 4096);
-        private VFValue m_TriggerOffset = new VFValue("Trigger Offset", 0.0, UnitType.Second);
+        private VFValue m_TriggerOffset = new VFValue("Trigger Offset", 0.0, UnitType.Time);
         /// <summary>
         /// Sources are stored as text. The Source and TriggerSource getters parse them with
         /// Enum.Parse, which throws if a stored string is not a ScopeSourceE name.
         /// </summary>
         private VFString m_Source = new VFString("Source", "CHAN1");
         private VFString m_TriggerSource = new VFString("Trigger Source", "CHAN4");
-        private VFValue m_TriggerLevel = new VFValue("Trigger Level", 0.0, UnitType.Volt);
-        private VFValue m_DataRate = new VFValue("Data Rate", 2500000000.0, UnitType.BitsPerSecond);
-        private VFValue m_Threshold = new VFValue("Threshold", 0.0, UnitType.Volt);
+        private VFValue m_TriggerLevel = new VFValue("Trigger Level", 0.0, UnitType.Voltage);
+        private VFValue m_DataRate = new VFValue("Data Rate", 2500000000.0, UnitType.DataRate);
+        private VFValue m_Threshold = new VFValue("Threshold", 0.0, UnitType.Voltage);
         private VFString m_Pattern = new VFString("Pattern", "01010101");
 
         public VFScopePatternSearchSetup(string name)

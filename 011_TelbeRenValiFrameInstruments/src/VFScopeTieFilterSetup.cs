@@ -13,8 +13,8 @@ namespace TelbeRen.ValiFrame.Instruments
         /// <summary>
         /// Defaults are a 50 kHz start frequency and a 1.5 MHz stop frequency.
         /// </summary>
-        VFValue m_StartFrequ= new VFValue("Start Frequency", 50000.0, UnitType.Hz);
-        VFValue m_StopFrequ= new VFValue("Stop Frequency", 1500000.0, UnitType.Hz);
+        VFValue m_StartFrequ= new VFValue("Start Frequency", 50000.0, UnitType.Frequency);
+        VFValue m_StopFrequ= new VFValue("Stop Frequency", 1500000.0, UnitType.Frequency);
         /// <summary>
         /// The filter type is a plain enum field, not a named property object like the other
         /// settings.

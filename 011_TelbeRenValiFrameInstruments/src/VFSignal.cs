@@ -19,7 +19,7 @@ namespace TelbeRen.ValiFrame.Instruments
         /// <summary>
         /// The default extinction ratio of 10 is a plain number with no unit.
         /// </summary>
-        private VFUncertainValue m_extinctionRatio = new VFUncertainValue("Extinction Ratio", 10, 0, UnitType.Number);
+        private VFUncertainValue m_extinctionRatio = new VFUncertainValue("Extinction Ratio", 10, 0, UnitType.NoUnit);
         private VFUncertainValue m_riseTime = new VFUncertainValue("Rise Time", 0, 0, UnitType.Time);
         private VFUncertainValue m_fallTime = new VFUncertainValue("Fall Time", 0, 0, UnitType.Time);
         private VFUncertainValue m_overShoot = new VFUncertainValue("Overshoot", 0, 0, UnitType.Percentage);
@@ -129,7 +129,7 @@ namespace TelbeRen.ValiFrame.Instruments
             set
             {
                 // The check is for the Number unit, although the message names it "Ratio".
-                if (value.Unit != UnitType.Number) Log.Critical("Unit of extinction ratio must be \"Ratio\" and not \"" + value.Unit.ToString() + "\"");
+                if (value.Unit != UnitType.NoUnit) Log.Critical("Unit of extinction ratio must be \"Ratio\" and not \"" + value.Unit.ToString() + "\"");
                 value.CopyTo(m_extinctionRatio);
             }
         }

@@ -29,7 +29,7 @@ namespace TelbeRen.ValiFrame.Instruments
       }
       else
       {
-        m_minAbsolute=new VFValue(0.0,UnitType.Scalar);
+        m_minAbsolute=new VFValue(0.0,UnitType.NoUnit);
       }
       // Negating after the copy makes the symmetric range run from -absolute to +absolute, and the
       // value passed in is left untouched. Example: absolute 0.5 V gives a minimum of -0.5 V and a
@@ -43,7 +43,7 @@ namespace TelbeRen.ValiFrame.Instruments
       }
       else
       {
-        m_maxAbsolute=new VFValue(0.0,UnitType.Scalar);
+        m_maxAbsolute=new VFValue(0.0,UnitType.NoUnit);
       }
       m_maxAbsolute.Name="Maximum Absolute";
 
@@ -90,7 +90,7 @@ namespace TelbeRen.ValiFrame.Instruments
       }
       else
       {
-        m_minAbsolute=new VFValue(0.0,UnitType.Scalar);
+        m_minAbsolute=new VFValue(0.0,UnitType.NoUnit);
       }
       // Renamed so that the copy has the same name whatever name the argument carried.
       m_minAbsolute.Name="Minimum Absolute";
@@ -101,7 +101,7 @@ namespace TelbeRen.ValiFrame.Instruments
       }
       else
       {
-        m_maxAbsolute=new VFValue(0.0,UnitType.Scalar);
+        m_maxAbsolute=new VFValue(0.0,UnitType.NoUnit);
       }
       m_maxAbsolute.Name="Maximum Absolute";
 
@@ -184,7 +184,7 @@ namespace TelbeRen.ValiFrame.Instruments
     {
       // Both values are scalar here, so the unit checks only compare against the units of the
       // absolute limits.
-      return IsWithin(new VFUncertainValue("dummy",measValue,uncertainty,UnitType.Scalar),new VFValue(setValue,UnitType.Scalar));
+      return IsWithin(new VFUncertainValue("dummy",measValue,uncertainty,UnitType.NoUnit),new VFValue(setValue,UnitType.NoUnit));
     }
 
     /// <summary>
@@ -213,11 +213,11 @@ namespace TelbeRen.ValiFrame.Instruments
         Log.Critical("Unit mismatch between set value and measured value");
       }
       // A scalar absolute limit counts as unitless and matches any measured unit.
-      if(measValue.Unit!=this.MinAbsolute.Unit && this.MinAbsolute.Unit!=UnitType.Scalar)
+      if(measValue.Unit!=this.MinAbsolute.Unit && this.MinAbsolute.Unit!=UnitType.NoUnit)
       {
         Log.Critical("Unit mismatch between spec min absolute value and value to be checked");
       }
-      if(measValue.Unit!=this.MaxAbsolute.Unit && this.MaxAbsolute.Unit!=UnitType.Scalar)
+      if(measValue.Unit!=this.MaxAbsolute.Unit && this.MaxAbsolute.Unit!=UnitType.NoUnit)
       {
         Log.Critical("Unit mismatch between spec max absolute value and value to be checked");
       }

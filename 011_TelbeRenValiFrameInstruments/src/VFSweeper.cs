@@ -11,16 +11,16 @@ namespace TelbeRen.ValiFrame.Instruments
     /// <summary>
     /// Frequency and period start at 1 Hz and 1 s, which keeps them reciprocal from the start.
     /// </summary>
-    private VFValue m_frequency=new VFValue("Frequency",1.0,UnitType.Hertz);
-    private VFValue m_period=new VFValue("Period",1.0,UnitType.Second);
-    private VFValue m_power=new VFValue("Power",0.0,UnitType.dBm);
+    private VFValue m_frequency=new VFValue("Frequency",1.0,UnitType.Frequency);
+    private VFValue m_period=new VFValue("Period",1.0,UnitType.Time);
+    private VFValue m_power=new VFValue("Power",0.0,UnitType.LogPower);
     private VFBoolean m_powerOn=new VFBoolean("Power On",false);
-    private VFValue m_minFrequency=new VFValue("Min Frequency",0.0,UnitType.Hertz);
-    private VFValue m_maxFrequency=new VFValue("Max Frequency",50.0e9,UnitType.Hertz);
-    private VFValue m_minPeriod=new VFValue("Min Period",0.0,UnitType.Second);
-    private VFValue m_maxPeriod=new VFValue("Max Period",1.0,UnitType.Second);
-    private VFValue m_minPower=new VFValue("Min Power",0.0,UnitType.dBm);
-    private VFValue m_maxPower=new VFValue("Max Power",1.0,UnitType.dBm);
+    private VFValue m_minFrequency=new VFValue("Min Frequency",0.0,UnitType.Frequency);
+    private VFValue m_maxFrequency=new VFValue("Max Frequency",50.0e9,UnitType.Frequency);
+    private VFValue m_minPeriod=new VFValue("Min Period",0.0,UnitType.Time);
+    private VFValue m_maxPeriod=new VFValue("Max Period",1.0,UnitType.Time);
+    private VFValue m_minPower=new VFValue("Min Power",0.0,UnitType.LogPower);
+    private VFValue m_maxPower=new VFValue("Max Power",1.0,UnitType.LogPower);
 
     /// <summary>
     /// Construct a new VFSweeper

@@ -13,10 +13,10 @@ namespace TelbeRen.ValiFrame.Instruments.TypeC
         private PdoPowerRoleE m_PowerRole;
         private DataRoleE m_DataRole;
         private PdoSupplyTypeE m_SupplyType;
-        private VFValue m_Voltage = new VFValue(0, UnitType.Volt);
-        private VFValue m_MaxVoltage = new VFValue(0, UnitType.Volt);
-        private VFValue m_Current = new VFValue(0, UnitType.Amp);
-        private VFValue m_CurrentReal = new VFValue(0, UnitType.Amp);
+        private VFValue m_Voltage = new VFValue(0, UnitType.Voltage);
+        private VFValue m_MaxVoltage = new VFValue(0, UnitType.Voltage);
+        private VFValue m_Current = new VFValue(0, UnitType.Current);
+        private VFValue m_CurrentReal = new VFValue(0, UnitType.Current);
 
 
 

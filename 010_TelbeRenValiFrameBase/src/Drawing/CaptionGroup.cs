@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using TelbeRen.ValiFrame.Base.Sinks;
 
 namespace TelbeRen.ValiFrame.Base.Drawing
 {

@@ -1,6 +1,5 @@
 using System.Drawing;
 
-using TelbeRen.ValiFrame.Base.Sinks;
 
 namespace TelbeRen.ValiFrame.Base.Drawing
 {

@@ -1,4 +1,3 @@
-using TelbeRen.ValiFrame.Base.Log;
 using System;
 
 namespace TelbeRen.ValiFrame.Base.Drawing

@@ -1,4 +1,3 @@
-using TelbeRen.ValiFrame.Base.Log;
 
 namespace TelbeRen.ValiFrame.Base.Drawing
 {

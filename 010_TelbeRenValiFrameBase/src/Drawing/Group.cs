@@ -1,4 +1,3 @@
-using TelbeRen.ValiFrame.Base.Sinks;
 using System.Drawing;
 
 namespace TelbeRen.ValiFrame.Base.Drawing

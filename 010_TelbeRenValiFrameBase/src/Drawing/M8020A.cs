@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using TelbeRen.ValiFrame.Base.Log;
 using System;
 
 namespace TelbeRen.ValiFrame.Base.Drawing

@@ -1,5 +1,3 @@
-using TelbeRen.ValiFrame.Base.PowerSources;
-using TelbeRen.ValiFrame.Base.Sinks;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 

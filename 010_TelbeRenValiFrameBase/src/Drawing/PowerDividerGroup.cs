@@ -1,5 +1,4 @@
 using System.Drawing;
-using TelbeRen.ValiFrame.Base.Log;
 using VFBase;
 
 namespace TelbeRen.ValiFrame.Base.Drawing

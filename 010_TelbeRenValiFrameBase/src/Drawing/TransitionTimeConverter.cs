@@ -1,5 +1,3 @@
-using VFBase;
-using TelbeRen.ValiFrame.Base.Log;
 
 namespace TelbeRen.ValiFrame.Base.Drawing
 {

@@ -6,7 +6,6 @@ using System.Drawing.Drawing2D;
 using System.IO;
 using System.Linq;
 using System.Xml.Serialization;
-using TelbeRen.ValiFrame.Base.Code;
 using TelbeRen.ValiFrame.Base.UserInteraction;
 
 namespace TelbeRen.ValiFrame.Base.Drawing {

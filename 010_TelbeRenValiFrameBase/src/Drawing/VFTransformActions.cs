@@ -6,8 +6,6 @@ using System.Windows.Forms.Design;
 using System.Windows.Forms;
 using System.ComponentModel;
 using System.Xml.Serialization;
-using TelbeRen.ValiFrame.Base.Drawing.Native.Connection;
-using TelbeRen.ValiFrame.Base.Drawing.VFDialogs;
 
 namespace TelbeRen.ValiFrame.Base.Drawing
 {

@@ -8,7 +8,6 @@ using System.Globalization;
 using System.Windows.Forms;
 using TelbeRen.ValiFrame.Base;
 using TelbeRen.ValiFrame.Base.Logging;
-using TelbeRen.ValiFrame.Base.Services;
 using Microsoft.Win32;
 
 namespace TelbeRen.ValiFrame.Logging
@@ -318,11 +317,11 @@ namespace TelbeRen.ValiFrame.Logging
 				}
 				catch (Exception ex)
 				{
-					UserInteraction.ShowMessage("Error while trying to open logfile!\n\nDetails: " + ex, "Logfile Open Error");
+					Services.UserInteraction.ShowMessage("Error while trying to open logfile!\n\nDetails: " + ex, "Logfile Open Error");
 					return;
 				}
 			}
-			UserInteraction.ShowMessage("No logfile available!", "Logfile Open Error");
+			Services.UserInteraction.ShowMessage("No logfile available!", "Logfile Open Error");
 		}
 
 		/// <summary>

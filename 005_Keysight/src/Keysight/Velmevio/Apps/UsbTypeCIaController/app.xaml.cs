@@ -8,7 +8,7 @@ using GalaSoft.MvvmLight.Threading;
 using Keysight.Velmevio.Apps.UsbTypeCIaController.Models;
 using Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels;
 using Keysight.Velmevio.Apps.UsbTypeCIaController.Windows;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace Keysight.Velmevio.Apps.UsbTypeCIaController
 {

@@ -127,7 +127,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.Models
         {
             // The controller as source shows the device's consumer PDOs, and as sink its provider
             // PDOs.
-            if (GetConnectionSettings().PowerRole == PowerRole.Source)
+            if (GetConnectionSettings().PowerRole == PowerRole.Provider)
             {
                 return controller.ReadDutConsumerPdos();
             }
@@ -144,7 +144,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.Models
         {
             // The controller as source answers with a provider PDO, and as sink with a consumer
             // request.
-            if (GetConnectionSettings().PowerRole == PowerRole.Source)
+            if (GetConnectionSettings().PowerRole == PowerRole.Provider)
             {
                 return PresentProviderPdo(pdo, actualCurrent);
             }
@@ -158,7 +158,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.Models
             const decimal MaxPowerConsumable = .1m;
             decimal balancingCurrent = Math.Min(MaxPowerConsumable, requestCurrent);
 
-            var requestPdoExtension = new TypeCPdoExtension(balancingCurrent, requestCurrent, isTimeout: false);
+            var requestPdoExtension = new TypeCPdoExtension(balancingCurrent, requestCurrent, askForMax: false);
 
             return controller.PresentConsumerPdo(requestPdo, requestPdoExtension);
         }

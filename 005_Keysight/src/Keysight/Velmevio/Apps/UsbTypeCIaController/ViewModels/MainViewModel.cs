@@ -683,7 +683,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 			}
 			else if (mode == OperatingModeOption.DisplayPort4Lane)
 			{
-				return OperatingMode.DisplayPorty4LaneMode;
+				return OperatingMode.DisplayPort4Lane;
 			}
 			else if (mode == OperatingModeOption.DisplayPort2_2)
 			{
@@ -695,7 +695,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 			}
 			else if (mode == OperatingModeOption.UsbSourceDemo)
 			{
-				return OperatingMode.UsbSource;
+				return OperatingMode.UsbSourceDemo;
 			}
 			else
 			{
@@ -709,7 +709,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 			{
 				return OperatingModeOption.Usb3_1;
 			}
-			else if (mode == OperatingMode.DisplayPorty4LaneMode)
+			else if (mode == OperatingMode.DisplayPort4Lane)
 			{
 				return OperatingModeOption.DisplayPort4Lane;
 			}
@@ -721,7 +721,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 			{
 				return OperatingModeOption.Thunderbolt;
 			}
-			else if (mode == OperatingMode.UsbSource)
+			else if (mode == OperatingMode.UsbSourceDemo)
 			{
 				return OperatingModeOption.UsbSourceDemo;
 			}
@@ -1075,7 +1075,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 				}
 				else if (dataStatus.Usb3Connection)
 				{
-					if (dataStatus.Usb3ConnectionSpeed == DataStatus.Usb3Speed.Gen1)
+					if (dataStatus.Usb3ConnectionSpeed == DataStatus.Usb3Speed.Gen1_5Gbps)
 					{
 						connection = "USB 3.1 Gen1";
 					}
@@ -1318,15 +1318,15 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 			// is.
 			if (LfpsTx1Enabled && LfpsTx2Enabled)
 			{
-				return LfpsOutputSelection.Output1AndOutput2;
+				return LfpsOutputSelection.Both_Tx1_Tx2;
 			}
 			else if (LfpsTx1Enabled)
 			{
-				return LfpsOutputSelection.Output1;
+				return LfpsOutputSelection.Tx1;
 			}
 			else if (LfpsTx2Enabled)
 			{
-				return LfpsOutputSelection.Output2;
+				return LfpsOutputSelection.Tx2;
 			}
 			else
 			{
@@ -1482,11 +1482,11 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 			// Only the two listed options map; any other value throws ArgumentException.
 			if (speedCapOption == LfpsSpeedCapabilityOption.SS_5Gbps)
 			{
-				return UsbSpeedCapability.Usb3p1Gen1;
+				return UsbSpeedCapability.SS_5Gbps;
 			}
 			else if (speedCapOption == LfpsSpeedCapabilityOption.SSP_10Gbps)
 			{
-				return UsbSpeedCapability.Usb3p1Gen2;
+				return UsbSpeedCapability.SSP_10Gbps;
 			}
 			else
 			{
@@ -1503,11 +1503,11 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 		/// <exception cref="System.ArguementException">If an unexpected option is encountered</exception>
 		private LfpsSpeedCapabilityOption ConvertFromUsbSpeedCapability(UsbSpeedCapability speedCap)
 		{
-			if (speedCap == UsbSpeedCapability.Usb3p1Gen1)
+			if (speedCap == UsbSpeedCapability.SS_5Gbps)
 			{
 				return LfpsSpeedCapabilityOption.SS_5Gbps;
 			}
-			else if (speedCap == UsbSpeedCapability.Usb3p1Gen2)
+			else if (speedCap == UsbSpeedCapability.SSP_10Gbps)
 			{
 				return LfpsSpeedCapabilityOption.SSP_10Gbps;
 			}

@@ -17,6 +17,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.Windows
 		{
 			InitializeComponent();
 			mainViewModel = new ViewModelLocator().Main;
+			DataContext = mainViewModel;
 		}
 
 		protected override void OnContentRendered(EventArgs e)

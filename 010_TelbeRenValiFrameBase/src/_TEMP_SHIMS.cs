@@ -1,0 +1,1 @@
+namespace TelbeRen.ValiFrame.Base { public class VFConnectionSetup { public VFConnectionSetup(){} } }
