@@ -341,7 +341,7 @@ namespace TelbeRen.ValiFrame.Instruments
 		/// </summary>
 		private void RenameDirectoriesInternal(string directoryPath, string oldPattern, string newPattern)
 		{
-			var dirList = VFFileSystem.GetDirectoriesContaining(directoryPath, oldPattern, VFFileSystem.DirectorySearchDepthE.FIRST_LVL);
+			var dirList = VFFileSystem.GetDirectoriesContaining(directoryPath, oldPattern, VFFileSystem.DirectorySearchDepthE.FirstLevel);
 
 			foreach (var dir in dirList)
 			{

@@ -72,7 +72,7 @@ namespace TelbeRen.ValiFrame.Instruments
                 CalTableBasicType tableBasicType = VFCalTable.GetCalTableBasicType(TableType);
                 switch (tableBasicType)
                 {
-                    case CalTableBasicType.VECTOR_1DIM:
+                    case CalTableBasicType.CalTable0dim:
                         break;
                     default:
                         VFLogger.Instance.Critical("Cal table type \"" + TableType.ToString() + "\" not supported");
@@ -265,7 +265,7 @@ namespace TelbeRen.ValiFrame.Instruments
                 CalTableBasicType tableBasicType = VFCalTable.GetCalTableBasicType(TableType);
                 switch (tableBasicType)
                 {
-                    case CalTableBasicType.VECTOR_1DIM:
+                    case CalTableBasicType.CalTable0dim:
                         break;
                     default:
                         VFLogger.Instance.Critical("Cal table type \"" + TableType.ToString() + "\" not supported");

@@ -254,7 +254,7 @@ namespace TelbeRen.ValiFrame.Instruments
                     switch (TableType)
                     {
                         // DAC_CAL1 Y values are hex integers, FLOAT_CAL1 Y values are floats and
-                        // both 32-bit DAC types are unsigned hex; the same mapping is used in
+                        // the 32-bit DAC type is unsigned hex; the same mapping is used in
                         // ToString and ExportToTextFile and must stay in step with them.
                         case CalTableType.DAC_CAL1:
                             val = CalTableHexToInt(strings[i]);
@@ -263,7 +263,6 @@ namespace TelbeRen.ValiFrame.Instruments
                             val = CalTableFloatToDouble(strings[i]);
                             break;
                         case CalTableType.DAC_CAL1_UINT32:
-                        case CalTableType.DAC_CAL1_UINT32_SIGN:
                             val = CalTableHexToUnsignedInt(strings[i]);
                             break;
                         default:
@@ -354,7 +353,6 @@ namespace TelbeRen.ValiFrame.Instruments
                         str.AppendFormat(",{0}f", (float)m_y[i]);
                         break;
                     case CalTableType.DAC_CAL1_UINT32:
-                    case CalTableType.DAC_CAL1_UINT32_SIGN:
                         str.AppendFormat(",#H{0:x}u", VFMath.DoubleToUnsignedInt(m_y[i]));
                         break;
                     default:
@@ -449,7 +447,6 @@ namespace TelbeRen.ValiFrame.Instruments
                             sw.WriteLine(string.Format("{0}, {1}", m_x[i], m_y[i]));
                             break;
                         case CalTableType.DAC_CAL1_UINT32:
-                        case CalTableType.DAC_CAL1_UINT32_SIGN:
                             sw.WriteLine(string.Format("{0}, {1}", m_x[i], VFMath.DoubleToUnsignedInt(m_y[i])));
                             break;
                         default:

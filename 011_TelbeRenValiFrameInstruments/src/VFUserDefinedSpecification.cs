@@ -84,13 +84,13 @@ namespace TelbeRen.ValiFrame.Instruments
         {
             return this.IsWithin(
                 new VFUncertainValue(measValue.Name, measValue.Value, 0, measValue.Unit),
-                new VFValue(xValue));
+                new VFValue(xValue, UnitType.NoUnit));
         }
         public bool IsWithin(double measValue, double uncertainty, double xValue)
         {
            return this.IsWithin(
                 new VFUncertainValue("dummy", measValue, uncertainty),
-                new VFValue(xValue));
+                new VFValue(xValue, UnitType.NoUnit));
         }
         public bool IsWithin(double measValue, double uncertainty, VFValue xValue)
         {
@@ -100,7 +100,7 @@ namespace TelbeRen.ValiFrame.Instruments
         }
         public bool IsWithin(VFUncertainValue measValue, double xValue)
         {
-            return this.IsWithin(measValue, new VFValue(xValue));
+            return this.IsWithin(measValue, new VFValue(xValue, UnitType.NoUnit));
         }
         /// <summary>
         /// Passes only when value minus uncertainty stays above the interpolated minimum and value

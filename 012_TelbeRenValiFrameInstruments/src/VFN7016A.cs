@@ -123,6 +123,11 @@ namespace TelbeRen.ValiFrame.Instruments
         }
 
         /// <summary>
+        /// The N7016A only switches VBUS and cannot measure it, so there is no voltage to reject.
+        /// </summary>
+        public bool IsVbusVoltageCorrect() => true;
+
+        /// <summary>
         /// Logs operations to VFLogger
         /// </summary>
         /// <param name="message">Message to log</param>

@@ -273,7 +273,7 @@ namespace TelbeRen.ValiFrame.Instruments
             this.SetConnectionToDUT();
             // Voltage is used as both minimum and maximum, so the active PDO is always treated as
             // fixed-voltage.
-            this.m_ActivePdo = new N7018A.TypeCPdo((decimal) pdo.Voltage, (decimal) pdo.Voltage, (decimal) pdo.Current, pdo.SupplyType);
+            this.m_ActivePdo = new N7018A.TypeCPdo((decimal) pdo.Voltage, (decimal) pdo.Voltage, (decimal) pdo.Current, (N7018A.SupplyType) Enum.Parse(typeof(N7018A.SupplyType), pdo.SupplyType.ToString()));
             return this.PresentConfiguredPdo();
         }
 

@@ -48,5 +48,6 @@ namespace TelbeRen.ValiFrame.Instruments.TypeC
     {
         Provider, // Power supply
         Consumer, // E.g. mobile phone
+        UnKnown, // Not given; e.g. devices that do not use the power role
     }
 }

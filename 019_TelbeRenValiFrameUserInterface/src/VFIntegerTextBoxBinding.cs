@@ -50,7 +50,7 @@ namespace TelbeRen.ValiFrame.UserInterface
             catch ( Exception exception )
             {
                 Services.UserInteraction.ShowMessage ( exception.Message, "Could not set value",
-                    UserInteraction.OptionsE.OK, UserInteraction.IconE.Information );
+                    Base.UserInteraction.OptionsE.OK, Base.UserInteraction.IconE.Information );
             }
         }
 

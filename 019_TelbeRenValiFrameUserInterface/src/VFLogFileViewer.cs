@@ -1,5 +1,4 @@
 using TelbeRen.ValiFrame.Base;
-using TelbeRen.ValiFrame.Base.Services;
 using TelbeRen.ValiFrame.Base.UserInteraction;
 using TelbeRen.ValiFrame.Logging;
 using System;
@@ -168,7 +167,7 @@ namespace TelbeRen.ValiFrame.UserInterface
             catch (Exception exc)
             {
                 VFLogger.Instance.Critical(exc);
-                UserInteraction.ShowMessage("Could not open log file: " + exc.Message, "Error", OptionsE.Ok, IconE.Error);
+                Services.UserInteraction.ShowMessage("Could not open log file: " + exc.Message, "Error", OptionsE.OK, IconE.Error);
                 return false;
             }
 
@@ -184,7 +183,7 @@ namespace TelbeRen.ValiFrame.UserInterface
             catch (Exception exc)
             {
                 VFLogger.Instance.Critical(exc);
-                UserInteraction.ShowMessage("Could not load log file: " + exc.Message, "Error", OptionsE.Ok, IconE.Error);
+                Services.UserInteraction.ShowMessage("Could not load log file: " + exc.Message, "Error", OptionsE.OK, IconE.Error);
             }
 
             // Runs whether or not the read succeeded, so the reader is closed in both cases.
@@ -192,7 +191,7 @@ namespace TelbeRen.ValiFrame.UserInterface
             catch (Exception exc)
             {
                 VFLogger.Instance.Critical(exc);
-                UserInteraction.ShowMessage("Could not close log file: " + exc.Message, "Error", OptionsE.Ok, IconE.Error);
+                Services.UserInteraction.ShowMessage("Could not close log file: " + exc.Message, "Error", OptionsE.OK, IconE.Error);
                 return false;
             }
 
@@ -267,7 +266,7 @@ namespace TelbeRen.ValiFrame.UserInterface
             // Plain string comparison of the chosen path with the loaded path.
             if (file_name == m_fileName)
             {
-                UserInteraction.ShowMessage("Cannot overwrite existing logfile", "Error", OptionsE.Ok, IconE.Error);
+                Services.UserInteraction.ShowMessage("Cannot overwrite existing logfile", "Error", OptionsE.OK, IconE.Error);
                 return;
             }
 
@@ -282,7 +281,7 @@ namespace TelbeRen.ValiFrame.UserInterface
             catch (Exception exc)
             {
                 VFLogger.Instance.Critical(exc);
-                UserInteraction.ShowMessage("Could not save log file: " + exc.Message, "Error", OptionsE.Ok, IconE.Error);
+                Services.UserInteraction.ShowMessage("Could not save log file: " + exc.Message, "Error", OptionsE.OK, IconE.Error);
                 return;
             }
 
@@ -293,14 +292,14 @@ namespace TelbeRen.ValiFrame.UserInterface
             catch (Exception exc)
             {
                 VFLogger.Instance.Critical(exc);
-                UserInteraction.ShowMessage("Could not write log file: " + exc.Message, "Error", OptionsE.Ok, IconE.Error);
+                Services.UserInteraction.ShowMessage("Could not write log file: " + exc.Message, "Error", OptionsE.OK, IconE.Error);
             }
 
             try { writer.Close(); }
             catch (Exception exc)
             {
                 VFLogger.Instance.Critical(exc);
-                UserInteraction.ShowMessage("Could not close log file: " + exc.Message, "Error", OptionsE.Ok, IconE.Error);
+                Services.UserInteraction.ShowMessage("Could not close log file: " + exc.Message, "Error", OptionsE.OK, IconE.Error);
             }
         }
 

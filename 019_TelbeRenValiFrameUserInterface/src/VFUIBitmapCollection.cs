@@ -22,7 +22,7 @@ namespace TelbeRen.ValiFrame.UserInterface
                     m_ImageList = new ImageList();
                     // Only the modern style uses 24x24; other styles keep the ImageList default
                     // size.
-                    if (ValiFrame.Base.ProgramInformation.GuiStyle == Base.GuiStyleE.Modern)
+                    if (ValiFrame.Base.ProgramInformation.GuiStyle == Base.GuiStyleE.N5991)
                         m_ImageList.ImageSize = new Size(24, 24);
 
                     Assembly assembly = Assembly.GetAssembly(typeof(VFUIBitmapCollection));

@@ -62,7 +62,7 @@ namespace TelbeRen.ValiFrame.UserInterface
                     m_Control.Visible = true;
                 }
                 else if (m_Property.AccessRights.VisibleInEditor
-                         == AccessRightE.OnlyWhenUserHasExpertMode)
+                         == AccessRightE.InExpertMode)
                 {
                    m_Control.Visible = m_ExpertMode.Value;
                 }
@@ -81,7 +81,7 @@ namespace TelbeRen.ValiFrame.UserInterface
                 {
                     m_Control.Enabled = true;
                 }
-                else if (m_Property.AccessRights.Writeable == AccessRightE.OnlyWhenUserHasExpertMode)
+                else if (m_Property.AccessRights.Writeable == AccessRightE.InExpertMode)
                 {
                    m_Control.Enabled = m_ExpertMode.Value;
                 }
@@ -100,7 +100,7 @@ namespace TelbeRen.ValiFrame.UserInterface
         {
             InvokeOnGui(delegate
             {
-                if (m_Property.AccessRights.Writeable == AccessRightE.OnlyWhenUserHasExpertMode)
+                if (m_Property.AccessRights.Writeable == AccessRightE.InExpertMode)
                 {
                     m_Control.Enabled = m_ExpertMode.Value;
                 }

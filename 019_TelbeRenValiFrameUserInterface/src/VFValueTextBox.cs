@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.ComponentModel;
 using TelbeRen.ValiFrame.Base;
-using TelbeRen.ValiFrame.Base.Services;
 using TelbeRen.ValiFrame.Base.UserInteraction;
 
 namespace TelbeRen.ValiFrame.UserInterface
@@ -144,12 +143,12 @@ namespace TelbeRen.ValiFrame.UserInterface
             // so focus may still leave after a clamp.
             if (!m_Value.CheckMinLimit())
             {
-                UserInteraction.ShowMessage("The entered value (" + m_Value + ") is below the minimum allowed value (" + m_Value.MinLimit + " " + VFValue.UnitText(m_Value.Unit) + ") for this property.\r\nThe value has been set to the minimum allowed value!", "Value out of range", OptionsE.OK, IconE.Error);
+                Services.UserInteraction.ShowMessage("The entered value (" + m_Value + ") is below the minimum allowed value (" + m_Value.MinLimit + " " + VFValue.UnitText(m_Value.Unit) + ") for this property.\r\nThe value has been set to the minimum allowed value!", "Value out of range", OptionsE.OK, IconE.Error);
                 m_Value.Value = m_Value.MinLimit;
             }
             else if (!m_Value.CheckMaxLimit())
             {
-                UserInteraction.ShowMessage("The entered value (" + m_Value + ") is above the maximum allowed value (" + m_Value.MaxLimit + " " + VFValue.UnitText(m_Value.Unit) + ") for this property.\r\nThe value has been set to the maximum allowed value!", "Value out of range", OptionsE.OK, IconE.Error);
+                Services.UserInteraction.ShowMessage("The entered value (" + m_Value + ") is above the maximum allowed value (" + m_Value.MaxLimit + " " + VFValue.UnitText(m_Value.Unit) + ") for this property.\r\nThe value has been set to the maximum allowed value!", "Value out of range", OptionsE.OK, IconE.Error);
                 m_Value.Value = m_Value.MaxLimit;
             }
 

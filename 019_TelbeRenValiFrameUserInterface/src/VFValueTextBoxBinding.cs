@@ -106,7 +106,7 @@ namespace TelbeRen.ValiFrame.UserInterface
             catch ( Exception exception )
             {
                 Services.UserInteraction.ShowMessage ( exception.Message, "Could not set value",
-                    UserInteraction.OptionsE.OK, UserInteraction.IconE.Information );
+                    Base.UserInteraction.OptionsE.OK, Base.UserInteraction.IconE.Information );
             }
             ApplyVFValueToTextBox ( );
             // The flag is cleared outside any finally, so an exception from ApplyVFValueToTextBox

@@ -88,7 +88,7 @@ namespace TelbeRen.ValiFrame.Instruments
                 }
                 else if (typeof(TValue).GetInterfaces().Any(x => x == typeof(IScpiValue<TValue>)))
                 {
-                    instance = new ScpiValueClass<TValue>();
+                    instance = (IScpiValue<TValue>)Activator.CreateInstance(typeof(ScpiValueClass<>).MakeGenericType(typeof(TValue)));
                 }
             }
 

@@ -30,7 +30,12 @@ namespace TelbeRen.ValiFrame.Base.Drawing
 
         Ch2_ANDCh4Diff,
 
-        RealEdge
+        RealEdge,
+
+        /// <summary>
+        /// No channel: the input name of a channel configuration that uses none.
+        /// </summary>
+        None
         #endregion
     }
 }

@@ -656,7 +656,7 @@ namespace TelbeRen.ValiFrame.Base.Drawing {
         /// <param name="p2">To</param>
         public VFConnection AddConnection(VFConnectionPoint p1, VFConnectionPoint p2) {
             // An ownerless connection point stands in as its own end object.
-            VFConnection newConnection = new VFConnection(p1.Owner == null ? (VFDrawingObject)p1 : p1.Owner, p1, p2.Owner == null ? (VFDrawingObject)p2 : p2.Owner, p2);
+            VFConnection newConnection = new VFConnection(p1.Owner == null ? (VFDrawingInstrument)p1 : p1.Owner, p1, p2.Owner == null ? (VFDrawingInstrument)p2 : p2.Owner, p2);
             DrawingObjects.Add(newConnection);
 
             TryInvokeEvent();

@@ -1,4 +1,5 @@
 using System.Threading;
+using TelbeRen.ValiFrame.Logging;
 using System.Windows.Forms;
 
 namespace TelbeRen.Controls

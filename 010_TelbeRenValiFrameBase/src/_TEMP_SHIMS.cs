@@ -1,1 +1,0 @@
-namespace TelbeRen.ValiFrame.Base { public class VFConnectionSetup { public VFConnectionSetup(){} } }
