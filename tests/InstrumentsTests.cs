@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using TelbeRen.ValiFrame.Base;
 using TelbeRen.ValiFrame.Instruments;
+using TelbeRen.ValiFrame.Instruments.Hdmi;
 using Xunit;
 
 namespace TelbeRen.ValiFrame.Tests
@@ -110,6 +111,21 @@ namespace TelbeRen.ValiFrame.Tests
             // Uncertainty narrows the band: 0.2 - 0.1 < 0.15.
             Assert.False(spec.IsWithin(new VFUncertainValue("m", 10.15, 0.1, UnitType.Voltage), 10.0));
             Assert.False(spec.IsWithin(new VFValue(double.NaN, UnitType.Voltage), 10.0));
+        }
+
+        [Fact]
+        public void HdmiDataPacket_ConvertsBetweenBytesAndBitStrings()
+        {
+            // Bit strings hold each byte least-significant bit first.
+            var packet = new DataPacket(new byte[] { 0x82, 0x02, 0x0D, 0x55 });
+            Assert.Equal("010000010100000010110000", packet.sHeader);
+            Assert.Equal("10101010", packet.sData);
+            Assert.Equal(DataPacketE.AviInfo, packet.PacketType);
+
+            packet.sHeader = "100000011000000000000000";
+            Assert.Equal(new byte[] { 0x81, 0x01, 0x00 }, packet.bHeader);
+            Assert.Equal(DataPacketE.VendorSpecific, packet.PacketType);
+            Assert.Equal(new byte[] { 0x55 }, packet.bData);
         }
 
         [Fact]

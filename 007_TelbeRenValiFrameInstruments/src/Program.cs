@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using TelbeRen.ValiFrame.Base;
+using TelbeRen.ValiFrame.Logging;
 using TelbeRen.ValiFrame.UserInterface;
 
 namespace TelbeRen.ValiFrame.Instruments
@@ -21,7 +22,20 @@ namespace TelbeRen.ValiFrame.Instruments
             ProgramInformation.ProgramType = ProgramTypeE.RemoteInstrumentServer;
 
             var logWindow = new RemoteInstrumentsServerLogWindow();
-            VFRemoting.StartServer();
+            try
+            {
+                VFRemoting.StartServer();
+            }
+            catch (Exception e)
+            {
+                string message = "The Remote Instruments Server could not listen on TCP port " + VFRemoting.Port
+                    + "; is another server running on this machine? (" + e.Message + ")";
+                VFLogger.Instance.Critical(message);
+                Services.UserInteraction.ShowMessage(message, "Remote Instruments Server");
+                Environment.Exit(1);
+            }
+            VFRemoting.RegisterSingletonType<VFN7016AServer>();
+            VFRemoting.RegisterSingletonType<N7018A.VFN7018AServer>();
             Application.Run(logWindow);
         }
     }

@@ -58,7 +58,9 @@ namespace TelbeRen.ValiFrame.Base
 
             var entry = RemotingConfiguration.IsWellKnownClientType(typeof(T));
 
-            if(entry == null)
+            // Not where this process serves T itself: the server's own "new T()" would then also
+            // go to localhost, so its singleton would be a proxy calling itself.
+            if(entry == null && !ServerStarted)
             {
                 RemotingConfiguration.RegisterWellKnownClientType(typeof(T), $"tcp://localhost:{Port}/{serviceName}");
             }

@@ -29,7 +29,7 @@ namespace TelbeRen.ValiFrame.Base
         /// form (the upper-case letters and the digits, "CHAN1" for CHANnel1) or the long form
         /// ("CHANNEL1"), ignoring case.
         /// </summary>
-        public static TEnum ParseScpiStringToEnum<TEnum>(string value)
+        public static TEnum ParseScpiStringToEnum<TEnum>(this string value)
         {
             string reply = value.Trim().Trim('"').ToUpperInvariant();
             foreach (string name in Enum.GetNames(typeof(TEnum)))

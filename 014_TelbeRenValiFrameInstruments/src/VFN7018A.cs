@@ -271,8 +271,7 @@ namespace TelbeRen.ValiFrame.Instruments
             this.m_PowerRoleN7018A = pdo.PowerRole == TypeC.PdoPowerRoleE.Provider ? N7018A.PowerRoleE.Consumer : N7018A.PowerRoleE.Provider;
             this.m_DataRoleN7018A  = pdo.DataRole  == TypeC.DataRoleE.DFP  ? TypeC.DataRoleE.UFP : TypeC.DataRoleE.DFP;
             this.SetConnectionToDUT();
-            // Voltage is used as both minimum and maximum, so the active PDO is always treated as
-            // fixed-voltage.
+            // Voltage is used as both minimum and maximum; the supply type is mapped by name.
             this.m_ActivePdo = new N7018A.TypeCPdo((decimal) pdo.Voltage, (decimal) pdo.Voltage, (decimal) pdo.Current, (N7018A.SupplyType) Enum.Parse(typeof(N7018A.SupplyType), pdo.SupplyType.ToString()));
             return this.PresentConfiguredPdo();
         }
@@ -313,7 +312,9 @@ namespace TelbeRen.ValiFrame.Instruments
         public void FlipSBU()
         {
             this.m_ReverseSBU = !this.m_ReverseSBU;
-            SetConnectionToDUT();
+            // The SBU state is not among the settings SetConnectionToDUT compares, so the
+            // connection is established here.
+            m_VFN7018AClient.EstablishConnectionToDUT(this.m_ConfigChannel, this.m_PowerRoleN7018A, this.m_DataRoleN7018A, this.m_OperatingMode, this.m_ReverseSBU);
         }
 
         public TypeC.ConfigChannelE ConfigChannel
@@ -373,9 +374,8 @@ namespace TelbeRen.ValiFrame.Instruments
 
             TypeC.ConfigChannelE newCC = this.m_ConfigChannel;
 
-            // When nothing differs from the controller's settings, only a reconnect is sent. A
-            // change of m_ReverseSBU alone is not compared, so FlipSBU has no effect unless
-            // something else also differs.
+            // When nothing differs from the controller's settings, only a reconnect is sent.
+            // m_ReverseSBU is not compared; FlipSBU establishes the connection itself.
             if (currentCC == newCC && currentPR == this.m_PowerRoleN7018A && currentDR == this.m_DataRoleN7018A && currentOpMode == this.m_OperatingMode)
             {
                 m_VFN7018AClient.ReEstablishLastConnection();

@@ -104,7 +104,7 @@ namespace TelbeRen.ValiFrame.Instruments.N7018A
         /// </summary>
         public PowerRoleE ConfiguredPowerRole
         {
-            get { return this.m_N7018A_TCTC.CurrentConnectionSettings.PowerRole; }
+            get { return ByName<PowerRoleE>(this.m_N7018A_TCTC.CurrentConnectionSettings.PowerRole); }
         }
 
         /// <summary>
@@ -112,7 +112,7 @@ namespace TelbeRen.ValiFrame.Instruments.N7018A
         /// </summary>
         public TelbeRen.ValiFrame.Instruments.TypeC.ConfigChannelE ConfiguredConfigChannel
         {
-            get { return this.m_N7018A_TCTC.CurrentConnectionSettings.ConfigChannel; }
+            get { return ByName<TelbeRen.ValiFrame.Instruments.TypeC.ConfigChannelE>(this.m_N7018A_TCTC.CurrentConnectionSettings.ConfigChannel); }
         }
 
         /// <summary>
@@ -120,7 +120,7 @@ namespace TelbeRen.ValiFrame.Instruments.N7018A
         /// </summary>
         public TelbeRen.ValiFrame.Instruments.TypeC.DataRoleE ConfiguredDataRole
         {
-            get { return this.m_N7018A_TCTC.CurrentConnectionSettings.DataRole; }
+            get { return ByName<TelbeRen.ValiFrame.Instruments.TypeC.DataRoleE>(this.m_N7018A_TCTC.CurrentConnectionSettings.DataRole); }
         }
 
         /// <summary>
@@ -128,7 +128,7 @@ namespace TelbeRen.ValiFrame.Instruments.N7018A
         /// </summary>
         public OperatingModeE ConfiguredOperatingMode
         {
-            get { return this.m_N7018A_TCTC.CurrentConnectionSettings.OperatingMode; }
+            get { return ByName<OperatingModeE>(this.m_N7018A_TCTC.CurrentConnectionSettings.OperatingMode); }
         }
 
         /// <summary>
@@ -173,7 +173,7 @@ namespace TelbeRen.ValiFrame.Instruments.N7018A
                 this.m_N7018A_TCTC.Connect();
             // The half-second sleep after this call is part of the contract. Callers that measure
             // or read registers right after returning rely on the mux having settled.
-            this.m_N7018A_TCTC.EstablishConnection(configChannel, powerRole, dataRole, mode, forceSbuLineReversal);
+            this.m_N7018A_TCTC.EstablishConnection(ByName<ConfigChannel>(configChannel), ByName<PowerRole>(powerRole), ByName<DataRole>(dataRole), ByName<OperatingMode>(mode), forceSbuLineReversal);
             //Wait for the mux to settle
             Thread.Sleep(500);
         }
@@ -251,7 +251,7 @@ namespace TelbeRen.ValiFrame.Instruments.N7018A
 
             foreach (var pdo in consumerPdos)
             {
-                ret.Add(new TypeCPdo(pdo.MinVoltage, pdo.MaxVoltage, pdo.Current, pdo.Type));
+                ret.Add(new TypeCPdo(pdo.MinVoltage, pdo.MaxVoltage, pdo.Current, ByName<SupplyType>(pdo.Type)));
             }
 
             return ret;
@@ -270,7 +270,7 @@ namespace TelbeRen.ValiFrame.Instruments.N7018A
 
             foreach (var pdo in consumerPdos)
             {
-                ret.Add(new TypeCPdo(pdo.MinVoltage, pdo.MaxVoltage, pdo.Current, pdo.Type));
+                ret.Add(new TypeCPdo(pdo.MinVoltage, pdo.MaxVoltage, pdo.Current, ByName<SupplyType>(pdo.Type)));
             }
 
             return ret;
@@ -305,8 +305,8 @@ namespace TelbeRen.ValiFrame.Instruments.N7018A
                 ThunderboltConnection = dataStatus.ThunderboltConnection,
                 Usb2Connection = dataStatus.Usb2Connection,
                 Usb3Connection = dataStatus.Usb3Connection,
-                Usb3ConnectionSpeed = dataStatus.Usb3ConnectionSpeed,
-                UsbDataRoleStatus = dataStatus.UsbDataRoleStatus
+                Usb3ConnectionSpeed = ByName<Usb3Speed>(dataStatus.Usb3ConnectionSpeed),
+                UsbDataRoleStatus = ByName<UsbDataRole>(dataStatus.UsbDataRoleStatus)
             };
         }
 
@@ -316,8 +316,17 @@ namespace TelbeRen.ValiFrame.Instruments.N7018A
         /// </summary>
         private Keysight.Velmevio.Apps.UsbTypeCIaController.N7018A.TypeCPdo ConvertToKeysightPdo(TypeCPdo pdo)
         {
-            var ret = new Keysight.Velmevio.Apps.UsbTypeCIaController.N7018A.TypeCPdo(pdo.MinVoltage, pdo.MaxVoltage, pdo.Current, pdo.Type);
+            var ret = new Keysight.Velmevio.Apps.UsbTypeCIaController.N7018A.TypeCPdo(pdo.MinVoltage, pdo.MaxVoltage, pdo.Current, ByName<Keysight.Velmevio.Apps.UsbTypeCIaController.N7018A.TypeCPdo.SupplyType>(pdo.Type));
             return ret;
+        }
+
+        /// <summary>
+        /// The instrument's enums are types apart from the framework's, so values are mapped by
+        /// member name, not by position.
+        /// </summary>
+        private static T ByName<T>(Enum value)
+        {
+            return (T)Enum.Parse(typeof(T), value.ToString());
         }
 
         private Keysight.Velmevio.Apps.UsbTypeCIaController.N7018A.TypeCPdoExtension ConvertToKeysightPdoExt(TypeCPdoExtension pdoExt)
