@@ -75,6 +75,7 @@ namespace TelbeRen.ValiFrame.Tests
             string tag = Guid.NewGuid().ToString("N");
             using (var view = new VFLogListView())
             {
+                view.OnlySevereItems = false;
                 VFLogger.Instance.Warning("shown " + tag);
                 VFLogger.Instance.Internal("hidden " + tag);
                 VFLogger.Instance.Info(tag + new string('x', 400));
