@@ -255,13 +255,13 @@ namespace TelbeRen.ValiFrame.Instruments {
             String op = "";
             switch (operation)
             {
-                case DsoMathFunctionE.Sub:
+                case DsoMathFunctionE.SUBT:
                     op = ":SUBTract";
                     break;
-                case DsoMathFunctionE.Add:
+                case DsoMathFunctionE.ADD:
                     op = ":ADD";
                     break;
-                case DsoMathFunctionE.Common:
+                case DsoMathFunctionE.COMM:
                     op = ":COMM";
                     break;
                 default:
@@ -287,10 +287,10 @@ namespace TelbeRen.ValiFrame.Instruments {
                 return;
             // The three-source form rejects operations that take one or two operands. Every other
             // operation is sent using its enum name as the command keyword.
-            if(operation == DsoMathFunctionE.Add ||
-               operation == DsoMathFunctionE.Sub ||
-               operation == DsoMathFunctionE.Common ||
-               operation == DsoMathFunctionE.Differentiate)
+            if(operation == DsoMathFunctionE.ADD ||
+               operation == DsoMathFunctionE.SUBT ||
+               operation == DsoMathFunctionE.COMM ||
+               operation == DsoMathFunctionE.DIFF)
             {
                 throw new NotSupportedException(String.Format("Operation {0}", operation));
             }
@@ -345,9 +345,9 @@ namespace TelbeRen.ValiFrame.Instruments {
             switch (operation)
             {
                 case DsoMathFunctionE.BitsToVolts:
-                case DsoMathFunctionE.Differentiate:
-                case DsoMathFunctionE.ExponentE:
-                case DsoMathFunctionE.Invert:
+                case DsoMathFunctionE.DIFF:
+                case DsoMathFunctionE.EXP:
+                case DsoMathFunctionE.INV:
                     op = ":" + operation.ToString();
                     break;
                 default:
@@ -377,12 +377,12 @@ namespace TelbeRen.ValiFrame.Instruments {
             // ToString, which uses the current culture.
             switch (operation)
             {
-                case DsoMathFunctionE.Add:
-                case DsoMathFunctionE.Average:
-                case DsoMathFunctionE.Common:
-                case DsoMathFunctionE.Smooth:
-                case DsoMathFunctionE.Sub:
-                case DsoMathFunctionE.Mult:
+                case DsoMathFunctionE.ADD:
+                case DsoMathFunctionE.AVER:
+                case DsoMathFunctionE.COMM:
+                case DsoMathFunctionE.SMO:
+                case DsoMathFunctionE.SUBT:
+                case DsoMathFunctionE.MULT:
                     op = ":" + operation.ToString();
                     break;
                 default:
@@ -407,7 +407,7 @@ namespace TelbeRen.ValiFrame.Instruments {
             String op = "";
             // Delta is the only measurement function accepted. Everything else throws before any
             // command is sent.
-            if (measFunction == DsoMeasFunctionE.Delta)
+            if (measFunction == DsoMeasFunctionE.DELTatime)
                 op = ":" + measFunction.ToString();
             else
                 throw new ApplicationException("Function " + measFunction.ToString() + " is not supported");
@@ -427,16 +427,15 @@ namespace TelbeRen.ValiFrame.Instruments {
         /// <param name="source">Scope channel source</param>
         /// <param name="value">Specify the display of the web source.</param>
         public void DisplaySource(ScopeSourceE source, bool value,
-            EqualizerSourceE eqSource = EqualizerSourceE.Off)
+            EqualizerSourceE eqSource = EqualizerSourceE.Undefined)
         {
             if (!this.Connected)
                 return;
 
 
             // display setup for built-in equalizer is constructed differently on 90000 X and A/Q/Z Series
-            string eqLaneIdentifier = GetLaneIdentifier(eqSource);
             string valueAsBool = value.ToScpiString();
-            if (source == ScopeSourceE.Eq)
+            if (source == ScopeSourceE.EQUalized)
             {
                 // Firmware older than the multi-lane minimum only has the single processing-chain
                 // display switch. Newer firmware addresses the equalizer per lane.
@@ -446,7 +445,7 @@ namespace TelbeRen.ValiFrame.Instruments {
                 }
                 else
                 {
-                    string commandString = eqLaneIdentifier + ":EQUalizer:CTLE:STATe " + valueAsBool;
+                    string commandString = GetLaneIdentifier(eqSource) + ":EQUalizer:CTLE:STATe " + valueAsBool;
                     this.SendCommand(commandString);
                 }
             }
@@ -481,9 +480,8 @@ namespace TelbeRen.ValiFrame.Instruments {
                 imageData = QueryUInt8Array("Get scope screenshot", ":DISPlay:DATA? PNG");
                 imageSize = imageData.Length;
 
-                // OpenOrCreate does not truncate an existing file, so only the first imageSize
-                // bytes are overwritten.
-                System.IO.FileStream stream = System.IO.File.Open(imageCompletePath, System.IO.FileMode.OpenOrCreate,
+                // An existing file is replaced by the image.
+                System.IO.FileStream stream = System.IO.File.Open(imageCompletePath, System.IO.FileMode.Create,
                                                                    System.IO.FileAccess.ReadWrite, System.IO.FileShare.ReadWrite);
                 stream.Write(imageData, 0, imageSize);
                 stream.Close();
@@ -501,13 +499,13 @@ namespace TelbeRen.ValiFrame.Instruments {
         /// Sets the Aux Output signal to be used in several calibration modes
         /// </summary>
         /// <param name="mode">Aux Output signal after calibration</param>
-        /// <param name="dcVoltage">DC voltage output value if OutputDC is selected</param>
+        /// <param name="dcVoltage">DC voltage output value if DC is selected</param>
         public void SetAuxOutput(AuxOutputModeE mode, double dcVoltage)
         {
             String setmode = ":CALibrate:OUTPut " + mode.ToString();
 
-            // The DC voltage is only appended for OutputDC. In all other modes it is ignored.
-            if (mode == AuxOutputModeE.OutputDC)
+            // The DC voltage is only appended for DC. In all other modes it is ignored.
+            if (mode == AuxOutputModeE.DC)
                 setmode = setmode + "," + dcVoltage;
 
             this.SendCommand(setmode);
@@ -738,7 +736,7 @@ namespace TelbeRen.ValiFrame.Instruments {
         }
         private IInstrumentParameter<ScopeSourceE> MeasureDataRateCommand
         {
-            get { return new ScpiParameter<ScopeSourceE>(this, ":MEASure:DATarate", ScopeSourceE.Ch1); }
+            get { return new ScpiParameter<ScopeSourceE>(this, ":MEASure:DATarate", ScopeSourceE.CHANnel1); }
         }
 
         public double MeasureDataRate(ScopeSourceE source, TimeSpan integrationTime)
@@ -951,11 +949,11 @@ namespace TelbeRen.ValiFrame.Instruments {
 			SendCommand(":MEASure:TIEFilter:TYPE " + type);
 			// The start frequency is sent for every type except low-pass, and the stop frequency
 			// for every type except high-pass. A band-pass filter therefore gets both.
-			if(type != VFTIETypeE.LowPass)
+			if(type != VFTIETypeE.LOWPass)
 			{
 				SendCommand(":MEASure:TIEFilter:STARt " + startFreq);
 			}
-			if(type != VFTIETypeE.HighPass)
+			if(type != VFTIETypeE.HIGHpass)
 			{
 				SendCommand(":MEASure:TIEFilter:STOP " + stopFreq);
 			}
@@ -988,9 +986,9 @@ namespace TelbeRen.ValiFrame.Instruments {
 			// Only channels 1 to 4 and functions 1 to 4 are accepted. This check runs after the
 			// result has already been fetched, so the sleep and the query happen before an
 			// unsupported source is rejected.
-			if(source != ScopeSourceE.Ch1 && source != ScopeSourceE.Ch2 && source != ScopeSourceE.Ch3
-			   && source != ScopeSourceE.Ch4 && source != ScopeSourceE.Fun1 && source != ScopeSourceE.Fun2
-                && source != ScopeSourceE.Fun3 && source != ScopeSourceE.Fun4)
+			if(source != ScopeSourceE.CHANnel1 && source != ScopeSourceE.CHANnel2 && source != ScopeSourceE.CHANnel3
+			   && source != ScopeSourceE.CHANnel4 && source != ScopeSourceE.FUNCtion1 && source != ScopeSourceE.FUNCtion2
+                && source != ScopeSourceE.FUNCtion3 && source != ScopeSourceE.FUNCtion4)
 			{
 				throw new ApplicationException("Scope Source " + source.ToString() + " not supported for TIE error measurement");
 			}
@@ -1059,7 +1057,7 @@ namespace TelbeRen.ValiFrame.Instruments {
 
                     switch (item)
                     {
-                        case DsoMeasParTypeE.TransitionMeasurement:
+                        case DsoMeasParTypeE.DELTatime:
                             specificScopeScpiCmd.Clear();
                             // 90k scopes use a dedicated delta-definition command. Legacy scopes
                             // take the same values through MEAS:DEF with DELT as the first field.
@@ -1082,7 +1080,7 @@ namespace TelbeRen.ValiFrame.Instruments {
                             // continue and break behave the same at the end of each case here,
                             // because nothing follows the switch inside the loop.
                             continue;
-                        case DsoMeasParTypeE.HorizontalWindow:
+                        case DsoMeasParTypeE.EWINdow:
                             specificScopeScpiCmd.Clear();
                             if (Is90kScope)
                             {
@@ -1099,7 +1097,7 @@ namespace TelbeRen.ValiFrame.Instruments {
                             specificScopeScpiCmd.Append(", " + measurementSetup.NumberOfHitsBeforeStart);
                             SendCommand(specificScopeScpiCmd.ToString());
                             continue;
-                        case DsoMeasParTypeE.LevelThreshold:
+                        case DsoMeasParTypeE.THResholds:
                             specificScopeScpiCmd.Clear();
                             if (Is90kScope) //Q/X/Z/A Series
                             {
@@ -1155,7 +1153,7 @@ namespace TelbeRen.ValiFrame.Instruments {
                             SendCommand(specificScopeScpiCmd.ToString());
                             continue;
 
-                        case DsoMeasParTypeE.TopBaseMethod:
+                        case DsoMeasParTypeE.TOPBase:
                             specificScopeScpiCmd.Clear();
                             if (Is90kScope) //Q/X/Z/A Series
                             {
@@ -1168,7 +1166,7 @@ namespace TelbeRen.ValiFrame.Instruments {
                                 SetMeasurementThresholdTopBaseMethodLegacy(measurementSetup);
                             }
                             continue;
-                        case DsoMeasParTypeE.HysteresisWindow:
+                        case DsoMeasParTypeE.HYSTeresis:
                             specificScopeScpiCmd.Clear();
                             if (Is90kScope) //Q/X/Z/A Series
                             {
@@ -1197,7 +1195,7 @@ namespace TelbeRen.ValiFrame.Instruments {
                             }
                             SendCommand(specificScopeScpiCmd.ToString());
                             continue;
-                        case DsoMeasParTypeE.EyeOpening:
+                        case DsoMeasParTypeE.All:
                             specificScopeScpiCmd.Clear();
                             if (Is90kScope) //Q/X/Z/A Series
                             {
@@ -1288,20 +1286,16 @@ namespace TelbeRen.ValiFrame.Instruments {
             // Any method not listed leaves the top-base setting on the scope as it is.
             switch (measurementSetup.ThresholdMethod)
             {
-                case ThresholdMethodE.StandardMethod:
+                case ThresholdMethodE.Standard:
                     SendCommand(":MEAS:THR:TOPB:METH " + measurementSetup.Source + ", STAN");
                     break;
-                case ThresholdMethodE.HistogramOnly:
+                case ThresholdMethodE.Histogram:
                     SendCommand(":MEAS:THR:TOPB:METH " + measurementSetup.Source + ", HISTONLY");
                     break;
-                case ThresholdMethodE.AbsoluteValueWithNoisePeakRemoval:
+                case ThresholdMethodE.Custom:
                     SendCommand(":MEAS:THR:TOPB:METH " + measurementSetup.Source + ", ABS");
                     // The threshold upper and lower voltages are reused as the absolute top and
                     // base levels. Changing them also changes the top-base definition.
-                    SendCommand(":MEAS:THR:TOPB:ABS " + measurementSetup.Source + ", " + measurementSetup.ThresholdUpperVoltage + ", " + measurementSetup.ThresholdLowerVoltage);
-                    break;
-                case ThresholdMethodE.AbsoluteValue:
-                    SendCommand(":MEAS:THR:TOPB:METH " + measurementSetup.Source + ", ABS");
                     SendCommand(":MEAS:THR:TOPB:ABS " + measurementSetup.Source + ", " + measurementSetup.ThresholdUpperVoltage + ", " + measurementSetup.ThresholdLowerVoltage);
                     break;
                 default:

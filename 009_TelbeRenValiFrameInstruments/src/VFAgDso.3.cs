@@ -1,4 +1,3 @@
-using TelbeRen.ValiFrame.VisaFramework;
 using System;
 using System.Linq;
 using System.Runtime.CompilerServices;
@@ -24,7 +23,7 @@ namespace TelbeRen.ValiFrame.Instruments
                     build.Append(", STAN");
                     break;
 
-                case ThresholdMethodE.Percent:
+                case ThresholdMethodE.Histogram:
                     build.Append((", HISTONLY"));
                     break;
 
@@ -32,7 +31,7 @@ namespace TelbeRen.ValiFrame.Instruments
                     build.Append(", MINM");
                     break;
 
-                case ThresholdMethodE.OneThreshold:
+                case ThresholdMethodE.Custom:
                     build.Append((", " + measurementSetup.ThresholdUpperVoltage));
                     build.Append((", " + measurementSetup.ThresholdLowerVoltage));
                     break;
@@ -161,7 +160,7 @@ namespace TelbeRen.ValiFrame.Instruments
         {
             switch (source2)
             {
-                case ScopeSourceE.Channel1:
+                case ScopeSourceE.CHANnel1:
                     if (((IVFScopeInputChannel)GetSource(source2)).GetDifferential())
                     {
                         // On a two-channel scope the differential pair label differs from the
@@ -181,7 +180,7 @@ namespace TelbeRen.ValiFrame.Instruments
 
                     return "1";                   
 
-                case ScopeSourceE.Channel2:
+                case ScopeSourceE.CHANnel2:
                     if (((IVFScopeInputChannel)GetSource(source2)).GetDifferential())
                     {
                         if (m_NumberOfChannels == 2)
@@ -196,7 +195,7 @@ namespace TelbeRen.ValiFrame.Instruments
                     }
                     return "2";
 
-                case ScopeSourceE.Channel3:
+                case ScopeSourceE.CHANnel3:
                     if (((IVFScopeInputChannel)GetSource(source2)).GetDifferential())
                     {
                         return "1+3";
@@ -205,25 +204,25 @@ namespace TelbeRen.ValiFrame.Instruments
                         return "3R";  
 
                     return "3";
-                case ScopeSourceE.Channel4:
+                case ScopeSourceE.CHANnel4:
                     if (((IVFScopeInputChannel)GetSource(source2)).GetDifferential())
                     {
                         return "2+4";
                     }
                     return "4";
-                case ScopeSourceE.Function1:
+                case ScopeSourceE.FUNCtion1:
                     return "f1";
-                case ScopeSourceE.Function2:
+                case ScopeSourceE.FUNCtion2:
                     return "f2";
-                case ScopeSourceE.Function3:
+                case ScopeSourceE.FUNCtion3:
                     return "f3";
-                case ScopeSourceE.Function4:
+                case ScopeSourceE.FUNCtion4:
                     return "f4";
-                case ScopeSourceE.Function5:
+                case ScopeSourceE.FUNCtion5:
                     return "f5";
-                case ScopeSourceE.Function6:
+                case ScopeSourceE.FUNCtion6:
                     return "f6";
-                case ScopeSourceE.DataTrend:
+                case ScopeSourceE.MTRend:
                     return "mt";
 
             }
@@ -243,7 +242,7 @@ namespace TelbeRen.ValiFrame.Instruments
 
             switch (measType)
             {
-                case DsoMeasE.TIE:
+                case DsoMeasE.DataTIE:
                     strMeasure = "Data TIE";
                     break;
                 case DsoMeasE.RiseTime:
@@ -252,16 +251,16 @@ namespace TelbeRen.ValiFrame.Instruments
                 case DsoMeasE.FallTime:
                     strMeasure = "Fall time";
                     break;
-                case DsoMeasE.Time:
+                case DsoMeasE.DeltaTime:
                     strMeasure = "Time";
                     break;
-                case DsoMeasE.V_Middle:
+                case DsoMeasE.V_middle:
                     strMeasure = "V middle";
                     break;
-                case DsoMeasE.V_Amplitude:
+                case DsoMeasE.V_amptd:
                     strMeasure = "V amptd";
                     break;
-                case DsoMeasE.V_Pp:
+                case DsoMeasE.Vp_p:
                     strMeasure = "V p-p";
                     break;
                 case DsoMeasE.DDPWS:
@@ -322,7 +321,7 @@ namespace TelbeRen.ValiFrame.Instruments
             // partial command.
             switch (clockMethodType)
             {
-                case DsoClockMethodE.Explicit:
+                case DsoClockMethodE.EXPlicit:
                     completeCommand.Append(" EXPlicit, ");
                     completeCommand.Append(clockSetup.Source);
                     completeCommand.Append(", ");
@@ -334,21 +333,21 @@ namespace TelbeRen.ValiFrame.Instruments
 
                     break;
 
-                case DsoClockMethodE.Fixed:
+                case DsoClockMethodE.FIXed:
                     switch (clockSetup.FixedMode)
                     {
-                        case FixedModeE.Auto:
+                        case FixedModeE.AUTO:
                             completeCommand.Append(" FIXed, AUTO");
                             SendCommand(completeCommand.ToString());
                             break;
 
-                        case FixedModeE.Semi:
+                        case FixedModeE.SEMI:
                             completeCommand.Append(" FIXed, SEMI, ");
                             completeCommand.Append(clockSetup.Frequency);
                             SendCommand(completeCommand.ToString());
                             break;
 
-                        case FixedModeE.Fixed:
+                        case FixedModeE.MAN:
                             completeCommand.Append(" FIXed, ");
                             completeCommand.Append(clockSetup.Frequency);
                             SendCommand(completeCommand.ToString());
@@ -410,7 +409,7 @@ namespace TelbeRen.ValiFrame.Instruments
             
             switch (clockMethodType)
             {
-                case DsoClockMethodJtfE.ExternalFirstOrderPhaseLockedLoop:
+                case DsoClockMethodJtfE.ExplicitFirstOrderPhaseLockedLoop:
                     // Argument order is source, edges, multiplier, frequency, loop bandwidth; the
                     // instrument reads them by position.
                     SendCommand(baseCommand + " EXPFOPLL, " + clockSetup.Source + ", "
@@ -419,7 +418,7 @@ namespace TelbeRen.ValiFrame.Instruments
                                   + clockSetup.LoopBandwidth);
                     break;
 
-                case DsoClockMethodJtfE.ExternalSecondOrderPhaseLockedLoop:
+                case DsoClockMethodJtfE.ExplicitSecondOrderPhaseLockedLoop:
                     SendCommand(GetExplicitSecondOrderPhaseLockedLoopCommand(clockSetup, baseCommand));
                     break;
 
@@ -619,7 +618,7 @@ namespace TelbeRen.ValiFrame.Instruments
                     // check if something has changed - avoids loop
                     if (m_SeparatedJitterData.Transitions == lastTransitions)
                     {
-                        if (m_SeparatedJitterData.ErrorCode == VFSeparatedJitterErrorCodeE.EnoughSamples || m_SeparatedJitterData.ErrorCode == VFSeparatedJitterErrorCodeE.JitterFittingInvalid) // not enough data			                            
+                        if (m_SeparatedJitterData.ErrorCode == VFSeparatedJitterErrorCodeE.Too_Few_Points || m_SeparatedJitterData.ErrorCode == VFSeparatedJitterErrorCodeE.Incomplete) // not enough data			                            
                         {
                             maxRun = maxRun / 2;
                         }
@@ -813,7 +812,7 @@ namespace TelbeRen.ValiFrame.Instruments
             else
             {
                 separatedJitterData = new VFSeparatedJitterData(double.NaN);
-                if (m_SeparatedJitterData.ErrorCode != VFSeparatedJitterErrorCodeE.NoError)
+                if (m_SeparatedJitterData.ErrorCode != VFSeparatedJitterErrorCodeE.Result_Correct)
                 {
                     separatedJitterData.ErrorCode = m_SeparatedJitterData.ErrorCode;
                 }
@@ -839,7 +838,7 @@ namespace TelbeRen.ValiFrame.Instruments
             {
                 switch (mode)
                 {
-                    case EzJitDataLengthModeE.AutoDetect:
+                    case EzJitDataLengthModeE.Auto:
                         {
                             SendCommand(":MEAS:RJDJ:PLEN AUTO");
                             break;
@@ -849,7 +848,7 @@ namespace TelbeRen.ValiFrame.Instruments
                             SendCommand(":MEAS:RJDJ:PLEN ARB, " + (isiLead).ToString() + ", " + (isiLag).ToString());
                             break;
                         }
-                    case EzJitDataLengthModeE.PseudoRandomBinarySequence:
+                    case EzJitDataLengthModeE.FixedLength:
                         {
                             SendCommand(":MEAS:RJDJ:PLEN " + numberOfBits.ToString());
                             break;
@@ -862,24 +861,24 @@ namespace TelbeRen.ValiFrame.Instruments
         [InstrumentOption("N5400A/N5401A EZJIT+")]
         public IInstrumentParameter<EzJitDisplayUnitE> DisplayUnit
         {
-            get { return new ScpiParameter<EzJitDisplayUnitE>(this, ":MEASure:RJDJ:UNITs", EzJitDisplayUnitE.PS); }
+            get { return new ScpiParameter<EzJitDisplayUnitE>(this, ":MEASure:RJDJ:UNITs", EzJitDisplayUnitE.SECond); }
         }
 
         [InstrumentOption("N5400A/N5401A EZJIT+")]
         public EzJitDisplayUnitE GetDisplayUnit()
         {
-            EzJitDisplayUnitE displayUnit = EzJitDisplayUnitE.PS;
+            EzJitDisplayUnitE displayUnit = EzJitDisplayUnitE.SECond;
             if (this.Connected)
             {
                 // Any reply containing "UNIT" is taken as UI; every other reply, and a
                 // disconnected scope, gives ps.
                 if (this.QueryString(":MEASure:RJDJ:UNITs?").ToUpper().Contains("UNIT"))
                 {
-                    displayUnit = EzJitDisplayUnitE.UI;
+                    displayUnit = EzJitDisplayUnitE.UNITinterval;
                 }
                 else
                 {
-                    displayUnit = EzJitDisplayUnitE.PS;
+                    displayUnit = EzJitDisplayUnitE.SECond;
                 }
             }
             return displayUnit;
@@ -909,12 +908,12 @@ namespace TelbeRen.ValiFrame.Instruments
             {
                 switch (rjDjMethod)
                 {
-                    case EzJitRjDjMethodE.SP:
+                    case EzJitRjDjMethodE.SPECtral:
                         {
                             SendCommand(":MEASure:RJDJ:METHod SPECtral");
                             break;
                         }
-                    case EzJitRjDjMethodE.TailFit:
+                    case EzJitRjDjMethodE.TAILfit:
                     {
                             // Tail fit is set by running both methods and then reporting the tail
                             // fit result.
@@ -960,14 +959,14 @@ namespace TelbeRen.ValiFrame.Instruments
         {
             switch (state)
             {
-                case EzRemoveScopeRjStateE.On:
+                case EzRemoveScopeRjStateE.ON:
                     // Default 0.2 ps rms when none is given.
                     SendCommand(":MEASure:RJDJ:SCOP:RJ ON," + rmsRJ);
                     break;
-                case EzRemoveScopeRjStateE.Auto:
+                case EzRemoveScopeRjStateE.AUTO:
                     SendCommand(":MEASure:RJDJ:SCOP:RJ AUTO");
                     break;
-                case EzRemoveScopeRjStateE.Off:
+                case EzRemoveScopeRjStateE.OFF:
                     SendCommand(":MEASure:RJDJ:SCOP:RJ OFF");
                     break;
                 default:

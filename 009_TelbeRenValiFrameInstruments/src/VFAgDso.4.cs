@@ -35,7 +35,7 @@ namespace TelbeRen.ValiFrame.Instruments
             do
             {
                 Thread.Sleep(250);
-                measuredVpp = GetResult("V p-p", source, ScopeSourceE.WaveMem1).Mean;
+                measuredVpp = GetResult("V p-p", source, ScopeSourceE.WMEMory1).Mean;
             } while ( Math.Abs(measuredVpp - infinite) < 1E-8 ) ;  
                         
             // The first finite reading only shows the measurement has started; the integration
@@ -45,7 +45,7 @@ namespace TelbeRen.ValiFrame.Instruments
 
             // Re-read after integrating so the mean covers the whole integration time, not just
             // the first valid sample.
-            measuredVpp = GetResult("V p-p", source, ScopeSourceE.WaveMem1).Mean;
+            measuredVpp = GetResult("V p-p", source, ScopeSourceE.WMEMory1).Mean;
             return measuredVpp;
         }
 
@@ -174,7 +174,7 @@ namespace TelbeRen.ValiFrame.Instruments
         {
             ClearDisplay();
             Thread.Sleep((int)(integrationTimeInSeconds * 1000));
-            double measureMean = GetResult("DDPWS", source, ScopeSourceE.WaveMem1).Mean;
+            double measureMean = GetResult("DDPWS", source, ScopeSourceE.WMEMory1).Mean;
 
             // Values above 1E9 are treated as the instrument's no-result marker; the threshold
             // catches the infinite sentinel without comparing exactly.
@@ -193,16 +193,16 @@ namespace TelbeRen.ValiFrame.Instruments
         {
             switch (algorithm)
             {
-                case EHMeasurementAlgorithmTypeE.EYEHeight:
+                case EHMeasurementAlgorithmTypeE.MEASured:
                     // The location type is set before the window, and the window before the height
-                    // measurement is enabled; the window only applies to LEFT.
+                    // measurement is enabled; the window only applies to CLOCk.
                     SetEyeHeightMeasurementLocationType(source, locationType);
                     AdaptEyeWindow(locationType, measurementStartingPoint, measurementStoppingPoint);
                     SendCommand(":MEASure:CGRade:EHEight " + algorithm + ", " + source);
                     break;
-                // EYEScope skips location and window setup, so starting and stopping points are
+                // EXTRapolated skips location and window setup, so starting and stopping points are
                 // ignored for it.
-                case EHMeasurementAlgorithmTypeE.EYEScope:
+                case EHMeasurementAlgorithmTypeE.EXTRapolated:
                     SendCommand(":MEASure:CGRade:EHEight " + algorithm + ", " + source);
                     break;
                 default:
@@ -214,21 +214,21 @@ namespace TelbeRen.ValiFrame.Instruments
         private void AdaptEyeWindow(EHMeasurementLocationTypeE locationType, int measurementStartingPoint, int measurementStoppingPoint)
         {
             var measurementSetup = new VFScopeMeasurementSetup("Eye Height Measurement Location Window",
-                new[] { DsoMeasParTypeE.TimeSymbol });
+                new[] { DsoMeasParTypeE.EWINdow });
 
             switch (locationType)
             {
-                case EHMeasurementLocationTypeE.LEFT:
+                case EHMeasurementLocationTypeE.CLOCk:
                     // Time Symbol: size of window
                     // delay: position of window
                     measurementSetup.SetHorizontalWindow(measurementStartingPoint, measurementStoppingPoint);
-                    // TimeSymbol: the window size and delay come from the starting and stopping
+                    // EWINdow: the window size and delay come from the starting and stopping
                     // points.
                     SetMeasurementParameter(measurementSetup); 
 			        break;
                 case EHMeasurementLocationTypeE.FIND:
                     // FIND passes SetEyeHeightMeasurementLocationType but always throws here, so
-                    // SetUpEyeHeightMeasurement with EYEHeight and FIND sends the location command
+                    // SetUpEyeHeightMeasurement with MEASured and FIND sends the location command
                     // before failing.
                     throw new NotImplementedException("We recommend to use the FIND algorithm and to adapt the Window width using starting and stopping point, as long as remote setting of "+@"""Eye Window Width""" +" is not supported");
                 default:
@@ -241,7 +241,7 @@ namespace TelbeRen.ValiFrame.Instruments
         {
             switch (locationType)
             {
-                case EHMeasurementLocationTypeE.LEFT:
+                case EHMeasurementLocationTypeE.CLOCk:
                 case EHMeasurementLocationTypeE.FIND:
                     SendCommand(":MEASure:CGRade:ELOCation " + locationType + ", " + source);
                     break;
@@ -288,7 +288,7 @@ namespace TelbeRen.ValiFrame.Instruments
             // When disconnected nothing is sent and the cached axis is left unchanged.
             if (!Connected)
                 return;
-            if (axis == HistogramAxisE.Vertical)
+            if (axis == HistogramAxisE.VERTical)
                 SendCommand(":HISTOGRAM:AXIS VERT");
             else
                 SendCommand(":HISTOGRAM:AXIS HOR");
@@ -514,13 +514,13 @@ namespace TelbeRen.ValiFrame.Instruments
             string stSource = "";
             switch (source)
             {
-                case HistogramSourceE.Channel:
+                case HistogramSourceE.CHANnel:
                     stSource = "CHAN";
                     break;
-                case HistogramSourceE.Math:
+                case HistogramSourceE.FUNCtion:
                     stSource = "FUNC";
                     break;
-                case HistogramSourceE.ScopeMemory:
+                case HistogramSourceE.WMEMory:
                     stSource = "WMEM";
                     break;
             }
@@ -539,7 +539,7 @@ namespace TelbeRen.ValiFrame.Instruments
         /// A new parameter object is created on every access; the default of Channel1 is supplied
         /// to ScpiParameter.
         /// </summary>
-        private IInstrumentParameter<ScopeSourceE> HistogramSource => new ScpiParameter<ScopeSourceE>(this, ":HIST:WIND:SOUR", ScopeSourceE.Channel1); 
+        private IInstrumentParameter<ScopeSourceE> HistogramSource => new ScpiParameter<ScopeSourceE>(this, ":HIST:WIND:SOUR", ScopeSourceE.CHANnel1); 
 
         /// <summary>
         /// GetHistogramMode()
@@ -593,13 +593,13 @@ namespace TelbeRen.ValiFrame.Instruments
             string stMode = "";
             switch (mode)
             {
-                case HistogramModeE.Off:
+                case HistogramModeE.OFF:
                     stMode = "OFF";
                     break;
-                case HistogramModeE.Measurement:
+                case HistogramModeE.MEASurement:
                     stMode = "MEAS";
                     break;
-                case HistogramModeE.Waveform:
+                case HistogramModeE.WAVeforms:
                     stMode = "WAV";
                     break;
             }
@@ -741,18 +741,18 @@ namespace TelbeRen.ValiFrame.Instruments
         {
             if (!Connected)
             {
-                delayReference = DelayReferenceE.Center;
+                delayReference = DelayReferenceE.CENTer;
                 return false;
             }
             string reference = QueryString(":TIMebase:REFerence?");
             // Only the first letter is checked; any reply not starting with L or C, including an
             // empty one, maps to Right.
             if (reference.StartsWith("L"))
-                delayReference = DelayReferenceE.Left;
+                delayReference = DelayReferenceE.LEFT;
             else if (reference.StartsWith("C"))
-                delayReference = DelayReferenceE.Center;
+                delayReference = DelayReferenceE.CENTer;
             else
-                delayReference = DelayReferenceE.Right;
+                delayReference = DelayReferenceE.RIGHt;
             return true;
         }
 
@@ -800,14 +800,14 @@ namespace TelbeRen.ValiFrame.Instruments
         {
             if (!Connected)
             {
-                view = TimeViewE.Main;
+                view = TimeViewE.MAIN;
                 return false;
             }
             string reference = QueryString(":TIMebase:VIEW?");
             if (reference.StartsWith("W"))
-                view = TimeViewE.Window;
+                view = TimeViewE.WINDow;
             else
-                view = TimeViewE.Main;
+                view = TimeViewE.MAIN;
             return true;
         }
 
@@ -905,10 +905,10 @@ namespace TelbeRen.ValiFrame.Instruments
             // Matched by prefix; every reply other than EDGE or GLIT, including empty, is reported
             // as Advanced.
             if (reference.StartsWith("EDGE"))
-                return DsoTriggerModeE.Edge;
+                return DsoTriggerModeE.EDGE;
             if (reference.StartsWith("GLIT"))
-                return DsoTriggerModeE.Glitch;
-            return DsoTriggerModeE.Advanced;
+                return DsoTriggerModeE.GLIT;
+            return DsoTriggerModeE.ADV;
         }
 
         /// <summary>
@@ -965,16 +965,16 @@ namespace TelbeRen.ValiFrame.Instruments
         /// <param name="hysteresis"></param>
         public bool GetTriggerHysteresis(out DsoTriggerHysteresisE hysteresis)
         {
-            hysteresis = DsoTriggerHysteresisE.Normal;
+            hysteresis = DsoTriggerHysteresisE.NORMal;
             string stHyst = QueryString(":TRIGger:HYSTeresis?");
             // An empty reply is the only failure signal; the default Normal stays in the out
             // value.
             if (stHyst.Equals(""))
                 return false;
             if (stHyst.StartsWith("NORM"))
-                hysteresis = DsoTriggerHysteresisE.Normal;
+                hysteresis = DsoTriggerHysteresisE.NORMal;
             else
-                hysteresis = DsoTriggerHysteresisE.High;
+                hysteresis = DsoTriggerHysteresisE.HSENsitivity;
             return true;
         }
 
@@ -1000,7 +1000,7 @@ namespace TelbeRen.ValiFrame.Instruments
         public bool CanTheSourceBeTriggeredOn(ScopeSourceE source)
         {
             var triggableSources = new System.Collections.Generic.List<ScopeSourceE>
-            { ScopeSourceE.Channel1, ScopeSourceE.Channel2, ScopeSourceE.Channel3, ScopeSourceE.Channel4, ScopeSourceE.WaveMem1 };
+            { ScopeSourceE.CHANnel1, ScopeSourceE.CHANnel2, ScopeSourceE.CHANnel3, ScopeSourceE.CHANnel4, ScopeSourceE.WMEMory1 };
             return triggableSources.Contains(source);
         }
 
@@ -1059,7 +1059,7 @@ namespace TelbeRen.ValiFrame.Instruments
 
         public DsoTriggerSweepE GetTriggerSweep()
         {
-            DsoTriggerSweepE triggerSweep = DsoTriggerSweepE.Auto;
+            DsoTriggerSweepE triggerSweep = DsoTriggerSweepE.AUTO;
             var sweep = "AUTO";
             sweep = QueryString(":TRIGger:SWEep?");
             // Exact match on the abbreviated reply; anything else, such as one with trailing
@@ -1067,13 +1067,13 @@ namespace TelbeRen.ValiFrame.Instruments
             switch (sweep)
             {
                 case "AUTO":
-                    triggerSweep = DsoTriggerSweepE.Auto;
+                    triggerSweep = DsoTriggerSweepE.AUTO;
                     break;
                 case "TRIG":
-                    triggerSweep = DsoTriggerSweepE.Triggered;
+                    triggerSweep = DsoTriggerSweepE.TRIG;
                     break;
                 case "SING":
-                    triggerSweep = DsoTriggerSweepE.Single;
+                    triggerSweep = DsoTriggerSweepE.SING;
                     break;
             }
             return triggerSweep;
@@ -1083,7 +1083,7 @@ namespace TelbeRen.ValiFrame.Instruments
 
         public void SetTriggerEdgeMode(VFTriggerEdgeSetup triggerSetup)
         {
-            SetTriggerMode(DsoTriggerModeE.Edge);
+            SetTriggerMode(DsoTriggerModeE.EDGE);
             // Both settings go in one message separated by ";:", which restarts the path at the
             // root.
             SendCommand(":TRIGger:EDGE:SOURce " + triggerSetup.Source + ";:TRIGger:EDGE:SLOPe " + triggerSetup.Slope);
@@ -1091,28 +1091,25 @@ namespace TelbeRen.ValiFrame.Instruments
 
         public bool GetTriggerEdgeMode(out VFTriggerEdgeSetup triggerSetup)
         {
-            triggerSetup.Source = DsoTriggerSourceE.Channel1;
-            triggerSetup.Slope = DsoTriggerSlopeE.Positive;
+            triggerSetup.Source = DsoTriggerSourceE.CHANnel1;
+            triggerSetup.Slope = DsoTriggerSlopeE.POSitive;
             var source = QueryString(":TRIGger:EDGE:SOURce?");
             if (source.Equals(""))
                 return false;
-            // The last two characters are parsed as the number, so a reply like "CHAN1" works only
-            // if the trailing two characters parse as an int, such as "1" plus a terminator.
-            // Otherwise int.Parse throws before the prefix is checked, even for AUX.
-            var num = int.Parse(source.Substring(source.Length - 2));
+            // The channel number is the trailing digit of a reply like "CHAN1".
             if (source.StartsWith("CHAN"))
-                triggerSetup.Source = GetChannelByNumber(num);
+                triggerSetup.Source = GetChannelByNumber(int.Parse(source.Substring(source.Length - 1)));
             else if (source.StartsWith("AUX"))
-                triggerSetup.Source = DsoTriggerSourceE.Aux;
+                triggerSetup.Source = DsoTriggerSourceE.AUX;
             else
-                triggerSetup.Source = DsoTriggerSourceE.Channel1;
+                triggerSetup.Source = DsoTriggerSourceE.CHANnel1;
             var slope = QueryString(":TRIGger:EDGE:SLOPe?");
             if (slope.Equals(""))
                 return false;
             if (slope.StartsWith("POS"))
-                triggerSetup.Slope = DsoTriggerSlopeE.Positive;
+                triggerSetup.Slope = DsoTriggerSlopeE.POSitive;
             else
-                triggerSetup.Slope = DsoTriggerSlopeE.Negative;
+                triggerSetup.Slope = DsoTriggerSlopeE.NEGative;
             return true;
         }
 
@@ -1122,17 +1119,17 @@ namespace TelbeRen.ValiFrame.Instruments
             switch (number)
             {
                 case 1:
-                    dsoTriggerSourceE = DsoTriggerSourceE.Channel1;
+                    dsoTriggerSourceE = DsoTriggerSourceE.CHANnel1;
                     break;
                 case 2:
-                    dsoTriggerSourceE = DsoTriggerSourceE.Channel2;
+                    dsoTriggerSourceE = DsoTriggerSourceE.CHANnel2;
                     break;
                 case 3:
-                    dsoTriggerSourceE = DsoTriggerSourceE.Channel3;
+                    dsoTriggerSourceE = DsoTriggerSourceE.CHANnel3;
                     break;
                 default:
-                    // Any number other than 1 to 3 maps to Channel4.
-                    dsoTriggerSourceE = DsoTriggerSourceE.Channel4;
+                    // Any number other than 1 to 3 maps to CHANnel4.
+                    dsoTriggerSourceE = DsoTriggerSourceE.CHANnel4;
                     break;
             }
             return dsoTriggerSourceE;
@@ -1142,14 +1139,14 @@ namespace TelbeRen.ValiFrame.Instruments
 
         public void SetTriggerGlitchMode(VFTriggerGlitchSetup glitchSetup)
         {
-            SetTriggerMode(DsoTriggerModeE.Glitch);
+            SetTriggerMode(DsoTriggerModeE.GLIT);
             SendCommand(":TRIGger:GLITch:SOURce " + glitchSetup.Source + ";:TRIGger:GLITch:POLarity " + glitchSetup.Polarity + ";:TRIGger:GLITch:WIDTh " + glitchSetup.Width);
         }
 
         public bool GetTriggerGlitchMode(out VFTriggerGlitchSetup glitchSetup)
         {
-            glitchSetup.Source = DsoTriggerSourceE.Channel1;
-            glitchSetup.Polarity = DsoTriggerSlopeE.Positive;
+            glitchSetup.Source = DsoTriggerSourceE.CHANnel1;
+            glitchSetup.Polarity = DsoTriggerSlopeE.POSitive;
             // This default width is returned with false only when the source or polarity reply is
             // empty.
             glitchSetup.Width = 1.5e-9;
@@ -1160,16 +1157,16 @@ namespace TelbeRen.ValiFrame.Instruments
             if (source.StartsWith("CHAN"))
                 glitchSetup.Source = GetChannelByNumber(num);
             else if (source.StartsWith("AUX"))
-                glitchSetup.Source = DsoTriggerSourceE.Aux;
+                glitchSetup.Source = DsoTriggerSourceE.AUX;
             else
-                glitchSetup.Source = DsoTriggerSourceE.Channel1;
+                glitchSetup.Source = DsoTriggerSourceE.CHANnel1;
             var polarity = QueryString(":TRIGger:GLITch:POLarity?");
             if (polarity.Equals(""))
                 return false;
             if (polarity.StartsWith("POS"))
-                glitchSetup.Polarity = DsoTriggerSlopeE.Positive;
+                glitchSetup.Polarity = DsoTriggerSlopeE.POSitive;
             else
-                glitchSetup.Polarity = DsoTriggerSlopeE.Negative;
+                glitchSetup.Polarity = DsoTriggerSlopeE.NEGative;
             glitchSetup.Width = QueryDouble("Glitch Width", ":TRIGger:GLITch:WIDTh?");
             return true;
         }
@@ -1178,7 +1175,7 @@ namespace TelbeRen.ValiFrame.Instruments
 
         public void SetTriggerAdvancedCommMode(VFTriggerAdvancedCommSetup commSetup)
         {
-            SetTriggerMode(DsoTriggerModeE.Advanced);
+            SetTriggerMode(DsoTriggerModeE.ADV);
             SendCommand(":TRIGger:ADVanced:MODE COMM");
             SendCommand(":TRIGger:ADVanced:COMM:BWIDth " + commSetup.BitWidth +
                         ";:TRIGger:ADVanced:COMM:ENCode " + commSetup.Encoding +
@@ -1190,12 +1187,12 @@ namespace TelbeRen.ValiFrame.Instruments
 
         public bool GetTriggerAdvancedCommMode(out VFTriggerAdvancedCommSetup commSetup, int channel)
         {
-            commSetup.Source = DsoTriggerSourceE.Channel1;
-            commSetup.Polarity = DsoTriggerSlopeE.Positive;
+            commSetup.Source = DsoTriggerSourceE.CHANnel1;
+            commSetup.Polarity = DsoTriggerSlopeE.POSitive;
             commSetup.Pattern = "";
             commSetup.Level = 0;
             commSetup.ChannelNumber = channel;
-            commSetup.Encoding = DsoTriggerCommWaveFormEncodingE.Nre;
+            commSetup.Encoding = DsoTriggerCommWaveFormEncodingE.NRZ;
             commSetup.BitWidth = 0;
             // Bit width is queried before the empty checks, so a false return may still carry the
             // real width.
@@ -1204,9 +1201,9 @@ namespace TelbeRen.ValiFrame.Instruments
             if (encode.Equals(""))
                 return false;
             if (encode.StartsWith("RZ"))
-                commSetup.Encoding = DsoTriggerCommWaveFormEncodingE.Rz;
+                commSetup.Encoding = DsoTriggerCommWaveFormEncodingE.RZ;
             else
-                commSetup.Encoding = DsoTriggerCommWaveFormEncodingE.Nre;
+                commSetup.Encoding = DsoTriggerCommWaveFormEncodingE.NRZ;
             var pattern = QueryString(":TRIGger:ADVanced:COMM:PATTern?");
             // Drops the last character of the reply; an empty reply makes Substring throw, since
             // there is no empty check before it.
@@ -1215,9 +1212,9 @@ namespace TelbeRen.ValiFrame.Instruments
             if (polarity.Equals(""))
                 return false;
             if (polarity.StartsWith("POS"))
-                commSetup.Polarity = DsoTriggerSlopeE.Positive;
+                commSetup.Polarity = DsoTriggerSlopeE.POSitive;
             else
-                commSetup.Polarity = DsoTriggerSlopeE.Negative;
+                commSetup.Polarity = DsoTriggerSlopeE.NEGative;
             var source = QueryString(":TRIGger:ADVanced:COMM:SOURce?");
             if (source.Equals(""))
                 return false;
@@ -1225,36 +1222,36 @@ namespace TelbeRen.ValiFrame.Instruments
             if (source.StartsWith("CHAN"))
                 commSetup.Source = GetChannelByNumber(num);
             else if (source.StartsWith("AUX"))
-                commSetup.Source = DsoTriggerSourceE.Aux;
+                commSetup.Source = DsoTriggerSourceE.AUX;
             else
-                commSetup.Source = DsoTriggerSourceE.Channel1;
+                commSetup.Source = DsoTriggerSourceE.CHANnel1;
             commSetup.Level = QueryDouble("Comm voltage level", ":TRIGger:ADVanced:COMM:LEVel? CHANnel" + channel);
             return true;
         }
 
         public void SetTriggerAdvancedPatternMode(VFTriggerAdvancedPatternSetup patternSetup)
         {
-            SetTriggerMode(DsoTriggerModeE.Advanced);
+            SetTriggerMode(DsoTriggerModeE.ADV);
             SendCommand(":TRIGger:ADVanced:MODE PATTern");
             var sb = new StringBuilder();
             var condition = ":TRIGger:ADVanced:PATTern:CONDition " + patternSetup.PatternCondition;
-            // Each condition takes a different argument list, for example ExitTrue adds Time and
+            // Each condition takes a different argument list, for example GT adds Time and
             // GtMode. An unlisted condition appends nothing, so the string starts with ';'.
             switch (patternSetup.PatternCondition)
             {
-                case DsoTriggerPatternCondition.DontCare:
+                case DsoTriggerPatternCondition.EXITed:
                     sb.Append(condition);
                     break;
-                case DsoTriggerPatternCondition.EnterTrue:
+                case DsoTriggerPatternCondition.ENTered:
                     sb.Append(condition);
                     break;
-                case DsoTriggerPatternCondition.ExitTrue:
+                case DsoTriggerPatternCondition.GT:
                     sb.Append(condition + "," + patternSetup.Time + "," + patternSetup.GtMode);
                     break;
-                case DsoTriggerPatternCondition.Gt:
+                case DsoTriggerPatternCondition.LT:
                     sb.Append(condition + "," + patternSetup.Time);
                     break;
-                case DsoTriggerPatternCondition.Lgt:
+                case DsoTriggerPatternCondition.RANGe:
                     sb.Append(condition + "," + patternSetup.GtTime + "," + patternSetup.LtTime);
                     break;
             }

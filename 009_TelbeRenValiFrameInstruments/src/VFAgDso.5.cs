@@ -2,13 +2,7 @@ namespace TelbeRen.ValiFrame.Instruments
 {
   using System;
   using TelbeRen.ValiFrame;
-  using TelbeRen.ValiFrame.Media;
   using TelbeRen.ValiFrame.Instruments;
-  using TelbeRen.ValiFrame.Instruments.Internal;
-  using TelbeRen.ValiFrame.Instruments.Internal.Visa;
-  using TelbeRen.ValiFrame.Acquisition;
-  using TelbeRen.ValiFrame.Locking;
-  using TelbeRen.ValiFrame.Plugin;
 
   public partial class VFAgDso : VFVisaInstrument, IVFRealTimeOscilloscope, IVFOscilloscope, IVFInstrument, IVFTimeBase, IVFTrigger, IVFScopeWaveform, IVFHistogram, IVFMaskTest, IVFMarker, IVFMeasurement, IVFEzjitPlus, IVFPatternSearch, IVFEqualizer
   {
@@ -20,9 +14,9 @@ namespace TelbeRen.ValiFrame.Instruments
       patternSetup.ThresholdLevel = 0.0;
       patternSetup.LtTime = 5E-08;
       patternSetup.GtTime = 2E-08;
-      patternSetup.PatternLogic = DsoPatternE.eDONT;
-      patternSetup.PatternCondition = DsoTriggerPatternCondition.eENTE;
-      patternSetup.GtMode = DsoPatternGTModeE.ePTIM;
+      patternSetup.PatternLogic = DsoPatternE.DONT;
+      patternSetup.PatternCondition = DsoTriggerPatternCondition.ENTered;
+      patternSetup.GtMode = DsoPatternGTModeE.PEXits;
       // The channel numbers are caller inputs, echoed back so the same struct can be passed to the
       // setter unchanged.
       patternSetup.ChannelPatternLogic = channelLogic;
@@ -36,32 +30,32 @@ namespace TelbeRen.ValiFrame.Instruments
       if (strArray1.Length == 1)
       {
         if (strArray1[0].StartsWith("EN"))
-          patternSetup.PatternCondition = DsoTriggerPatternCondition.eENTE;
+          patternSetup.PatternCondition = DsoTriggerPatternCondition.ENTered;
         else
-          patternSetup.PatternCondition = DsoTriggerPatternCondition.eEXIT;
+          patternSetup.PatternCondition = DsoTriggerPatternCondition.EXITed;
       }
       else if (strArray1.Length == 2)
       {
         if (strArray1[0].StartsWith("L"))
-          patternSetup.PatternCondition = DsoTriggerPatternCondition.eLOGI;
+          patternSetup.PatternCondition = DsoTriggerPatternCondition.LT;
         else
-          patternSetup.PatternCondition = DsoTriggerPatternCondition.eTIME;
+          patternSetup.PatternCondition = DsoTriggerPatternCondition.GT;
         // double.Parse uses the current culture, so a reply with a "." decimal separator can throw
         // or misread under a culture that uses ",".
         patternSetup.Time = double.Parse(strArray1[1]);
       }
       else if (strArray1[0].StartsWith("G"))
       {
-        patternSetup.PatternCondition = DsoTriggerPatternCondition.eTIME;
+        patternSetup.PatternCondition = DsoTriggerPatternCondition.GT;
         patternSetup.Time = double.Parse(strArray1[1]);
         if (strArray1[2].StartsWith("P"))
-          patternSetup.GtMode = DsoPatternGTModeE.ePTIM;
+          patternSetup.GtMode = DsoPatternGTModeE.PEXits;
         else
-          patternSetup.GtMode = DsoPatternGTModeE.eNTIM;
+          patternSetup.GtMode = DsoPatternGTModeE.TIMeout;
       }
       else
       {
-        patternSetup.PatternCondition = DsoTriggerPatternCondition.eGLIT;
+        patternSetup.PatternCondition = DsoTriggerPatternCondition.RANGe;
         patternSetup.GtTime = double.Parse(strArray1[1]);
         patternSetup.LtTime = double.Parse(strArray1[2]);
       }
@@ -80,22 +74,22 @@ namespace TelbeRen.ValiFrame.Instruments
 
     /// <summary>
     /// Maps the first letter of a pattern-logic reply to a value. Any letter not listed, including
-    /// an unexpected one, becomes eFALL rather than an error.
+    /// an unexpected one, becomes FALL rather than an error.
     /// </summary>
     private DsoPatternE GetPatternLogicByFirstLetter(char firstLetter)
     {
       switch (firstLetter)
       {
         case 'H':
-          return DsoPatternE.eTRUE;
+          return DsoPatternE.HIGH;
         case 'L':
-          return DsoPatternE.eFALS;
+          return DsoPatternE.LOW;
         case 'R':
-          return DsoPatternE.eRISE;
+          return DsoPatternE.RIS;
         case 'D':
-          return DsoPatternE.eDONT;
+          return DsoPatternE.DONT;
         default:
-          return DsoPatternE.eFALL;
+          return DsoPatternE.FALL;
       }
     }
 
@@ -103,7 +97,7 @@ namespace TelbeRen.ValiFrame.Instruments
     {
       // The general trigger mode must be advanced before the advanced sub-mode and its settings
       // are sent, or the instrument would not be in the mode these commands configure.
-      this.SetTriggerMode(DsoTriggerModeE.eADVA);
+      this.SetTriggerMode(DsoTriggerModeE.ADV);
       this.SendCommand(":TRIGger:ADVanced:MODE STATe");
       string str = "";
       if (stateSetup.DontCare)
@@ -120,16 +114,16 @@ namespace TelbeRen.ValiFrame.Instruments
     {
       stateSetup.ThresholdLevel = 0.0;
       stateSetup.DontCare = false;
-      stateSetup.ClockSource = DsoTriggerSourceE.eNONE;
+      stateSetup.ClockSource = DsoTriggerSourceE.None;
       stateSetup.ChannelThreshold = channelThreshold;
       stateSetup.ChannelPatternLogic = channelLogic;
-      stateSetup.LogicType = DsoTriggerStateLTypeE.eAND;
-      stateSetup.PatternLogic = DsoPatternE.eDONT;
-      stateSetup.Slope = DsoTriggerSlopeE.eRISE;
+      stateSetup.LogicType = DsoTriggerStateLTypeE.AND;
+      stateSetup.PatternLogic = DsoPatternE.DONT;
+      stateSetup.Slope = DsoTriggerSlopeE.POSitive;
       string line = this.QueryString(":TRIGger:ADVanced:STATe:CLOCk?");
       if (line.Equals(""))
         return false;
-      // A reply that is neither a channel nor don't-care leaves ClockSource at eNONE and DontCare
+      // A reply that is neither a channel nor don't-care leaves ClockSource at None and DontCare
       // false.
       if (line.StartsWith("CHAN"))
       {
@@ -148,19 +142,19 @@ namespace TelbeRen.ValiFrame.Instruments
       line = this.QueryString(":TRIGger:ADVanced:STATe:LTYPe?");
       if (line.Equals(""))
         return false;
-      // Any reply not starting with "A" is read as OR.
+      // Any reply not starting with "A" is read as NAND.
       if (line.StartsWith("A"))
-        stateSetup.LogicType = DsoTriggerStateLTypeE.eAND;
+        stateSetup.LogicType = DsoTriggerStateLTypeE.AND;
       else
-        stateSetup.LogicType = DsoTriggerStateLTypeE.eOR;
+        stateSetup.LogicType = DsoTriggerStateLTypeE.NAND;
       line = this.QueryString(":TRIGger:ADVanced:STATe:SLOPe?");
       if (line.Equals(""))
         return false;
       // Any reply not starting with "RIS" is read as falling.
       if (line.StartsWith("RIS"))
-        stateSetup.Slope = DsoTriggerSlopeE.eRISE;
+        stateSetup.Slope = DsoTriggerSlopeE.POSitive;
       else
-        stateSetup.Slope = DsoTriggerSlopeE.eFALL;
+        stateSetup.Slope = DsoTriggerSlopeE.NEGative;
       string command2 = ":TRIGger:ADVanced:STATe:THReshold:LEVel? CHANnel" + stateSetup.ChannelThreshold;
       stateSetup.ThresholdLevel = this.QueryDouble("Trigger State Threshold", command2);
       return true;
@@ -168,7 +162,7 @@ namespace TelbeRen.ValiFrame.Instruments
 
     public void SetTriggerAdvancedDelayMode(VFTriggerAdvancedDelaySetup delaySetup, bool delayByTime)
     {
-      this.SetTriggerMode(DsoTriggerModeE.eADVA);
+      this.SetTriggerMode(DsoTriggerModeE.ADV);
       this.SendCommand(":TRIGger:ADVanced:MODE DELay");
       // The delay sub-mode is chosen before its parameters are sent, since the time-delay and
       // event-delay commands live under separate TDLY and EDLY paths.
@@ -189,14 +183,14 @@ namespace TelbeRen.ValiFrame.Instruments
       // Queried before any field is set and with no empty check; an empty reply does not start
       // with "T" and falls through to the event-delay branch.
       delayByTime = this.QueryString(":TRIGger:ADVanced:DELay:MODE?").StartsWith("T");
-      delaySetup.TriggerSource = DsoTriggerSourceE.eNONE;
-      delaySetup.TriggerSlope = DsoTriggerSlopeE.eRISE;
+      delaySetup.TriggerSource = DsoTriggerSourceE.None;
+      delaySetup.TriggerSlope = DsoTriggerSlopeE.POSitive;
       delaySetup.TimeDelay = 0.0;
-      delaySetup.EventSource = DsoTriggerSourceE.eNONE;
-      delaySetup.EventSlope = DsoTriggerSlopeE.eRISE;
+      delaySetup.EventSource = DsoTriggerSourceE.None;
+      delaySetup.EventSlope = DsoTriggerSlopeE.POSitive;
       delaySetup.EventNoOfEdges = 0;
-      delaySetup.ArmSource = DsoTriggerSourceE.eNONE;
-      delaySetup.ArmSlope = DsoTriggerSlopeE.eRISE;
+      delaySetup.ArmSource = DsoTriggerSourceE.None;
+      delaySetup.ArmSlope = DsoTriggerSlopeE.POSitive;
       if (delayByTime)
       {
         string line = this.QueryString(":TRIGger:ADVanced:DELay:TDLY:ARM:SOURce?");
@@ -211,9 +205,9 @@ namespace TelbeRen.ValiFrame.Instruments
           return false;
         // Only a reply starting with "P" maps to rising; anything else is falling.
         if (line.StartsWith("P"))
-          delaySetup.ArmSlope = DsoTriggerSlopeE.eRISE;
+          delaySetup.ArmSlope = DsoTriggerSlopeE.POSitive;
         else
-          delaySetup.ArmSlope = DsoTriggerSlopeE.eFALL;
+          delaySetup.ArmSlope = DsoTriggerSlopeE.NEGative;
         delaySetup.TimeDelay = this.QueryDouble("Delay for Delay by Time Trigger", ":TRIGger:ADVanced:DELay:TDLY:DELay?");
         line = this.QueryString(":TRIGger:ADVanced:DELay:TDLY:TRIGger:SOURce?");
         if (line.Equals(""))
@@ -224,9 +218,9 @@ namespace TelbeRen.ValiFrame.Instruments
         if (line.Equals(""))
           return false;
         if (line.StartsWith("P"))
-          delaySetup.TriggerSlope = DsoTriggerSlopeE.eRISE;
+          delaySetup.TriggerSlope = DsoTriggerSlopeE.POSitive;
         else
-          delaySetup.TriggerSlope = DsoTriggerSlopeE.eFALL;
+          delaySetup.TriggerSlope = DsoTriggerSlopeE.NEGative;
       }
       else
       {
@@ -239,9 +233,9 @@ namespace TelbeRen.ValiFrame.Instruments
         if (line.Equals(""))
           return false;
         if (line.StartsWith("P"))
-          delaySetup.ArmSlope = DsoTriggerSlopeE.eRISE;
+          delaySetup.ArmSlope = DsoTriggerSlopeE.POSitive;
         else
-          delaySetup.ArmSlope = DsoTriggerSlopeE.eFALL;
+          delaySetup.ArmSlope = DsoTriggerSlopeE.NEGative;
         // The number of edges is read as an integer; it is not checked for an empty reply the way
         // the string queries are.
         delaySetup.EventNoOfEdges = this.QueryInt("Event Delay for Delay by Event Trigger", ":TRIGger:ADVanced:DELay:EDLY:EVENt:DELay?");
@@ -254,9 +248,9 @@ namespace TelbeRen.ValiFrame.Instruments
         if (line.Equals(""))
           return false;
         if (line.StartsWith("P"))
-          delaySetup.EventSlope = DsoTriggerSlopeE.eRISE;
+          delaySetup.EventSlope = DsoTriggerSlopeE.POSitive;
         else
-          delaySetup.EventSlope = DsoTriggerSlopeE.eFALL;
+          delaySetup.EventSlope = DsoTriggerSlopeE.NEGative;
         line = this.QueryString(":TRIGger:ADVanced:DELay:EDLY:TRIGger:SOURce?");
         if (line.Equals(""))
           return false;
@@ -266,24 +260,24 @@ namespace TelbeRen.ValiFrame.Instruments
         if (line.Equals(""))
           return false;
         if (line.StartsWith("P"))
-          delaySetup.TriggerSlope = DsoTriggerSlopeE.eRISE;
+          delaySetup.TriggerSlope = DsoTriggerSlopeE.POSitive;
         else
-          delaySetup.TriggerSlope = DsoTriggerSlopeE.eFALL;
+          delaySetup.TriggerSlope = DsoTriggerSlopeE.NEGative;
       }
       return true;
     }
 
     public void SetTriggerAdvancedStandardTVMode(VFTriggerAdvancedStandardTVSetup stvSetup)
     {
-      this.SetTriggerMode(DsoTriggerModeE.eADVA);
+      this.SetTriggerMode(DsoTriggerModeE.ADV);
       this.SendCommand(":TRIGger:ADVanced:MODE TV");
-      // Any mode other than eSTV525 sends the 625-line setting.
-      if (stvSetup.Mode == DsoTriggerSTVModedE.eSTV525)
+      // Any mode other than L525 sends the 625-line setting.
+      if (stvSetup.Mode == DsoTriggerSTVModedE.L525)
         this.SendCommand(":TRIGger:ADVanced:TV:MODE L525");
       else
         this.SendCommand(":TRIGger:ADVanced:TV:MODE L625");
-      // Only FIELD1 sends field 1; every other value sends field 2.
-      string str = !(stvSetup.Field == DsoTriggerSTVFieldE.FIELD1) ? ":TRIGger:ADVanced:TV:STV:FIELd 2" : ":TRIGger:ADVanced:TV:STV:FIELd 1";
+      // Only DsoTriggerSTVFieldE.one sends field 1; every other value sends field 2.
+      string str = !(stvSetup.Field == DsoTriggerSTVFieldE.one) ? ":TRIGger:ADVanced:TV:STV:FIELd 2" : ":TRIGger:ADVanced:TV:STV:FIELd 1";
       object[] objArray = new object[6]{ str + ";:TRIGger:ADVanced:TV:STV:LINE ", stvSetup.LineNumber, ";:TRIGger:ADVanced:TV:STV:SOURce ", stvSetup.Source.ToString(), ";:TRIGger:ADVanced:TV:STV:SPOLarity ", stvSetup.Polarity.ToString() };
       string command = string.Concat(objArray);
       this.SendCommand(command);
@@ -293,16 +287,16 @@ namespace TelbeRen.ValiFrame.Instruments
     {
       // Compares against the enum member name, so this only matches if the reply begins with that
       // exact text; any other reply, including an empty one, is read as the 625-line mode.
-      stvSetup.Mode = !this.QueryString(":TRIGger:ADVanced:TV:MODE?").StartsWith(DsoTriggerSTVModedE.eSTV525.ToString()) ? DsoTriggerSTVModedE.eSTV625 : DsoTriggerSTVModedE.eSTV525;
-      stvSetup.Source = DsoTriggerSourceE.eNONE;
-      stvSetup.Polarity = DsoTriggerSlopeE.eRISE;
-      stvSetup.Field = DsoTriggerSTVFieldE.FIELD1;
+      stvSetup.Mode = !this.QueryString(":TRIGger:ADVanced:TV:MODE?").StartsWith(DsoTriggerSTVModedE.L525.ToString()) ? DsoTriggerSTVModedE.L626 : DsoTriggerSTVModedE.L525;
+      stvSetup.Source = DsoTriggerSourceE.None;
+      stvSetup.Polarity = DsoTriggerSlopeE.POSitive;
+      stvSetup.Field = DsoTriggerSTVFieldE.one;
       stvSetup.LineNumber = 0;
       string line1 = this.QueryString(":TRIGger:ADVanced:TV:STV:FIELd?");
       if (line1.Equals(""))
         return false;
       // A reply not starting with "1" is read as field 2.
-      stvSetup.Field = !line1.StartsWith("1") ? DsoTriggerSTVFieldE.FIELD2 : DsoTriggerSTVFieldE.FIELD1;
+      stvSetup.Field = !line1.StartsWith("1") ? DsoTriggerSTVFieldE.two : DsoTriggerSTVFieldE.one;
       stvSetup.LineNumber = this.QueryInt("Trigger TV standard line number", ":TRIGger:ADVanced:TV:STV:LINE?");
       string line2 = this.QueryString(":TRIGger:ADVanced:TV:STV:SOURce?");
       if (line2.Equals(""))
@@ -312,13 +306,13 @@ namespace TelbeRen.ValiFrame.Instruments
       string line3 = this.QueryString(":TRIGger:ADVanced:TV:STV:SPOLarity?");
       if (line3.Equals(""))
         return false;
-      stvSetup.Polarity = !line3.StartsWith("P") ? DsoTriggerSlopeE.eFALL : DsoTriggerSlopeE.eRISE;
+      stvSetup.Polarity = !line3.StartsWith("P") ? DsoTriggerSlopeE.NEGative : DsoTriggerSlopeE.POSitive;
       return true;
     }
 
     public void SetTriggerAdvancedUserDefinedTVMode(VFTriggerAdvancedUserDefinedTVSetup udtvSetup)
     {
-      this.SetTriggerMode(DsoTriggerModeE.eADVA);
+      this.SetTriggerMode(DsoTriggerModeE.ADV);
       this.SendCommand(":TRIGger:ADVanced:MODE TV");
       // User-defined TV shares the TV advanced mode with the standard TV setup and is picked by
       // the UDTV sub-mode.
@@ -332,8 +326,8 @@ namespace TelbeRen.ValiFrame.Instruments
     {
       udtvSetup.MinPulseWidth = 0.0;
       udtvSetup.NumberOfEvents = 0;
-      udtvSetup.Polarity = DsoTriggerSlopeE.eRISE;
-      udtvSetup.Source = DsoTriggerSourceE.eNONE;
+      udtvSetup.Polarity = DsoTriggerSlopeE.POSitive;
+      udtvSetup.Source = DsoTriggerSourceE.None;
       // The defaults set just above are replaced at once by these queries; they only matter when a
       // query throws partway through.
       udtvSetup.NumberOfEvents = this.QueryInt("TV User Trigger Event Number", ":TRIGger:ADVanced:TV:UDTV:ENUMber?");
@@ -341,7 +335,7 @@ namespace TelbeRen.ValiFrame.Instruments
       string line1 = this.QueryString(":TRIGger:ADVanced:TV:UDTV:POLarity?");
       if (line1.Equals(""))
         return false;
-      udtvSetup.Polarity = !line1.StartsWith("P") ? DsoTriggerSlopeE.eFALL : DsoTriggerSlopeE.eRISE;
+      udtvSetup.Polarity = !line1.StartsWith("P") ? DsoTriggerSlopeE.NEGative : DsoTriggerSlopeE.POSitive;
       string line2 = this.QueryString(":TRIGger:ADVanced:TV:UDTV:SOURce?");
       if (line2.Equals(""))
         return false;
@@ -352,7 +346,7 @@ namespace TelbeRen.ValiFrame.Instruments
 
     public void SetTriggerAdvancedViolationPWidthMode(VFTriggerAdvancedViolationPWidthSetup pwSetup)
     {
-      this.SetTriggerMode(DsoTriggerModeE.eADVA);
+      this.SetTriggerMode(DsoTriggerModeE.ADV);
       this.SendCommand(":TRIGger:ADVanced:MODE VIOLation");
       this.SendCommand(":TRIGger:ADVanced:VIOLation:MODE PWIDth");
       this.SendCommand(string.Concat(new object[8]{ ":TRIGger:ADVanced:VIOLation:PWIDth:DIRection ", pwSetup.Direction.ToString(), ";" + ":TRIGger:ADVanced:VIOLation:PWIDth:POLarity ", pwSetup.Polarity.ToString(), ";" + ":TRIGger:ADVanced:VIOLation:PWIDth:SOURce ", pwSetup.Source.ToString(), ";" + ":TRIGger:ADVanced:VIOLation:PWIDth:WIDTh ", pwSetup.Width }));
@@ -366,19 +360,19 @@ namespace TelbeRen.ValiFrame.Instruments
       // These defaults are what the caller sees if any query comes back empty and the method
       // returns false.
       pwSetup.Width = 1.5E-09;
-      pwSetup.Source = DsoTriggerSourceE.eNONE;
-      pwSetup.Polarity = DsoTriggerSlopeE.eRISE;
-      pwSetup.Direction = DsoTriggerPWViolationDirE.eVIOL;
-      pwSetup.TriggerPoint = DsoTriggerPointE.eEXIT;
+      pwSetup.Source = DsoTriggerSourceE.None;
+      pwSetup.Polarity = DsoTriggerSlopeE.POSitive;
+      pwSetup.Direction = DsoTriggerPWViolationDirE.LTHan;
+      pwSetup.TriggerPoint = DsoTriggerPointE.EPULse;
       string line1 = this.QueryString(":TRIGger:ADVanced:VIOLation:PWIDth:DIRection?");
       if (line1.Equals(""))
         return false;
-      // Only a reply starting with "G" is guard mode; anything else is read as violation.
-      pwSetup.Direction = !line1.StartsWith("G") ? DsoTriggerPWViolationDirE.eVIOL : DsoTriggerPWViolationDirE.eGUAR;
+      // Only a reply starting with "G" is GTHan; anything else is read as LTHan.
+      pwSetup.Direction = !line1.StartsWith("G") ? DsoTriggerPWViolationDirE.LTHan : DsoTriggerPWViolationDirE.GTHan;
       string line2 = this.QueryString(":TRIGger:ADVanced:VIOLation:PWIDth:POLarity?");
       if (line2.Equals(""))
         return false;
-      pwSetup.Polarity = !line2.StartsWith("P") ? DsoTriggerSlopeE.eFALL : DsoTriggerSlopeE.eRISE;
+      pwSetup.Polarity = !line2.StartsWith("P") ? DsoTriggerSlopeE.NEGative : DsoTriggerSlopeE.POSitive;
       string line3 = this.QueryString(":TRIGger:ADVanced:VIOLation:PWIDth:SOURce?");
       if (line3.Equals(""))
         return false;
@@ -388,14 +382,14 @@ namespace TelbeRen.ValiFrame.Instruments
       string line4 = this.QueryString(":TRIGger:PWIDth:TPOint?");
       if (line4.Equals(""))
         return false;
-      // A reply starting with "E" is exit, any other is enter.
-      pwSetup.TriggerPoint = !line4.StartsWith("E") ? DsoTriggerPointE.eENTE : DsoTriggerPointE.eEXIT;
+      // A reply starting with "E" is EPULse, any other is TIMeout.
+      pwSetup.TriggerPoint = !line4.StartsWith("E") ? DsoTriggerPointE.TIMeout : DsoTriggerPointE.EPULse;
       return true;
     }
 
     public void SetTriggerAdvancedViolationSetupMode(VFTriggerAdvancedViolationSetupSetup setupModeSetup)
     {
-      this.SetTriggerMode(DsoTriggerModeE.eADVA);
+      this.SetTriggerMode(DsoTriggerModeE.ADV);
       this.SendCommand(":TRIGger:ADVanced:MODE VIOLation");
       this.SendCommand(":TRIGger:ADVanced:VIOLation:MODE SETup");
       // The setup-violation sub-mode is sent first, and only the matching block of parameters
@@ -403,15 +397,15 @@ namespace TelbeRen.ValiFrame.Instruments
       this.SendCommand(":TRIGger:ADVanced:VIOLation:SETup:MODE " + setupModeSetup.Mode.ToString());
       switch (setupModeSetup.Mode)
       {
-        case DsoTriggerSetupViolationModeE.eSETU:
+        case DsoTriggerSetupViolationModeE.SETup:
           // Setup-only mode sends SetupTime and ignores HoldTime.
           this.SendCommand(string.Concat(new object[20]{ ":TRIGger:ADVanced:VIOLation:SETup:SETup:CSOurce ", setupModeSetup.ClockSource.ToString(), ";" + ":TRIGger:ADVanced:VIOLation:SETup:SETup:CSOurce:EDGE ", setupModeSetup.ClockEdge.ToString(), ";" + ":TRIGger:ADVanced:VIOLation:SETup:SETup:CSOurce:LEVel CHANnel", setupModeSetup.ChannelClockSourceLevel, ",", setupModeSetup.ClockSourceLevel, ";" + ":TRIGger:ADVanced:VIOLation:SETup:SETup:DSOurce ", setupModeSetup.DataSource.ToString(), ";" + ":TRIGger:ADVanced:VIOLation:SETup:SETup:DSOurce:HTHReshold CHANnel", setupModeSetup.ChannelHighThreshold, ",", setupModeSetup.HighThreshold, ";" + ":TRIGger:ADVanced:VIOLation:SETup:SETup:DSOurce:LTHReshold CHANnel", setupModeSetup.ChannelLowThreshold, ",", setupModeSetup.LowThreshold, ";" + ":TRIGger:ADVanced:VIOLation:SETup:SETup:TIME ", setupModeSetup.SetupTime }));
           break;
-        case DsoTriggerSetupViolationModeE.eHOLD:
+        case DsoTriggerSetupViolationModeE.HOLD:
           // Hold-only mode sends HoldTime and ignores SetupTime.
           this.SendCommand(string.Concat(new object[20]{ ":TRIGger:ADVanced:VIOLation:SETup:HOLD:CSOurce ", setupModeSetup.ClockSource.ToString(), ";" + ":TRIGger:ADVanced:VIOLation:SETup:HOLD:CSOurce:EDGE ", setupModeSetup.ClockEdge.ToString(), ";" + ":TRIGger:ADVanced:VIOLation:SETup:HOLD:CSOurce:LEVel CHANnel", setupModeSetup.ChannelClockSourceLevel, ",", setupModeSetup.ClockSourceLevel, ";" + ":TRIGger:ADVanced:VIOLation:SETup:HOLD:DSOurce ", setupModeSetup.DataSource.ToString(), ";" + ":TRIGger:ADVanced:VIOLation:SETup:HOLD:DSOurce:HTHReshold CHANnel", setupModeSetup.ChannelHighThreshold, ",", setupModeSetup.HighThreshold, ";" + ":TRIGger:ADVanced:VIOLation:SETup:HOLD:DSOurce:LTHReshold CHANnel", setupModeSetup.ChannelLowThreshold, ",", setupModeSetup.LowThreshold, ";" + ":TRIGger:ADVanced:VIOLation:SETup:HOLD:TIME ", setupModeSetup.HoldTime }));
           break;
-        case DsoTriggerSetupViolationModeE.eSHOL:
+        case DsoTriggerSetupViolationModeE.SHOLd:
           // Combined mode sends both times, hold first, then setup.
           this.SendCommand(string.Concat(new object[22]{ ":TRIGger:ADVanced:VIOLation:SETup:SHOLd:CSOurce ", setupModeSetup.ClockSource.ToString(), ";" + ":TRIGger:ADVanced:VIOLation:SETup:SHOLd:CSOurce:EDGE ", setupModeSetup.ClockEdge.ToString(), ";" + ":TRIGger:ADVanced:VIOLation:SETup:SHOLd:CSOurce:LEVel CHANnel", setupModeSetup.ChannelClockSourceLevel, ",", setupModeSetup.ClockSourceLevel, ";" + ":TRIGger:ADVanced:VIOLation:SETup:SHOLd:DSOurce ", setupModeSetup.DataSource.ToString(), ";" + ":TRIGger:ADVanced:VIOLation:SETup:SHOLd:DSOurce:HTHReshold CHANnel", setupModeSetup.ChannelHighThreshold, ",", setupModeSetup.HighThreshold, ";" + ":TRIGger:ADVanced:VIOLation:SETup:SHOLd:DSOurce:LTHReshold CHANnel", setupModeSetup.ChannelLowThreshold, ",", setupModeSetup.LowThreshold, ";" + ":TRIGger:ADVanced:VIOLation:SETup:SHOLd:HoldTIMe ", setupModeSetup.HoldTime, ";" + ":TRIGger:ADVanced:VIOLation:SETup:SHOLd:SetupTIMe ", setupModeSetup.SetupTime }));
           break;

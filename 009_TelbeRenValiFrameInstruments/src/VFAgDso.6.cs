@@ -1,6 +1,4 @@
 using System;
-using TelbeRen.ValiFrame.SweepSource;
-using TelbeRen.ValiFrame.VisaInstrument;
 
 namespace TelbeRen.ValiFrame.Instruments
 {
@@ -22,10 +20,10 @@ namespace TelbeRen.ValiFrame.Instruments
             setupModeSetup.ChannelClockSourceLevel = channelClock;
             setupModeSetup.ChannelHighThreshold = channelHighThreshold;
             setupModeSetup.ChannelLowThreshold = channelLowThreshold;
-            setupModeSetup.ClockEdge = DsoTriggerViolationEdgeE.Rising;
-            setupModeSetup.ClockSource = DsoTriggerSourceE.Channel2;
+            setupModeSetup.ClockEdge = DsoTriggerViolationEdgeE.RISing;
+            setupModeSetup.ClockSource = DsoTriggerSourceE.CHANnel2;
             setupModeSetup.ClockSourceLevel = 0;
-            setupModeSetup.DataSource = DsoTriggerSourceE.Channel1;
+            setupModeSetup.DataSource = DsoTriggerSourceE.CHANnel1;
             setupModeSetup.HighThreshold = 0;
             setupModeSetup.HoldTime = 1.5E-9;
             setupModeSetup.LowThreshold = -0.2;
@@ -41,18 +39,18 @@ namespace TelbeRen.ValiFrame.Instruments
             // as Setup mode.
             if (result.StartsWith("H"))
             {
-                setupModeSetup.Mode = DsoTriggerSetupViolationModeE.Hold;
+                setupModeSetup.Mode = DsoTriggerSetupViolationModeE.HOLD;
             }
             else if (result.StartsWith("SH"))
             {
-                setupModeSetup.Mode = DsoTriggerSetupViolationModeE.SetupHold;
+                setupModeSetup.Mode = DsoTriggerSetupViolationModeE.SHOLd;
             }
             else
             {
-                setupModeSetup.Mode = DsoTriggerSetupViolationModeE.Setup;
+                setupModeSetup.Mode = DsoTriggerSetupViolationModeE.SETup;
             }
 
-            if (setupModeSetup.Mode == DsoTriggerSetupViolationModeE.Hold)
+            if (setupModeSetup.Mode == DsoTriggerSetupViolationModeE.HOLD)
             {
                 result = QueryString(":TRIGger:ADVanced:VIOLation:SETup:HOLD:CSOurce?");
                 if (result.Equals(""))
@@ -72,11 +70,11 @@ namespace TelbeRen.ValiFrame.Instruments
                 }
                 if (result.StartsWith("R"))
                 {
-                    setupModeSetup.ClockEdge = DsoTriggerViolationEdgeE.Rising;
+                    setupModeSetup.ClockEdge = DsoTriggerViolationEdgeE.RISing;
                 }
                 else
                 {
-                    setupModeSetup.ClockEdge = DsoTriggerViolationEdgeE.Falling;
+                    setupModeSetup.ClockEdge = DsoTriggerViolationEdgeE.FALLing;
                 }
 
                 // The level is queried for the channel given by the caller's channelClock
@@ -109,7 +107,7 @@ namespace TelbeRen.ValiFrame.Instruments
                 return true;
             }
 
-            if (setupModeSetup.Mode == DsoTriggerSetupViolationModeE.Setup)
+            if (setupModeSetup.Mode == DsoTriggerSetupViolationModeE.SETup)
             {
                 result = QueryString(":TRIGger:ADVanced:VIOLation:SETup:SETup:CSOurce?");
                 if (result.Equals(""))
@@ -126,11 +124,11 @@ namespace TelbeRen.ValiFrame.Instruments
                 }
                 if (result.StartsWith("R"))
                 {
-                    setupModeSetup.ClockEdge = DsoTriggerViolationEdgeE.Rising;
+                    setupModeSetup.ClockEdge = DsoTriggerViolationEdgeE.RISing;
                 }
                 else
                 {
-                    setupModeSetup.ClockEdge = DsoTriggerViolationEdgeE.Falling;
+                    setupModeSetup.ClockEdge = DsoTriggerViolationEdgeE.FALLing;
                 }
 
                 setupModeSetup.ClockSourceLevel = QueryDouble(
@@ -161,7 +159,7 @@ namespace TelbeRen.ValiFrame.Instruments
 
             // In SetupHold mode both times are read, so neither the HoldTime nor the SetupTime
             // default survives.
-            if (setupModeSetup.Mode == DsoTriggerSetupViolationModeE.SetupHold)
+            if (setupModeSetup.Mode == DsoTriggerSetupViolationModeE.SHOLd)
             {
                 result = QueryString(":TRIGger:ADVanced:VIOLation:SETup:SHOLd:CSOurce?");
                 if (result.Equals(""))
@@ -178,11 +176,11 @@ namespace TelbeRen.ValiFrame.Instruments
                 }
                 if (result.StartsWith("R"))
                 {
-                    setupModeSetup.ClockEdge = DsoTriggerViolationEdgeE.Rising;
+                    setupModeSetup.ClockEdge = DsoTriggerViolationEdgeE.RISing;
                 }
                 else
                 {
-                    setupModeSetup.ClockEdge = DsoTriggerViolationEdgeE.Falling;
+                    setupModeSetup.ClockEdge = DsoTriggerViolationEdgeE.FALLing;
                 }
 
                 setupModeSetup.ClockSourceLevel = QueryDouble(
@@ -223,7 +221,7 @@ namespace TelbeRen.ValiFrame.Instruments
         /// </summary>
         public void SetTriggerAdvancedViolationTransitionMode(VFTriggerAdvancedViolationTransitionSetup transitionSetup)
         {
-            SetTriggerMode(DsoTriggerModeE.Advanced);
+            SetTriggerMode(DsoTriggerModeE.ADV);
             SendCommand(":TRIGger:ADVanced:MODE VIOLation");
             SendCommand(":TRIGger:ADVanced:VIOLation:MODE TRANsition");
 
@@ -256,7 +254,7 @@ namespace TelbeRen.ValiFrame.Instruments
         /// </summary>
         public void SetTriggerSequenceABMode(VFTriggerSetup triggerA, VFTriggerSetup triggerB)
         {
-            SetTriggerMode(DsoTriggerModeE.Sequence);
+            SetTriggerMode(DsoTriggerModeE.SEQ);
             if (triggerA.GetType().ToString().EndsWith("VFTriggerEdgeSetupClass"))
             {
                 SetTriggerSequenceTermEdge(triggerA);
@@ -319,10 +317,10 @@ namespace TelbeRen.ValiFrame.Instruments
             transitionSetup.LessThan = lessThan;
             transitionSetup.ChannelLowThreshold = channelLowThreshold;
             transitionSetup.ChannelHighThreshold = channelHighThreshold;
-            transitionSetup.Source = DsoTriggerSourceE.Channel1;
+            transitionSetup.Source = DsoTriggerSourceE.CHANnel1;
             transitionSetup.HighThreshold = 0;
             transitionSetup.LowThreshold = -0.2;
-            transitionSetup.Type = DsoTriggerTransitionviolationTypeE.Rising;
+            transitionSetup.Type = DsoTriggerTransitionviolationTypeE.RISetime;
             transitionSetup.Time = 1.5E-9;
 
             if (transitionSetup.LessThan)
@@ -368,11 +366,11 @@ namespace TelbeRen.ValiFrame.Instruments
             }
             if (result.StartsWith("R"))
             {
-                transitionSetup.Type = DsoTriggerTransitionviolationTypeE.Rising;
+                transitionSetup.Type = DsoTriggerTransitionviolationTypeE.RISetime;
             }
             else
             {
-                transitionSetup.Type = DsoTriggerTransitionviolationTypeE.Falling;
+                transitionSetup.Type = DsoTriggerTransitionviolationTypeE.FALLtime;
             }
 
             return true;
@@ -421,28 +419,28 @@ namespace TelbeRen.ValiFrame.Instruments
         {
             if (!Connected)
             {
-                mode = MarkerModeE.Off;
+                mode = MarkerModeE.OFF;
                 return false;
             }
             string result = QueryString(":MARKer:MODE?");
 
-            // The prefixes are tested in order: "O" gives Off, "MA" gives Meas, "W" gives Wfm. Any
-            // other reply, including an empty one, maps to Manual.
+            // The prefixes are tested in order: "O" gives OFF, "MA" gives MANual, "W" gives WAVeform. Any
+            // other reply, including an empty one, maps to MEASurement.
             if (result.StartsWith("O"))
             {
-                mode = MarkerModeE.Off;
+                mode = MarkerModeE.OFF;
             }
             else if (result.StartsWith("MA"))
             {
-                mode = MarkerModeE.Meas;
+                mode = MarkerModeE.MANual;
             }
             else if (result.StartsWith("W"))
             {
-                mode = MarkerModeE.Wfm;
+                mode = MarkerModeE.WAVeform;
             }
             else
             {
-                mode = MarkerModeE.Manual;
+                mode = MarkerModeE.MEASurement;
             }
 
             return true;
@@ -461,7 +459,7 @@ namespace TelbeRen.ValiFrame.Instruments
         {
             if (!Connected)
             {
-                source = MarkerSourceE.Channel1;
+                source = MarkerSourceE.CHANnel1;
                 return false;
             }
             string result = QueryString(":MARKer:X1Y1source?");
@@ -485,19 +483,19 @@ namespace TelbeRen.ValiFrame.Instruments
                 switch (number)
                 {
                     case 1:
-                        s = MarkerSourceE.Channel1;
+                        s = MarkerSourceE.CHANnel1;
                         break;
 
                     case 2:
-                        s = MarkerSourceE.Channel2;
+                        s = MarkerSourceE.CHANnel2;
                         break;
 
                     case 3:
-                        s = MarkerSourceE.Channel3;
+                        s = MarkerSourceE.CHANnel3;
                         break;
 
                     default:
-                        s = MarkerSourceE.Channel4;
+                        s = MarkerSourceE.CHANnel4;
                         break;
                 }
             }
@@ -506,19 +504,19 @@ namespace TelbeRen.ValiFrame.Instruments
                 switch (number)
                 {
                     case 1:
-                        s = MarkerSourceE.Function1;
+                        s = MarkerSourceE.FUNCtion1;
                         break;
 
                     case 2:
-                        s = MarkerSourceE.Function2;
+                        s = MarkerSourceE.FUNCtion2;
                         break;
 
                     case 3:
-                        s = MarkerSourceE.Function3;
+                        s = MarkerSourceE.FUNCtion3;
                         break;
 
                     default:
-                        s = MarkerSourceE.Function4;
+                        s = MarkerSourceE.FUNCtion4;
                         break;
                 }
             }
@@ -527,19 +525,19 @@ namespace TelbeRen.ValiFrame.Instruments
                 switch (number)
                 {
                     case 1:
-                        s = MarkerSourceE.Math1;
+                        s = MarkerSourceE.WMEMory1;
                         break;
 
                     case 2:
-                        s = MarkerSourceE.Math2;
+                        s = MarkerSourceE.WMEMory2;
                         break;
 
                     case 3:
-                        s = MarkerSourceE.Math3;
+                        s = MarkerSourceE.WMEMory3;
                         break;
 
                     default:
-                        s = MarkerSourceE.Math4;
+                        s = MarkerSourceE.WMEMory4;
                         break;
                 }
             }
@@ -559,7 +557,7 @@ namespace TelbeRen.ValiFrame.Instruments
         {
             if (!Connected)
             {
-                source = MarkerSourceE.Channel1;
+                source = MarkerSourceE.CHANnel1;
                 return false;
             }
             // Marker B is parsed the same way as marker A, from the last two characters of the
@@ -852,7 +850,7 @@ namespace TelbeRen.ValiFrame.Instruments
             return (QueryBool("Mask Eye Folding", ":MTES:FOLD?"));
         }
         [InstrumentOptionAttribute(OptionName="E2688A High-Speed Serial Data Analysis")]
-        public void SetMaskEyeFolding(bool enable, ScopeSourceE channel = ScopeSourceE.Channel1)
+        public void SetMaskEyeFolding(bool enable, ScopeSourceE channel = ScopeSourceE.CHANnel1)
         {
             if (!Connected)
             {
@@ -862,7 +860,7 @@ namespace TelbeRen.ValiFrame.Instruments
             // Channel1 is the instrument default, so no source argument is appended for it. Other
             // channels are appended only on firmware 5 or later on a 90k scope. On any other scope
             // a warning is logged, and the command is sent without the channel.
-            if (channel != ScopeSourceE.Channel1)
+            if (channel != ScopeSourceE.CHANnel1)
             {
                 if (InstrumentRevisionObject.Major >= 5 && Is90kScope)
                 {
@@ -1060,7 +1058,7 @@ namespace TelbeRen.ValiFrame.Instruments
                 SendCommand(":MTES:RUM  FOR");
                 return;
             }
-            if (runMode == MaskRunModeE.NoOfTimes)
+            if (runMode == MaskRunModeE.Time)
             {
                 SendCommand(":MTES:RUM  TIME, " + units);
                 return;
@@ -1091,7 +1089,7 @@ namespace TelbeRen.ValiFrame.Instruments
             }
             else if (result[0].StartsWith("T"))
             {
-                runMode = MaskRunModeE.NoOfTimes;
+                runMode = MaskRunModeE.Time;
                 // Double.Parse uses the current culture, so the count must be in that culture's
                 // number format.
                 units = Double.Parse(result[1]);
@@ -1234,9 +1232,9 @@ namespace TelbeRen.ValiFrame.Instruments
             {
                 return;
             }
-            // Any source other than ChannelSource is sent as a function source, using the same
+            // Any source other than Channel is sent as a function source, using the same
             // number.
-            if (source == MaskSourceE.ChannelSource)
+            if (source == MaskSourceE.Channel)
             {
                 SendCommand(":MTES:SOUR CHAN" + number);
             }
@@ -1255,11 +1253,11 @@ namespace TelbeRen.ValiFrame.Instruments
             Int32 len = result.Length;
             if (result.StartsWith("CHAN"))
             {
-                source = MaskSourceE.ChannelSource;
+                source = MaskSourceE.Channel;
             }
             else
             {
-                source = MaskSourceE.FunctionSource;
+                source = MaskSourceE.Function;
             }
             // The number is taken from the last two characters of the reply. Int32.Parse throws
             // FormatException unless they form an integer, with leading white space allowed.

@@ -74,7 +74,7 @@ namespace TelbeRen.ValiFrame.Instruments
         /// Reads the DFE on/off state. eqSource only selects a lane on firmware with multi-lane
         /// equalization.
         /// </summary>
-        public bool GetDfeState(EqualizerSourceE eqSource = EqualizerSourceE.Equalized)
+        public bool GetDfeState(EqualizerSourceE eqSource = EqualizerSourceE.EQualizer)
         {
             if (InstrumentRevisionObject < MiniumVersionForMultiLaneEqualization)
             {
@@ -107,8 +107,8 @@ namespace TelbeRen.ValiFrame.Instruments
         ///     Lane number, 1-4, to identify the handle for the filter(s) to operate on. Refer to 
         ///     filtersLaneMgr.m_pEqParamHandles[xx] in the VAPIs code.
         /// </para>
-        public void SetDfeState(bool dfeState, bool equalizationTapState, EqualizerLocationE equalizerLocation = EqualizerLocationE.Analog, 
-            EqualizerSourceE eqSource = EqualizerSourceE.Equalized)
+        public void SetDfeState(bool dfeState, bool equalizationTapState, EqualizerLocationE equalizerLocation = EqualizerLocationE.INPLace, 
+            EqualizerSourceE eqSource = EqualizerSourceE.EQualizer)
         {
             // On older firmware only the DFE state is sent. equalizationTapState,
             // equalizerLocation and eqSource have no effect.
@@ -133,7 +133,7 @@ namespace TelbeRen.ValiFrame.Instruments
         /// Sets which signal feeds the DFE. channel is appended to the source keyword, so Channel
         /// with channel 2 gives "CHANnel2".
         /// </summary>
-        public void SetDfeSource(DFEQualizerSourceE mode, int channel = 0, EqualizerSourceE eqSource = EqualizerSourceE.Equalized)
+        public void SetDfeSource(DFEQualizerSourceE mode, int channel = 0, EqualizerSourceE eqSource = EqualizerSourceE.EQualizer)
         {
             string definition;
             switch (mode)
@@ -170,7 +170,7 @@ namespace TelbeRen.ValiFrame.Instruments
         /// <para name="eqSource"></para>
         /// </summary>
         /// <returns>Description of DFE source</returns>
-        public string GetDfeSource(EqualizerSourceE eqSource = EqualizerSourceE.Equalized)
+        public string GetDfeSource(EqualizerSourceE eqSource = EqualizerSourceE.EQualizer)
         {
             // Returns the instrument's reply text as it is, with no parsing into
             // DFEQualizerSourceE.
@@ -191,7 +191,7 @@ namespace TelbeRen.ValiFrame.Instruments
         ///     filtersLaneMgr.m_pEqParamHandles[xx] in the VAPIs code.
         /// </para>
         /// <returns>Number of DFE taps</returns>        
-        public int GetDfeNTaps(EqualizerSourceE eqSource = EqualizerSourceE.Equalized)
+        public int GetDfeNTaps(EqualizerSourceE eqSource = EqualizerSourceE.EQualizer)
         {
             if (InstrumentRevisionObject < MiniumVersionForMultiLaneEqualization)
             {
@@ -210,7 +210,7 @@ namespace TelbeRen.ValiFrame.Instruments
         ///     Lane number, 1-4, to identify the handle for the filter(s) to operate on. Refer to 
         ///     filtersLaneMgr.m_pEqParamHandles[xx] in the VAPIs code.
         /// </para>
-        public void SetDfeNTaps(int nTaps, EqualizerSourceE eqSource = EqualizerSourceE.Equalized)
+        public void SetDfeNTaps(int nTaps, EqualizerSourceE eqSource = EqualizerSourceE.EQualizer)
         {
             if (InstrumentRevisionObject < MiniumVersionForMultiLaneEqualization)
             {
@@ -231,7 +231,7 @@ namespace TelbeRen.ValiFrame.Instruments
         ///     Lane number, 1-4, to identify the handle for the filter(s) to operate on. Refer to 
         ///     filtersLaneMgr.ma_pEqParamHandles[xx] in the VAPIs code.
         /// </param>
-        public void SetDfeTapValue(int tap, double value, EqualizerSourceE eqSource = EqualizerSourceE.Equalized)
+        public void SetDfeTapValue(int tap, double value, EqualizerSourceE eqSource = EqualizerSourceE.EQualizer)
         {
             if (InstrumentRevisionObject < MiniumVersionForMultiLaneEqualization)
             {
@@ -257,7 +257,7 @@ namespace TelbeRen.ValiFrame.Instruments
         ///     filtersLaneMgr.ma_pEqParamHandles[xx] in the VAPIs code.
         /// </param>
         /// <returns>The value of the requested tap</returns>
-        public double GetDfeTapValue(int tap, EqualizerSourceE eqSource = EqualizerSourceE.Equalized)
+        public double GetDfeTapValue(int tap, EqualizerSourceE eqSource = EqualizerSourceE.EQualizer)
         {
             if (InstrumentRevisionObject < MiniumVersionForMultiLaneEqualization)
             {
@@ -277,7 +277,7 @@ namespace TelbeRen.ValiFrame.Instruments
         ///     Lane number, 1-4, to identify the handle for the filter(s) to operate on. Refer to 
         ///     filtersLaneMgr.m_pEqParamHandles[xx] in the VAPIs code.
         /// </para>
-        public void SetDfeEyeWidth(double eyeWidth, EqualizerSourceE eqSource = EqualizerSourceE.Equalized)
+        public void SetDfeEyeWidth(double eyeWidth, EqualizerSourceE eqSource = EqualizerSourceE.EQualizer)
         {
             if (InstrumentRevisionObject < MiniumVersionForMultiLaneEqualization)
             {
@@ -298,7 +298,7 @@ namespace TelbeRen.ValiFrame.Instruments
         ///     Lane number, 1-4, to identify the handle for the filter(s) to operate on. Refer to 
         ///     filtersLaneMgr.m_pEqParamHandles[xx] in the VAPIs code.
         /// </para>
-        public void SetDfeMaxTapValue(double maxTapValue, EqualizerSourceE eqSource = EqualizerSourceE.Equalized)
+        public void SetDfeMaxTapValue(double maxTapValue, EqualizerSourceE eqSource = EqualizerSourceE.EQualizer)
         {
             if (InstrumentRevisionObject < MiniumVersionForMultiLaneEqualization)
             {
@@ -318,7 +318,7 @@ namespace TelbeRen.ValiFrame.Instruments
         ///     Lane number, 1-4, to identify the handle for the filter(s) to operate on. Refer to 
         ///     filtersLaneMgr.m_pEqParamHandles[xx] in the VAPIs code.
         /// </para>
-        public void SetDfeMinTapValue(double minTapValue, EqualizerSourceE eqSource = EqualizerSourceE.Equalized)
+        public void SetDfeMinTapValue(double minTapValue, EqualizerSourceE eqSource = EqualizerSourceE.EQualizer)
         {
             if (InstrumentRevisionObject < MiniumVersionForMultiLaneEqualization)
             {
@@ -338,7 +338,7 @@ namespace TelbeRen.ValiFrame.Instruments
         ///     Lane number, 1-4, to identify the handle for the filter(s) to operate on. Refer to 
         ///     filtersLaneMgr.m_pEqParamHandles[xx] in the VAPIs code.
         /// </para>
-        public void SetDfeNormalizeGain(double setting, EqualizerSourceE eqSource = EqualizerSourceE.Equalized)
+        public void SetDfeNormalizeGain(double setting, EqualizerSourceE eqSource = EqualizerSourceE.EQualizer)
         {
             if (InstrumentRevisionObject < MiniumVersionForMultiLaneEqualization)
             {
@@ -358,7 +358,7 @@ namespace TelbeRen.ValiFrame.Instruments
         ///     Lane number, 1-4, to identify the handle for the filter(s) to operate on. Refer to 
         ///     filtersLaneMgr.m_pEqParamHandles[xx] in the VAPIs code.
         /// </para>
-        public void SetDfeDelay(double delay, EqualizerSourceE eqSource = EqualizerSourceE.Equalized)
+        public void SetDfeDelay(double delay, EqualizerSourceE eqSource = EqualizerSourceE.EQualizer)
         {
             if (InstrumentRevisionObject < MiniumVersionForMultiLaneEqualization)
             {
@@ -370,7 +370,7 @@ namespace TelbeRen.ValiFrame.Instruments
             SendCommand(command);
         }
 
-        public double GetDfeDelay(EqualizerSourceE eqSource = EqualizerSourceE.Equalized)
+        public double GetDfeDelay(EqualizerSourceE eqSource = EqualizerSourceE.EQualizer)
         {
             if (InstrumentRevisionObject < MiniumVersionForMultiLaneEqualization)
             {
@@ -388,7 +388,7 @@ namespace TelbeRen.ValiFrame.Instruments
         ///     Lane number, 1-4, to identify the handle for the filter(s) to operate on. Refer to 
         ///     filtersLaneMgr.m_pEqParamHandles[xx] in the VAPIs code.
         /// </para>
-        public double GetDfeGain(EqualizerSourceE eqSource = EqualizerSourceE.Equalized)
+        public double GetDfeGain(EqualizerSourceE eqSource = EqualizerSourceE.EQualizer)
         {
             if (InstrumentRevisionObject < MiniumVersionForMultiLaneEqualization)
             {
@@ -399,7 +399,7 @@ namespace TelbeRen.ValiFrame.Instruments
             return QueryDouble("DFE gain", command);
         }
 
-        public void SetDfeGain(double gain, EqualizerSourceE eqSource = EqualizerSourceE.Equalized)
+        public void SetDfeGain(double gain, EqualizerSourceE eqSource = EqualizerSourceE.EQualizer)
         {
             if (InstrumentRevisionObject < MiniumVersionForMultiLaneEqualization)
             {
@@ -419,7 +419,7 @@ namespace TelbeRen.ValiFrame.Instruments
         ///     Lane number, 1-4, to identify the handle for the filter(s) to operate on. Refer to 
         ///     filtersLaneMgr.ma_pEqParamHandles[xx] in the VAPIs code.
         /// </para>
-        public void SetDfeUpperTarget(double uTarget, EqualizerSourceE eqSource = EqualizerSourceE.Equalized)
+        public void SetDfeUpperTarget(double uTarget, EqualizerSourceE eqSource = EqualizerSourceE.EQualizer)
         {
             if (InstrumentRevisionObject < MiniumVersionForMultiLaneEqualization)
             {
@@ -438,7 +438,7 @@ namespace TelbeRen.ValiFrame.Instruments
         ///     Lane number, 1-4, to identify the handle for the filter(s) to operate on. Refer to 
         ///     filtersLaneMgr.ma_pEqParamHandles[xx] in the VAPIs code.
         /// </para>
-        public double GetDfeUpperTarget(EqualizerSourceE eqSource = EqualizerSourceE.Equalized)
+        public double GetDfeUpperTarget(EqualizerSourceE eqSource = EqualizerSourceE.EQualizer)
         {
             if (InstrumentRevisionObject < MiniumVersionForMultiLaneEqualization)
             {
@@ -457,7 +457,7 @@ namespace TelbeRen.ValiFrame.Instruments
         ///     Lane number, 1-4, to identify the handle for the filter(s) to operate on. Refer to 
         ///     filtersLaneMgr.m_pEqParamHandles[xx] in the VAPIs code.
         /// </para>
-        public void SetDfeLowerTarget(double lTarget, EqualizerSourceE eqSource = EqualizerSourceE.Equalized)
+        public void SetDfeLowerTarget(double lTarget, EqualizerSourceE eqSource = EqualizerSourceE.EQualizer)
         {
             if (InstrumentRevisionObject < MiniumVersionForMultiLaneEqualization)
             {
@@ -476,7 +476,7 @@ namespace TelbeRen.ValiFrame.Instruments
         ///     Lane number, 1-4, to identify the handle for the filter(s) to operate on. Refer to 
         ///     filtersLaneMgr.m_pEqParamHandles[xx] in the VAPIs code.
         /// </para>
-        public double GetDfeLowerTarget(EqualizerSourceE eqSource = EqualizerSourceE.Equalized)
+        public double GetDfeLowerTarget(EqualizerSourceE eqSource = EqualizerSourceE.EQualizer)
         {
             if (InstrumentRevisionObject < MiniumVersionForMultiLaneEqualization)
             {
@@ -494,7 +494,7 @@ namespace TelbeRen.ValiFrame.Instruments
         ///     Lane number, 1-4, to identify the handle for the filter(s) to operate on. Refer to 
         ///     filtersLaneMgr.m_pEqParamHandles[xx] in the VAPIs code.
         /// </para>
-        public void SetDfeAutomatic(EqualizerSourceE eqSource = EqualizerSourceE.Equalized)
+        public void SetDfeAutomatic(EqualizerSourceE eqSource = EqualizerSourceE.EQualizer)
         {
             if (InstrumentRevisionObject < MiniumVersionForMultiLaneEqualization)
             {
@@ -557,22 +557,22 @@ namespace TelbeRen.ValiFrame.Instruments
             {
                 GetChannel(source).SetDifferential(false);
 
-                // On a two-channel scope Diff1 and Diff2 make up the pair. On larger scopes
+                // On a two-channel scope channels 1 and 2 make up the pair. On larger scopes
                 // channels 1/3 and 2/4 are paired.
-                if (m_NumberOfChannels == 2 && (source == ScopeSourceE.Diff1 || source == ScopeSourceE.Diff2))
+                if (m_NumberOfChannels == 2 && (source == ScopeSourceE.CHANnel1 || source == ScopeSourceE.CHANnel2))
                 {
-                    AutoScale(ScopeSourceE.Diff1, expectedSwing, expectedOffset, desiredHeight, false);
-                    AutoScale(ScopeSourceE.Diff2, expectedSwing, expectedOffset, desiredHeight, false);
+                    AutoScale(ScopeSourceE.CHANnel1, expectedSwing, expectedOffset, desiredHeight, false);
+                    AutoScale(ScopeSourceE.CHANnel2, expectedSwing, expectedOffset, desiredHeight, false);
                 }
-                else if (source == ScopeSourceE.Diff1 || source == ScopeSourceE.Diff3)
+                else if (source == ScopeSourceE.CHANnel1 || source == ScopeSourceE.CHANnel3)
                 {
-                    AutoScale(ScopeSourceE.Diff1, expectedSwing, expectedOffset, desiredHeight, false);
-                    AutoScale(ScopeSourceE.Diff3, expectedSwing, expectedOffset, desiredHeight, false);
+                    AutoScale(ScopeSourceE.CHANnel1, expectedSwing, expectedOffset, desiredHeight, false);
+                    AutoScale(ScopeSourceE.CHANnel3, expectedSwing, expectedOffset, desiredHeight, false);
                 }
                 else
                 {
-                    AutoScale(ScopeSourceE.Diff2, expectedSwing, expectedOffset, desiredHeight, false);
-                    AutoScale(ScopeSourceE.Diff4, expectedSwing, expectedOffset, desiredHeight, false);
+                    AutoScale(ScopeSourceE.CHANnel2, expectedSwing, expectedOffset, desiredHeight, false);
+                    AutoScale(ScopeSourceE.CHANnel4, expectedSwing, expectedOffset, desiredHeight, false);
                 }
                 GetChannel(source).SetDifferential(true);
                 // Example: legs of 0.4 V each give an expected differential swing of 0.8 V for the
@@ -592,24 +592,24 @@ namespace TelbeRen.ValiFrame.Instruments
                 if (CtleInstalled)
                     displayAll[8] = GetEqualCtleDisplay();
                 // display only the desired one
-                GetChannel(ScopeSourceE.Diff1).SetDisplay(source == ScopeSourceE.Diff1);
-                GetChannel(ScopeSourceE.Diff2).SetDisplay(source == ScopeSourceE.Diff2);
+                GetChannel(ScopeSourceE.CHANnel1).SetDisplay(source == ScopeSourceE.CHANnel1);
+                GetChannel(ScopeSourceE.CHANnel2).SetDisplay(source == ScopeSourceE.CHANnel2);
                 if (numChannels > 2)
-                    GetChannel(ScopeSourceE.Diff3).SetDisplay(source == ScopeSourceE.Diff3);
+                    GetChannel(ScopeSourceE.CHANnel3).SetDisplay(source == ScopeSourceE.CHANnel3);
                 if (numChannels > 3)
-                    GetChannel(ScopeSourceE.Diff4).SetDisplay(source == ScopeSourceE.Diff4);
-                GetFunction(ScopeSourceE.Func1).SetDisplay(source == ScopeSourceE.Func1);
-                GetFunction(ScopeSourceE.Func2).SetDisplay(source == ScopeSourceE.Func2);
-                GetFunction(ScopeSourceE.Func3).SetDisplay(source == ScopeSourceE.Func3);
-                GetFunction(ScopeSourceE.Func4).SetDisplay(source == ScopeSourceE.Func4);
+                    GetChannel(ScopeSourceE.CHANnel4).SetDisplay(source == ScopeSourceE.CHANnel4);
+                GetFunction(ScopeSourceE.FUNCtion1).SetDisplay(source == ScopeSourceE.FUNCtion1);
+                GetFunction(ScopeSourceE.FUNCtion2).SetDisplay(source == ScopeSourceE.FUNCtion2);
+                GetFunction(ScopeSourceE.FUNCtion3).SetDisplay(source == ScopeSourceE.FUNCtion3);
+                GetFunction(ScopeSourceE.FUNCtion4).SetDisplay(source == ScopeSourceE.FUNCtion4);
                 // Only the auto-scaled source stays visible, so the histogram measures that trace
                 // alone.
                 if (CtleInstalled)
-                    SetCtleState(source == ScopeSourceE.Equalizer);
+                    SetCtleState(source == ScopeSourceE.EQUalized);
                 // minScale is the upper limit for volts per division. It is 1 V/div by default and
                 // 1.5 V/div for channels with an N2418A probe amplifier.
                 double minScale = 1;
-                if (source >= ScopeSourceE.Diff1 && source <= ScopeSourceE.Diff4 && GetChannel(source).GetProbeAmplifierType() == VFDsoProbeAmplifierE.N2418A)
+                if (source >= ScopeSourceE.CHANnel1 && source <= ScopeSourceE.CHANnel4 && GetChannel(source).GetProbeAmplifierType() == VFDsoProbeAmplifierE.N2418A)
                     minScale = 1.5;
 
                 double voltsPerDiv = expectedSwing;
@@ -682,7 +682,7 @@ namespace TelbeRen.ValiFrame.Instruments
 
 
         /// <summary>
-        /// Autoscale the waveform (such as a clock, or data+/-) for two sources, for instance Diff1 and Diff2 (or "data+/-" 'waveform memories')
+        /// Autoscale the waveform (such as a clock, or data+/-) for two sources, for instance CHANnel1 and CHANnel2 (or "data+/-" 'waveform memories')
         /// This method will enforce and re-acquire, so it can be used to ensure a good expected eye EBHT in the first place
         /// </summary>
         /// <param name="sourceA">The main input channel to auto-scale to (such as a clock, or data+/- "waveform memory 1")</param>
@@ -749,7 +749,7 @@ namespace TelbeRen.ValiFrame.Instruments
             // current setting, which is the visible screen.
             SetHistogramVerticalLimits(scopeOffset + scopeScale * maxNumberOfVerticalDivisions, scopeOffset - scopeScale * maxNumberOfVerticalDivisions);
             SetHistogramHorizontalLimits(timeBasePosition - maxNumberOfHorizontalDivisions * timeBaseScale, timeBasePosition + maxNumberOfHorizontalDivisions * timeBaseScale);
-            SetHistogramAxis(HistogramAxisE.Voltage);
+            SetHistogramAxis(HistogramAxisE.VERTical);
             SetHistogramDisplay(true);
             int triedCount = 0;
             bool hasHits;
@@ -795,7 +795,7 @@ namespace TelbeRen.ValiFrame.Instruments
                 // The widest scale used while setting the offset is 0.5 V/div on UXR-senior
                 // models, 1 V/div otherwise, and 1.5 V/div with an N2418A probe amplifier.
                 double maxVPerDiv = IsUxrSenior ? 0.5 : 1;
-                if (source >= ScopeSourceE.Diff1 && source <= ScopeSourceE.Diff4 && GetChannel(source).GetProbeAmplifierType() == VFDsoProbeAmplifierE.N2418A)
+                if (source >= ScopeSourceE.CHANnel1 && source <= ScopeSourceE.CHANnel4 && GetChannel(source).GetProbeAmplifierType() == VFDsoProbeAmplifierE.N2418A)
                     maxVPerDiv = 1.5;
                 for (int x = 0; x < 10; x++)
                 {
@@ -842,7 +842,7 @@ namespace TelbeRen.ValiFrame.Instruments
 
         protected void SetScale(ScopeSourceE scopeSource, double scale)
         {
-            if (scopeSource == ScopeSourceE.Equalizer)
+            if (scopeSource == ScopeSourceE.EQUalized)
             {
                 // The equalizer trace takes a full vertical range, so per-division scale is
                 // multiplied by the 8 grid divisions.
@@ -861,7 +861,7 @@ namespace TelbeRen.ValiFrame.Instruments
 
         protected void SetOffset(ScopeSourceE scopeSource, double offset)
         {
-            if (scopeSource == ScopeSourceE.Equalizer)
+            if (scopeSource == ScopeSourceE.EQUalized)
             {
                 SetEqualCtleVerticalOffset(offset);
                 return;
@@ -876,7 +876,7 @@ namespace TelbeRen.ValiFrame.Instruments
 
         protected double GetScale(ScopeSourceE scopeSource)
         {
-            if (scopeSource == ScopeSourceE.Equalizer)
+            if (scopeSource == ScopeSourceE.EQUalized)
             {
                 // Converts the equalizer's full range back to per-division scale.
                 return GetEqualCtleVerticalRange() / 8.0; // 8 = Grid size
@@ -891,7 +891,7 @@ namespace TelbeRen.ValiFrame.Instruments
 
         public double GetOffset(ScopeSourceE scopeSource)
         {
-            if (scopeSource == ScopeSourceE.Equalizer)
+            if (scopeSource == ScopeSourceE.EQUalized)
             {
                 return GetEqualCtleVerticalOffset();
             }

@@ -1,6 +1,4 @@
 using TelbeRen.ValiFrame.Base;
-using TelbeRen.ValiFrame.Base.MemoryMonitoring;
-using TelbeRen.ValiFrame.Exceptions;
 using TelbeRen.ValiFrame.Instruments;
 
 namespace TelbeRen.ValiFrame.Instruments {

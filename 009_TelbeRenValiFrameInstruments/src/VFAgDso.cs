@@ -927,7 +927,7 @@ namespace TelbeRen.ValiFrame.Instruments
             {
                 return true;
             }
-            if (GetInterpolateEnum() == InterpolationRatiosE.Off)
+            if (GetInterpolateEnum() == InterpolationRatiosE.OFF)
             {
                 return false;
             }
@@ -947,9 +947,9 @@ namespace TelbeRen.ValiFrame.Instruments
             }
 
             if (interpolate)
-                SetInterpolate(InterpolationRatiosE.On);
+                SetInterpolate(InterpolationRatiosE.ON);
             else
-                SetInterpolate(InterpolationRatiosE.Off);
+                SetInterpolate(InterpolationRatiosE.OFF);
         }
 
         public void SetInterpolate(InterpolationRatiosE interpolationRatios)
@@ -959,7 +959,7 @@ namespace TelbeRen.ValiFrame.Instruments
             // there.
             if (InstrumentRevisionObject < version3p10)
             {
-                if (interpolationRatios != InterpolationRatiosE.On && interpolationRatios != InterpolationRatiosE.Off)
+                if (interpolationRatios != InterpolationRatiosE.ON && interpolationRatios != InterpolationRatiosE.OFF)
                 {
                     throw new NotSupportedException($"Sinx/x interpolation ratio {interpolationRatios} is only supported starting with DSO FW reb {version3p10} but Version {InstrumentRevisionObject} is installed.");
                 }
@@ -968,7 +968,7 @@ namespace TelbeRen.ValiFrame.Instruments
             Interpolate.Set(interpolationRatios);
         }
 
-        private IInstrumentParameter<InterpolationRatiosE> Interpolate { get { return new ScpiParameter<InterpolationRatiosE>(this, ":ACQ:INT", InterpolationRatiosE.Off); } }
+        private IInstrumentParameter<InterpolationRatiosE> Interpolate { get { return new ScpiParameter<InterpolationRatiosE>(this, ":ACQ:INT", InterpolationRatiosE.OFF); } }
 
         #endregion
 
@@ -1016,7 +1016,7 @@ namespace TelbeRen.ValiFrame.Instruments
             return QueryBool("ColorGrade", ":DISP:CGRade?");
         }
 
-        public void SetColorGrade(bool colorGrade, ScopeSourceE channel = ScopeSourceE.NONE)
+        public void SetColorGrade(bool colorGrade, ScopeSourceE channel = ScopeSourceE.None)
         {
             if (!Connected)
             {
@@ -1024,7 +1024,7 @@ namespace TelbeRen.ValiFrame.Instruments
             }
 
             string channelStr = "";
-            if (channel != ScopeSourceE.NONE)
+            if (channel != ScopeSourceE.None)
             {
                 channelStr = " ," + channel.ToString();
             }

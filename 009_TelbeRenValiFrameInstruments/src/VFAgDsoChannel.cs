@@ -19,11 +19,11 @@ namespace TelbeRen.ValiFrame.Instruments {
         /// True only for sources in the FUNC1 to FUNC16 block, which relies on those enum members
         /// being declared in one contiguous ascending run.
         /// </summary>
-        private bool IsFunction => m_Source >= ScopeSourceE.FUNC1 && m_Source <= ScopeSourceE.FUNC16;
+        private bool IsFunction => m_Source >= ScopeSourceE.FUNCtion1 && m_Source <= ScopeSourceE.FUNCtion16;
 
 
         // keep constructor internal, so that only VFAgDso can create instances
-        internal VFAgDsoChannel(VFAgDso parent, ScopeSourceE source, int channel, bool isFunction) : base(parent, channel) {
+        internal VFAgDsoChannel(VFAgDso parent, ScopeSourceE source, int channel, bool isFunction = false) : base(parent, channel) {
             m_Parent = parent;
             if (isFunction) {
                 // The prefix is fixed here once, and every command below is built on it, so a
@@ -282,9 +282,9 @@ namespace TelbeRen.ValiFrame.Instruments {
 
 
         public VFDsoProbeAmplifierE GetProbeAmplifierType() {
-            // When not connected, the enum's "Unkown" member is returned and no query is sent.
+            // When not connected, Unknown is returned and no query is sent.
             if (!Connected)
-                return VFDsoProbeAmplifierE.Unkown;
+                return VFDsoProbeAmplifierE.Unknown;
 
             // Built from ":CHAN" and not m_Chan, so on a function instance this asks about the
             // input channel with the same number.
@@ -305,7 +305,7 @@ namespace TelbeRen.ValiFrame.Instruments {
         public void SetProbeHeadTermination(VFDsoProbeHeadTerminationE terminationType, double voltageForInternalTermination) {
             // Only Internal termination takes a voltage argument, so the other modes send the type
             // alone.
-            if (terminationType != VFDsoProbeHeadTerminationE.Internal)
+            if (terminationType != VFDsoProbeHeadTerminationE.INT)
                 SendCommand(m_Chan + ":PROBe:HEAD:VTERm " + terminationType);
             else
                 SendCommand(m_Chan + ":PROBe:HEAD:VTERm " + terminationType + "," + voltageForInternalTermination);

@@ -4,7 +4,6 @@ namespace TelbeRen.ValiFrame.Instruments
     using System.Collections;
     using System.Text;
     using TelbeRen.ValiFrame.Base;
-    using TelbeRen.ValiFrame.Base.Exceptions;
     using System.Collections.Generic;
     using System.Linq;
 
@@ -47,28 +46,28 @@ namespace TelbeRen.ValiFrame.Instruments
 
         public ScopeSourceE GetMaskTriggerSource()
         {
-            ScopeSourceE source = ScopeSourceE.ChannelUnknown;
+            ScopeSourceE source = ScopeSourceE.None;
             string name = QueryString(":MTES:TRIG:SOUR?");
             // The last two characters of the reply are parsed as the channel number. A two-digit
-            // ending that is not 1 to 4 leaves ChannelUnknown. A non-numeric ending throws
+            // ending that is not 1 to 4 leaves None. A non-numeric ending throws
             // FormatException.
             int eid = Int32.Parse(name.Substring(name.Length - 2));
             switch (eid)
             {
                 case 1:
-                    source = ScopeSourceE.Channel1;
+                    source = ScopeSourceE.CHANnel1;
                     break;
 
                 case 2:
-                    source = ScopeSourceE.Channel2;
+                    source = ScopeSourceE.CHANnel2;
                     break;
 
                 case 3:
-                    source = ScopeSourceE.Channel3;
+                    source = ScopeSourceE.CHANnel3;
                     break;
 
                 case 4:
-                    source = ScopeSourceE.Channel4;
+                    source = ScopeSourceE.CHANnel4;
                     break;
             }
 
@@ -84,19 +83,19 @@ namespace TelbeRen.ValiFrame.Instruments
 
             switch (source)
             {
-                case ScopeSourceE.Channel1:
+                case ScopeSourceE.CHANnel1:
                     SendCommand(":MTES:TRIG:SOUR CHAN1");
                     break;
 
-                case ScopeSourceE.Channel2:
+                case ScopeSourceE.CHANnel2:
                     SendCommand(":MTES:TRIG:SOUR CHAN2");
                     break;
 
-                case ScopeSourceE.Channel3:
+                case ScopeSourceE.CHANnel3:
                     SendCommand(":MTES:TRIG:SOUR CHAN3");
                     break;
 
-                case ScopeSourceE.Channel4:
+                case ScopeSourceE.CHANnel4:
                     SendCommand(":MTES:TRIG:SOUR CHAN4");
                     break;
             }
@@ -285,7 +284,7 @@ namespace TelbeRen.ValiFrame.Instruments
             }
             else
             {
-                source = MaskSourceE.Eye;
+                source = MaskSourceE.Function;
             }
 
             // The last two characters are parsed as the source number, so the reply must end in
@@ -402,25 +401,25 @@ namespace TelbeRen.ValiFrame.Instruments
         {
             if (Connected == false)
             {
-                foldingBit = MaskFoldingTypeE.NoBitCounting;
+                foldingBit = MaskFoldingTypeE.BOTH;
                 return false;
             }
 
             string folding = QueryString(":MTESt:FOLDing:BITS?");
 
             // Only the first letter of the reply is checked. Any reply not starting with B or T is
-            // read as FailureRatio.
+            // read as DEEMphasis.
             if (folding.StartsWith("B"))
             {
-                foldingBit = MaskFoldingTypeE.NoBitCounting;
+                foldingBit = MaskFoldingTypeE.BOTH;
             }
             else if (folding.StartsWith("T"))
             {
-                foldingBit = MaskFoldingTypeE.TotalCount;
+                foldingBit = MaskFoldingTypeE.TRANsition;
             }
             else
             {
-                foldingBit = MaskFoldingTypeE.FailureRatio;
+                foldingBit = MaskFoldingTypeE.DEEMphasis;
             }
 
             return true;
@@ -440,33 +439,33 @@ namespace TelbeRen.ValiFrame.Instruments
         {
             if (Connected == false)
             {
-                impedance = MaskImpedanceE.Irrelevant;
+                impedance = MaskImpedanceE.NONE;
                 return false;
             }
 
             string imp = QueryString(":MTESt:IMPedance?");
 
             // A reply starting with N means no impedance. Any reply that does not match a known
-            // value is read as AutoDetect.
+            // value is read as IMP120.
             if (imp.StartsWith("N"))
             {
-                impedance = MaskImpedanceE.Irrelevant;
+                impedance = MaskImpedanceE.NONE;
             }
             else if (imp.Equals("IMP75"))
             {
-                impedance = MaskImpedanceE.Imp75;
+                impedance = MaskImpedanceE.IMP75;
             }
             else if (imp.Equals("IMP100"))
             {
-                impedance = MaskImpedanceE.Imp100;
+                impedance = MaskImpedanceE.IMP100;
             }
             else if (imp.Equals("IMP110"))
             {
-                impedance = MaskImpedanceE.Imp110;
+                impedance = MaskImpedanceE.IMP110;
             }
             else
             {
-                impedance = MaskImpedanceE.AutoDetect;
+                impedance = MaskImpedanceE.IMP120;
             }
 
             return true;
@@ -481,11 +480,11 @@ namespace TelbeRen.ValiFrame.Instruments
         public string GetDigitizedPattern(VFScopeDigitizeSetup setup)
         {
             SetTriggerSweep(setup.TriggerSweep);
-            SetTriggerMode(DsoTriggerModeE.Edge);
+            SetTriggerMode(DsoTriggerModeE.EDGE);
 
             VFTriggerEdgeSetup triggerEdge;
-            triggerEdge.Source = setup.TriggerSource;
-            triggerEdge.Slope = DsoTriggerSlopeE.Positive;
+            triggerEdge.Source = ToTriggerSource(setup.TriggerSource);
+            triggerEdge.Slope = DsoTriggerSlopeE.POSitive;
 
             SetTriggerEdgeMode(triggerEdge);
             SetTriggerLevel(setup.TriggerSource, setup.TriggerLevel);
@@ -498,16 +497,16 @@ namespace TelbeRen.ValiFrame.Instruments
             SetInterpolate(false);
 
             //Ensure that only Channel specified in setup is shown AS SOURCE OR REFERENCE!
-            DisplaySource(ScopeSourceE.Channel1, false, EqualizerSourceE.EqLane1);
-            DisplaySource(ScopeSourceE.Channel2, false, EqualizerSourceE.EqLane1);
-            DisplaySource(ScopeSourceE.Channel3, false, EqualizerSourceE.EqLane1);
-            DisplaySource(ScopeSourceE.Channel4, false, EqualizerSourceE.EqLane1);
-            DisplaySource(ScopeSourceE.Reference1, false, EqualizerSourceE.EqLane1);
-            DisplaySource(ScopeSourceE.Reference2, false, EqualizerSourceE.EqLane1);
-            DisplaySource(ScopeSourceE.Reference3, false, EqualizerSourceE.EqLane1);
-            DisplaySource(ScopeSourceE.Reference4, false, EqualizerSourceE.EqLane1);
+            DisplaySource(ScopeSourceE.CHANnel1, false, EqualizerSourceE.EQualizer);
+            DisplaySource(ScopeSourceE.CHANnel2, false, EqualizerSourceE.EQualizer);
+            DisplaySource(ScopeSourceE.CHANnel3, false, EqualizerSourceE.EQualizer);
+            DisplaySource(ScopeSourceE.CHANnel4, false, EqualizerSourceE.EQualizer);
+            DisplaySource(ScopeSourceE.WMEMory1, false, EqualizerSourceE.EQualizer);
+            DisplaySource(ScopeSourceE.WMEMory2, false, EqualizerSourceE.EQualizer);
+            DisplaySource(ScopeSourceE.WMEMory3, false, EqualizerSourceE.EQualizer);
+            DisplaySource(ScopeSourceE.WMEMory4, false, EqualizerSourceE.EQualizer);
 
-            DisplaySource(setup.Source, true, EqualizerSourceE.EqLane1);
+            DisplaySource(setup.Source, true, EqualizerSourceE.EQualizer);
 
             // The display is cleared and there is a short wait before the single acquisition, so
             // that the waveform read back comes from this capture.
@@ -628,12 +627,12 @@ namespace TelbeRen.ValiFrame.Instruments
         /// </summary>
         public bool SearchPattern(VFScopePatternSearchSetup setup, out double startPosition)
         {
-            SetTriggerSweep(DsoTriggerSweepE.Auto);
-            SetTriggerMode(DsoTriggerModeE.Edge);
+            SetTriggerSweep(DsoTriggerSweepE.AUTO);
+            SetTriggerMode(DsoTriggerModeE.EDGE);
 
             VFTriggerEdgeSetup triggerEdge;
-            triggerEdge.Source = setup.TriggerSource;
-            triggerEdge.Slope = DsoTriggerSlopeE.Positive;
+            triggerEdge.Source = ToTriggerSource(setup.TriggerSource);
+            triggerEdge.Slope = DsoTriggerSlopeE.POSitive;
 
             SetTriggerEdgeMode(triggerEdge);
             SetTriggerLevel(setup.TriggerSource, setup.TriggerLevel);
@@ -644,16 +643,16 @@ namespace TelbeRen.ValiFrame.Instruments
             SetInterpolate(false);
 
             //Ensure that only Channel specified in setup is shown AS SOURCE OR REFERENCE!
-            DisplaySource(ScopeSourceE.Channel1, false, EqualizerSourceE.EqLane1);
-            DisplaySource(ScopeSourceE.Channel2, false, EqualizerSourceE.EqLane1);
-            DisplaySource(ScopeSourceE.Channel3, false, EqualizerSourceE.EqLane1);
-            DisplaySource(ScopeSourceE.Channel4, false, EqualizerSourceE.EqLane1);
-            DisplaySource(ScopeSourceE.Reference1, false, EqualizerSourceE.EqLane1);
-            DisplaySource(ScopeSourceE.Reference2, false, EqualizerSourceE.EqLane1);
-            DisplaySource(ScopeSourceE.Reference3, false, EqualizerSourceE.EqLane1);
-            DisplaySource(ScopeSourceE.Reference4, false, EqualizerSourceE.EqLane1);
+            DisplaySource(ScopeSourceE.CHANnel1, false, EqualizerSourceE.EQualizer);
+            DisplaySource(ScopeSourceE.CHANnel2, false, EqualizerSourceE.EQualizer);
+            DisplaySource(ScopeSourceE.CHANnel3, false, EqualizerSourceE.EQualizer);
+            DisplaySource(ScopeSourceE.CHANnel4, false, EqualizerSourceE.EQualizer);
+            DisplaySource(ScopeSourceE.WMEMory1, false, EqualizerSourceE.EQualizer);
+            DisplaySource(ScopeSourceE.WMEMory2, false, EqualizerSourceE.EQualizer);
+            DisplaySource(ScopeSourceE.WMEMory3, false, EqualizerSourceE.EQualizer);
+            DisplaySource(ScopeSourceE.WMEMory4, false, EqualizerSourceE.EQualizer);
 
-            DisplaySource(setup.Source, true, EqualizerSourceE.EqLane1);
+            DisplaySource(setup.Source, true, EqualizerSourceE.EQualizer);
 
             ClearDisplay();
             System.Threading.Thread.Sleep(500);
@@ -964,11 +963,11 @@ namespace TelbeRen.ValiFrame.Instruments
 
             if (order.StartsWith("M"))
             {
-                return ByteOrderE.MostSignificant;
+                return ByteOrderE.MSBFirst;
             }
             else
             {
-                return ByteOrderE.LeastSignificant;
+                return ByteOrderE.LSBFirst;
             }
         }
 
@@ -1012,7 +1011,7 @@ namespace TelbeRen.ValiFrame.Instruments
         {
             if (Connected == false)
             {
-                return ScopeSourceE.Channel1;
+                return ScopeSourceE.CHANnel1;
             }
 
             return VFUtilities.ParseEnum<ScopeSourceE>(QueryString(":WAVeform:SOURce?"));
@@ -1042,19 +1041,19 @@ namespace TelbeRen.ValiFrame.Instruments
 
             switch (eqSource)
             {
-                case EqualizerSourceE.EqLane1:
+                case EqualizerSourceE.EQualizer:
                     laneStr += 1;
                     break;
 
-                case EqualizerSourceE.EqLane2:
+                case EqualizerSourceE.EQualizer2:
                     laneStr += 2;
                     break;
 
-                case EqualizerSourceE.EqLane3:
+                case EqualizerSourceE.EQualizer3:
                     laneStr += 3;
                     break;
 
-                case EqualizerSourceE.EqLane4:
+                case EqualizerSourceE.EQualizer4:
                     laneStr += 4;
                     break;
 
@@ -1069,7 +1068,7 @@ namespace TelbeRen.ValiFrame.Instruments
         /// </summary>
         /// <param name="state">The state of the equalizer.</param>
         /// <param name="eqSource">The state which the equalizer is to be set.</param>
-        public void SetEqualizationTapState(bool state, EqualizerSourceE eqSource = EqualizerSourceE.EqLane1)
+        public void SetEqualizationTapState(bool state, EqualizerSourceE eqSource = EqualizerSourceE.EQualizer)
         {
             var lane = GetLaneIdentifier(eqSource) + ":STATe " + state.ToScpiString();
             this.SendCommand(lane);
@@ -1080,7 +1079,7 @@ namespace TelbeRen.ValiFrame.Instruments
         /// </summary>
         /// <param name="location">The location of the equalizer.</param>
         /// <param name="eqSource">The lane in which the location is to be set to.</param>
-        public void SetEqualizerLocation(EqualizerLocationE location, EqualizerSourceE eqSource = EqualizerSourceE.EqLane1)
+        public void SetEqualizerLocation(EqualizerLocationE location, EqualizerSourceE eqSource = EqualizerSourceE.EQualizer)
         {
             var lane = GetLaneIdentifier(eqSource) + ":EQUalizer:LOCation " + location.ToScpiString();
             this.SendCommand(lane);
@@ -1092,7 +1091,7 @@ namespace TelbeRen.ValiFrame.Instruments
         /// Filter out higher frequency attributes.
         /// </summary>
         /// <param name="eqSource">The state which the equalizer is to be set.</param>
-        public void SetEqualCtleUsbFilterType(EqualizerSourceE eqSource = EqualizerSourceE.EqLane1)
+        public void SetEqualCtleUsbFilterType(EqualizerSourceE eqSource = EqualizerSourceE.EQualizer)
         {
             // Continuous-Time Linear Equalizer (CTLE) On 90000 Series X-Series Oscilloscopes
             if (InstrumentRevisionObject < MiniumVersionForMultiLaneEqualization)
@@ -1112,7 +1111,7 @@ namespace TelbeRen.ValiFrame.Instruments
         /// </summary>
         /// <param name="mode">The mode.</param>
         /// <param name="eqSource">The state which the equalizer is to be set.</param>
-        public void SetEqualCtleVerticalMode(VerticalScaleModeE mode, EqualizerSourceE eqSource = EqualizerSourceE.EqLane1)
+        public void SetEqualCtleVerticalMode(VerticalScaleModeE mode, EqualizerSourceE eqSource = EqualizerSourceE.EQualizer)
         {
             if (InstrumentRevisionObject < MiniumVersionForMultiLaneEqualization)
             {
@@ -1131,7 +1130,7 @@ namespace TelbeRen.ValiFrame.Instruments
         /// </summary>
         /// <param name="offset">The offset.</param>
         /// <param name="eqSource">The state which the equalizer is to be set.</param>
-        public void SetEqualCtleVerticalOffset(double offset, EqualizerSourceE eqSource = EqualizerSourceE.EqLane1)
+        public void SetEqualCtleVerticalOffset(double offset, EqualizerSourceE eqSource = EqualizerSourceE.EQualizer)
         {
             if (InstrumentRevisionObject < MiniumVersionForMultiLaneEqualization)
             {
@@ -1150,7 +1149,7 @@ namespace TelbeRen.ValiFrame.Instruments
         /// </summary>
         /// <param name="range">Vertical range in V values.</param>
         /// <param name="eqSource">The state which the equalizer is to be set.</param>
-        public void SetEqualCtleVerticalRange(double range, EqualizerSourceE eqSource = EqualizerSourceE.EqLane1)
+        public void SetEqualCtleVerticalRange(double range, EqualizerSourceE eqSource = EqualizerSourceE.EQualizer)
         {
             if (InstrumentRevisionObject < MiniumVersionForMultiLaneEqualization)
             {
@@ -1169,7 +1168,7 @@ namespace TelbeRen.ValiFrame.Instruments
         /// </summary>
         /// <param name="eqSource">The state which the equalizer is to be set.</param>
         /// <returns>The range.</returns>
-        public double GetEqualCtleVerticalRange(EqualizerSourceE eqSource = EqualizerSourceE.EqLane1)
+        public double GetEqualCtleVerticalRange(EqualizerSourceE eqSource = EqualizerSourceE.EQualizer)
         {
             if (InstrumentRevisionObject < MiniumVersionForMultiLaneEqualization)
             {
@@ -1185,7 +1184,7 @@ namespace TelbeRen.ValiFrame.Instruments
         /// </summary>
         /// <param name="eqSource">The state which the equalizer is to be set.</param>
         /// <returns>The offset.</returns>
-        public double GetEqualCtleVerticalOffset(EqualizerSourceE eqSource = EqualizerSourceE.EqLane1)
+        public double GetEqualCtleVerticalOffset(EqualizerSourceE eqSource = EqualizerSourceE.EQualizer)
         {
             if (InstrumentRevisionObject < MiniumVersionForMultiLaneEqualization)
             {
@@ -1201,7 +1200,7 @@ namespace TelbeRen.ValiFrame.Instruments
         /// </summary>
         /// <param name="ctleSource">The source.</param>
         /// <param name="eqSource">The state which the equalizer is to be set.</param>
-        public void SetEqualCtleSource(ScopeSourceE ctleSource, EqualizerSourceE eqSource = EqualizerSourceE.EqLane1)
+        public void SetEqualCtleSource(ScopeSourceE ctleSource, EqualizerSourceE eqSource = EqualizerSourceE.EQualizer)
         {
             if (InstrumentRevisionObject < MiniumVersionForMultiLaneEqualization)
             {
@@ -1220,7 +1219,7 @@ namespace TelbeRen.ValiFrame.Instruments
         /// </summary>
         /// <param name="pole1">Pole 1 corner frequency in hertz.</param>
         /// <param name="eqSource">The state which the equalizer is to be set.</param>
-        public void SetEqualCtlePole1(double pole1, EqualizerSourceE eqSource = EqualizerSourceE.EqLane1)
+        public void SetEqualCtlePole1(double pole1, EqualizerSourceE eqSource = EqualizerSourceE.EQualizer)
         {
             if (InstrumentRevisionObject < MiniumVersionForMultiLaneEqualization)
             {
@@ -1239,7 +1238,7 @@ namespace TelbeRen.ValiFrame.Instruments
         /// </summary>
         /// <param name="pole2">Pole 2 corner frequency in hertz.</param>
         /// <param name="eqSource">The state which the equalizer is to be set.</param>
-        public void SetEqualCtlePole2(double pole2, EqualizerSourceE eqSource = EqualizerSourceE.EqLane1)
+        public void SetEqualCtlePole2(double pole2, EqualizerSourceE eqSource = EqualizerSourceE.EQualizer)
         {
             if (InstrumentRevisionObject < MiniumVersionForMultiLaneEqualization)
             {
@@ -1258,7 +1257,7 @@ namespace TelbeRen.ValiFrame.Instruments
         /// </summary>
         /// <param name="pole3">Pole 3 corner frequency in hertz.</param>
         /// <param name="eqSource">The state which the equalizer is to be set.</param>
-        public void SetEqualCtlePole3(double pole3, EqualizerSourceE eqSource = EqualizerSourceE.EqLane1)
+        public void SetEqualCtlePole3(double pole3, EqualizerSourceE eqSource = EqualizerSourceE.EQualizer)
         {
             if (InstrumentRevisionObject < MiniumVersionForMultiLaneEqualization)
             {
@@ -1277,7 +1276,7 @@ namespace TelbeRen.ValiFrame.Instruments
         /// </summary>
         /// <param name="dcGain">DC gain in dB.</param>
         /// <param name="eqSource">The state which the equalizer is to be set.</param>
-        public void SetEqualCtleDcGain(double dcGain, EqualizerSourceE eqSource = EqualizerSourceE.EqLane1)
+        public void SetEqualCtleDcGain(double dcGain, EqualizerSourceE eqSource = EqualizerSourceE.EQualizer)
         {
             if (InstrumentRevisionObject < MiniumVersionForMultiLaneEqualization)
             {
@@ -1296,7 +1295,7 @@ namespace TelbeRen.ValiFrame.Instruments
         /// </summary>
         /// <param name="acGain">AC gain in dB.</param>
         /// <param name="eqSource">The state which the equalizer is to be set.</param>
-        public void SetEqualCtleAcGain(double acGain, EqualizerSourceE eqSource = EqualizerSourceE.EqLane1)
+        public void SetEqualCtleAcGain(double acGain, EqualizerSourceE eqSource = EqualizerSourceE.EQualizer)
         {
             if (InstrumentRevisionObject < MiniumVersionForMultiLaneEqualization)
             {
@@ -1315,7 +1314,7 @@ namespace TelbeRen.ValiFrame.Instruments
         /// </summary>
         /// <param name="dataRate">Data rate in Hz.</param>
         /// <param name="eqSource">The state which the equalizer is to be set.</param>
-        public void SetEqualCtleDataRate(double dataRate, EqualizerSourceE eqSource = EqualizerSourceE.EqLane1)
+        public void SetEqualCtleDataRate(double dataRate, EqualizerSourceE eqSource = EqualizerSourceE.EQualizer)
         {
             if (InstrumentRevisionObject < MiniumVersionForMultiLaneEqualization)
             {
@@ -1334,7 +1333,7 @@ namespace TelbeRen.ValiFrame.Instruments
         /// </summary>
         /// <param name="nPoles">The n poles.</param>
         /// <exception cref="System.ArgumentException">Currently only 2 or 3 poles are supported!</exception>
-        public void SetEqualCtleNumberOfPoles(int nPoles, EqualizerSourceE eqSource = EqualizerSourceE.EqLane1)
+        public void SetEqualCtleNumberOfPoles(int nPoles, EqualizerSourceE eqSource = EqualizerSourceE.EQualizer)
         {
             // The lane prefix is built before any version check. On old connected software this
             // throws NotSupportedException, even though the branch below it would use the global
@@ -1362,7 +1361,7 @@ namespace TelbeRen.ValiFrame.Instruments
         /// </summary>
         /// <param name="zero">Zero frequency in hertz.</param>
         /// <param name="eqSource">The state which the equalizer is to be set.</param>
-        public void SetEqualCtleZero(double zero, EqualizerSourceE eqSource = EqualizerSourceE.EqLane1)
+        public void SetEqualCtleZero(double zero, EqualizerSourceE eqSource = EqualizerSourceE.EQualizer)
         {
             if (InstrumentRevisionObject < MiniumVersionForMultiLaneEqualization)
             {
@@ -1381,7 +1380,7 @@ namespace TelbeRen.ValiFrame.Instruments
         /// </summary>
         /// <param name="eqDes">The eq destination.</param>
         /// <param name="eqSource">The state which the equalizer is to be set.</param>
-        public void SetCtleCopyTo(EqualizerSourceE eqDes, EqualizerSourceE eqSource = EqualizerSourceE.EqLane1)
+        public void SetCtleCopyTo(EqualizerSourceE eqDes, EqualizerSourceE eqSource = EqualizerSourceE.EQualizer)
         {
             var source = this.GetLaneIdentifier(eqSource);
             var destination = this.GetLaneIdentifier(eqDes);
@@ -1396,7 +1395,7 @@ namespace TelbeRen.ValiFrame.Instruments
         /// This is call for both CTLE and DFE state.
         /// Both require one equalizer turn on.
         /// </summary>
-        public void SetCtleState(bool ctleState, EqualizerSourceE eqSource = EqualizerSourceE.EqLane1)
+        public void SetCtleState(bool ctleState, EqualizerSourceE eqSource = EqualizerSourceE.EQualizer)
         {
             // The same flag is passed for both the CTLE and DFE state, so the two are always
             // turned on or off together.

@@ -605,7 +605,12 @@ namespace TelbeRen.ValiFrame.Instruments
 		LOWP,
 		SMO,
 		FFTM,
-		MATLab
+		MATLab,
+		AVER,
+		MULT,
+		INV,
+		EXP,
+		BitsToVolts
 	}
 
 	/// <summary>
@@ -626,6 +631,7 @@ namespace TelbeRen.ValiFrame.Instruments
 	public enum DsoMeasFunctionE
 	{
 		MTR,
+		DELTatime
 	}
 	public enum DsoMeasParTypeE
 	{
@@ -727,10 +733,11 @@ namespace TelbeRen.ValiFrame.Instruments
 
 	/// <summary>
 	/// Numbering starts at 1, so each CHANnel member's value equals its channel number.
-	/// default(DsoTriggerSourceE) is 0, which is not a member.
+	/// default(DsoTriggerSourceE) is 0, None: no source.
 	/// </summary>
 	public enum DsoTriggerSourceE
 	{
+		None = 0,
 		CHANnel1 = 1,
 		CHANnel2 = 2,
 		CHANnel3 = 3,
@@ -795,11 +802,13 @@ namespace TelbeRen.ValiFrame.Instruments
 	}
 
 	/// <summary>
-	/// Values run contiguously from 30 (0x1e) to 33 (0x21), written once in decimal and then in
-	/// hex. Adding a member means picking a value that does not collide with these.
+	/// The lanes run contiguously from 30 (0x1e) to 33 (0x21), written once in decimal and then in
+	/// hex. Adding a member means picking a value that does not collide with these. Undefined (0)
+	/// names no lane.
 	/// </summary>
 	public enum EqualizerSourceE
 	{
+		Undefined = 0,
 		EQualizer = 30,
 		EQualizer2 = 0x1f,
 		EQualizer3 = 0x20,

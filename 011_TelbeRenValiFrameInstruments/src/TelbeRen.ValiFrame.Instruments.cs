@@ -88,9 +88,10 @@ namespace TelbeRen.ValiFrame.Instruments
     public enum ScopeSourceE
     {
         /// <summary>
-        /// Numbering starts at 1, so the default value 0 of this enum matches no member; an unset
-        /// source is not a valid channel.
+        /// No source (an unset or unknown one); it is the default value 0 of this enum and is not
+        /// a valid channel. The channels start at 1.
         /// </summary>
+        None = 0,
         CHANnel1 = 1,
         CHANnel2 = 2,
         CHANnel3 = 3,
@@ -360,7 +361,8 @@ namespace TelbeRen.ValiFrame.Instruments
         /// </summary>
         No_Probe, //No probe connected to this channel
         Unknown, //An unknown probe connected to this channel
-        User_Defined_Probe //A user defined probe is connected, see documentation for gain and attenuation
+        User_Defined_Probe, //A user defined probe is connected, see documentation for gain and attenuation
+        N2418A //Keysight N2418A
     }
     /// <summary>
     /// Enum defining the Trigger Sources
@@ -907,7 +909,8 @@ namespace TelbeRen.ValiFrame.Instruments
     public enum ProbeTypeE
     {
         DIFFerential,
-        SINGle
+        SINGle,
+        Unknown
     }
 
     /// <summary>

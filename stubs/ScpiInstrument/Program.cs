@@ -11,7 +11,9 @@
 //   *OPC? 1, *STB? 4 while errors are queued else 0; *CLS empties the error queue; *RST forgets the
 //   stored values and runs the --set commands again;
 // - SYST:ERR? [args] answers the oldest queued error, or 0,"No error"; a query that can't be answered
-//   gets no reply and queues -113,"Undefined header;<query>".
+//   gets no reply and queues -113,"Undefined header;<query>";
+// - a header named with --undefined is one the instrument lacks (e.g. a missing option): a command
+//   or query to it is not run and queues -113,"Undefined header;<text>".
 // Answers to several queries in one message are joined by ';' and end with '\n'.
 using System;
 using System.Collections.Generic;
@@ -26,10 +28,11 @@ namespace ScpiInstrument
 {
     static class Program
     {
-        const string Usage = "usage: ScpiInstrument.exe <port, 0 = any free> <model> <firmware> [blockfile] [--opt \"<*OPT? reply>\"] [--set \"<SCPI command>\"]...";
+        const string Usage = "usage: ScpiInstrument.exe <port, 0 = any free> <model> <firmware> [blockfile] [--opt \"<*OPT? reply>\"] [--set \"<SCPI command>\"]... [--undefined \"<header>\"]...";
 
         static string model, firmware, blockFile, options = "0";
         static readonly List<string> presets = new List<string>();
+        static readonly HashSet<string> undefined = new HashSet<string>();
         static readonly Dictionary<string, object> stored = new Dictionary<string, object>();
         static readonly Queue<string> errors = new Queue<string>();
         static readonly object state = new object();
@@ -44,6 +47,7 @@ namespace ScpiInstrument
             {
                 if (args[i] == "--opt" && i + 1 < args.Length) options = args[++i];
                 else if (args[i] == "--set" && i + 1 < args.Length) presets.Add(args[++i]);
+                else if (args[i] == "--undefined" && i + 1 < args.Length) undefined.Add(Key(args[++i]));
                 else if (blockFile == null && !args[i].StartsWith("--")) blockFile = args[i];
                 else { Console.Error.WriteLine(Usage); return 2; }
             }
@@ -156,7 +160,8 @@ namespace ScpiInstrument
                     path = key.Contains(":") ? key.Substring(0, key.LastIndexOf(':')) : "";
                 }
 
-                if (query)
+                if (undefined.Contains(key)) errors.Enqueue("-113,\"Undefined header;" + text + "\"");
+                else if (query)
                 {
                     byte[] answer = Answer(key);
                     if (answer != null) answers.Add(answer);
