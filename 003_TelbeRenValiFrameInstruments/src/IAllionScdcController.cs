@@ -1,6 +1,6 @@
 using System.IO.Ports;
 using TelbeRen.ValiFrame.Instruments;
-using TelbeRen.ValiFrame.Instruments.TotalPhase;
+using TotalPhase;
 
 // ReSharper disable CA1806, InconsistentNaming
 

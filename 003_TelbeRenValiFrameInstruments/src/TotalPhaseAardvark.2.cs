@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using TelbeRen.ValiFrame.Instruments.TotalPhase;
+using TotalPhase;
 
 
 // ReSharper disable CA1806, InconsistentNaming
@@ -104,7 +104,7 @@ namespace TelbeRen.ValiFrame.Instruments
         /// <param name="nBytes">Number of bytes to be read.</param>
         /// <param name="flags">I2c flag. Default is AA_I2C_NO_FLAGS.</param>
         /// <returns>Bytes read from slave.</returns>
-        byte[] I2cRead(ushort address, int nBytes, AardvarkI2cFlags flags = AardvarkI2cFlags.NoFlags);
+        byte[] I2cRead(ushort address, int nBytes, AardvarkI2cFlags flags = AardvarkI2cFlags.AA_I2C_NO_FLAGS);
 
         /// <summary>
         /// Write an array of bytes to an I2C slave.<br></br>
@@ -113,7 +113,7 @@ namespace TelbeRen.ValiFrame.Instruments
         /// <param name="address">Slave address to write to.</param>
         /// <param name="data">Data to write to slave.</param>
         /// <param name="flags">I2c flag. Default is AA_I2C_NO_FLAGS.</param>
-        void I2cWrite(ushort address, byte[] data, AardvarkI2cFlags flags = AardvarkI2cFlags.NoFlags);
+        void I2cWrite(ushort address, byte[] data, AardvarkI2cFlags flags = AardvarkI2cFlags.AA_I2C_NO_FLAGS);
 
         /// <summary>
         /// Enable or disable target power using the USB 3.3V or 5V line.

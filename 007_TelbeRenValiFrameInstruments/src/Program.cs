@@ -36,6 +36,7 @@ namespace TelbeRen.ValiFrame.Instruments
             }
             VFRemoting.RegisterSingletonType<VFN7016AServer>();
             VFRemoting.RegisterSingletonType<N7018A.VFN7018AServer>();
+            VFRemoting.RegisterSingletonType<Sas3EyeOpeningScriptServer>();
             Application.Run(logWindow);
         }
     }

@@ -13,7 +13,8 @@ namespace TelbeRen.ValiFrame.Instruments.Sas3EyeOpeningScript
     internal class Sas3EyeOpeningExecuterMatlab : ISas3EyeOpeningExecuter
     {
         private static string m_MatlabDllName = "MWArray.dll";
-        private static string m_ExpectedMatlabPath = Path.Combine(VFFileSystem.ProgramFilesx86, "MATLAB",
+        // ProgramFilesx86 is null where its environment variable is not set (Mono on Linux).
+        private static string m_ExpectedMatlabPath = Path.Combine(VFFileSystem.ProgramFilesx86 ?? "", "MATLAB",
             "MATLAB Compiler Runtime", "v715", "toolbox", "dotnetbuilder", "bin", "win32", "v2.0");
         private static string m_ExecutablePath = VFUtilities.GetExecutingAssemblyDirectory();
 
@@ -96,7 +97,7 @@ namespace TelbeRen.ValiFrame.Instruments.Sas3EyeOpeningScript
         {
             switch (parameters.UsageModel)
             {
-                case VFSas3UsageModelE.Host_Drive_to_Device:
+                case VFSas3UsageModelE.Stressed_Rx_Host_to_Drive:
                     return @"\standardModels\LongPassiveH2D_CR_RR.s4p";
                 case VFSas3UsageModelE.Stressed_Rx_Drive_to_Host:
                     return @"\standardModels\LongPassiveD2H_CR_RR.s4p";
