@@ -1,3 +1,4 @@
+using System;
 using System.Windows.Forms;
 using TelbeRen.ValiFrame.Base;
 using TelbeRen.ValiFrame.Instruments.Hdmi;
@@ -7,6 +8,15 @@ namespace HdmiI2CController
 {
     public static class Program
     {
+        /// <summary>
+        /// Takes the product group (ValiFrameK0 or ValiFrameK1) from the command line.
+        /// </summary>
+        [STAThread]
+        public static void Main(string[] args)
+        {
+            Start(VFUtilities.ParseEnum<ProductGroupE>(args[0]), args);
+        }
+
         public static void Start(ProductGroupE productGroup, string[] args)
         { 
            // Culture is set before any UI or configuration work so parsing and text on this thread
@@ -21,7 +31,7 @@ namespace HdmiI2CController
             AssociateProgramInformation(productGroup);
 
             // The adapter dialog is only shown when the licence feature is present.
-            if (VFFeatureManager.Instance.FeatureAvailable(VFFeatureE.HdmiI2cController))
+            if (VFFeatureManager.Instance.FeatureAvailable(VFFeatureE.HdmiPhy_DT_Scdc))
             {
                 Application.Run(new I2CControllerForm(UserSelectScdcConrtoller()));
             }
@@ -38,7 +48,7 @@ namespace HdmiI2CController
                 ProductConfiguration.FromJsonString(
                     VFUtilities.GetStringFromEmbeddedResource($"HdmiI2CController.HdmiPhyI2cController{productGroup}.json"));
 
-            ProgramInformation.ProgramType = ProgramTypeE.VgTest;
+            ProgramInformation.ProgramType = ProgramTypeE.I2CController;
             ProgramInformation.Setup(productConfiguration);
         }
 

@@ -34,6 +34,7 @@ namespace TelbeRen.ValiFrame.Instruments
                 Services.UserInteraction.ShowMessage(message, "Remote Instruments Server");
                 Environment.Exit(1);
             }
+            VFRemoting.RegisterSingletonType<VFSerialPortRemoteServer>();
             VFRemoting.RegisterSingletonType<VFN7016AServer>();
             VFRemoting.RegisterSingletonType<N7018A.VFN7018AServer>();
             VFRemoting.RegisterSingletonType<Sas3EyeOpeningScriptServer>();
