@@ -34,6 +34,8 @@ namespace TelbeRen.ValiFrame.Instruments
                 Services.UserInteraction.ShowMessage(message, "Remote Instruments Server");
                 Environment.Exit(1);
             }
+            VFRemoting.RegisterSingletonType<RemoteConnectionTotalPhaseAardvark>();
+            VFRemoting.RegisterSingletonType<RemoteConnectionAllionScdcController>();
             VFRemoting.RegisterSingletonType<VFSerialPortRemoteServer>();
             VFRemoting.RegisterSingletonType<VFN7016AServer>();
             VFRemoting.RegisterSingletonType<N7018A.VFN7018AServer>();
