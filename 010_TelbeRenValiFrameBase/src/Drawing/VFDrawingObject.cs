@@ -9,8 +9,6 @@ using TelbeRen.ValiFrame.Base.Drawing;
 
 namespace TelbeRen.ValiFrame.Base.Drawing
 {
-    public delegate void NameChangedEventHandler(VFDrawingObject sender, EventArgs e);
-
     [Serializable()]
     [XmlInclude(typeof(VFEllipseArea))]
     [XmlInclude(typeof(VFPoint))]
