@@ -26,12 +26,7 @@ namespace TelbeRen.ValiFrame.Tests
         public void Dispose()
         {
             m_Manager?.DisconnectInstruments();
-            if (m_Instrument != null)
-            {
-                m_Instrument.Kill();
-                m_Instrument.WaitForExit();
-                m_Instrument.Dispose();
-            }
+            OutputProgram.Stop(m_Instrument);
             Directory.Delete(m_Dir, true);
         }
 
@@ -40,17 +35,7 @@ namespace TelbeRen.ValiFrame.Tests
         /// <summary>Starts the stand-in with the arguments after the port and loads and connects the scope.</summary>
         private VFAgDso Connect(params string[] args)
         {
-            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ScpiInstrument.exe");
-            string line = "0 " + string.Join(" ", args.Select(a => a.StartsWith("--") ? a : "\"" + a.Replace("\"", "\\\"") + "\""));
-            bool mono = Type.GetType("Mono.Runtime") != null;
-            m_Instrument = Process.Start(new ProcessStartInfo(mono ? "mono" : exe, mono ? "\"" + exe + "\" " + line : line)
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true,
-            });
-            string started = m_Instrument.StandardOutput.ReadLine();
-            Assert.StartsWith("ScpiInstrument listening on 127.0.0.1:", started);
-            string address = "TCPIP0::127.0.0.1::" + started.Substring(started.LastIndexOf(':') + 1) + "::SOCKET";
+            string address = OutputProgram.StartScpiInstrument(out m_Instrument, args);
 
             string settings = Path.Combine(m_Dir, "ValiFrame.vset");
             File.WriteAllText(settings, @"<?xml version=""1.0"" encoding=""utf-8""?>

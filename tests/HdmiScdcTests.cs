@@ -41,9 +41,7 @@ namespace TelbeRen.ValiFrame.Tests
             m_Form?.Dispose();
             if (m_Box != null)
             {
-                m_Box.Kill();
-                m_Box.WaitForExit();
-                m_Box.Dispose();
+                OutputProgram.Stop(m_Box);
                 File.Delete(BoxPort);
             }
         }
@@ -61,11 +59,7 @@ namespace TelbeRen.ValiFrame.Tests
                 system = new TotalPhaseAardvarkScdcSystem();
             else
             {
-                m_Box = Process.Start(new ProcessStartInfo("mono", string.Join(" ", new[] { Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "AllionBox.exe"), BoxPort, Sample("edid"), Sample("scdc") }.Select(a => "\"" + a + "\"")))
-                {
-                    UseShellExecute = false,
-                    RedirectStandardOutput = true,
-                });
+                m_Box = OutputProgram.Start("AllionBox.exe", false, BoxPort, Sample("edid"), Sample("scdc"));
                 Assert.StartsWith("AllionBox on " + BoxPort, m_Box.StandardOutput.ReadLine());
                 system = new AllionScdcSystem();
             }

@@ -33,18 +33,6 @@ namespace TelbeRen.ValiFrame.Tests
             }
         }
 
-        private static Process StartMono(string exe, string arguments)
-        {
-            var info = new ProcessStartInfo(Type.GetType("Mono.Runtime") != null ? "mono" : exe,
-                (Type.GetType("Mono.Runtime") != null ? "\"" + exe + "\" " : "") + arguments)
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true,
-                WorkingDirectory = s_Folder
-            };
-            return Process.Start(info);
-        }
-
         [Fact]
         public void ClientInAnotherProcessReachesTheRegisteredServer()
         {
@@ -60,7 +48,7 @@ namespace TelbeRen.ValiFrame.Tests
             var compiled = new CSharpCodeProvider().CompileAssemblyFromSource(parameters, source);
             Assert.False(compiled.Errors.HasErrors, string.Join("\n", compiled.Errors.Cast<CompilerError>()));
 
-            using (var client = StartMono(exe, ""))
+            using (var client = OutputProgram.Start(Path.GetFileName(exe), false))
             {
                 string output = client.StandardOutput.ReadToEnd();
                 Assert.True(client.WaitForExit(30000));
@@ -76,7 +64,7 @@ namespace TelbeRen.ValiFrame.Tests
             string logs = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
                 "TelbeRen", "Remote Instruments Server", "Logs");
             DateTime started = DateTime.Now.AddSeconds(-1);
-            using (var server = StartMono(Path.Combine(s_Folder, "RemoteInstrumentsServer.exe"), ""))
+            using (var server = OutputProgram.Start("RemoteInstrumentsServer.exe", false))
             {
                 string message = null;
                 for (int i = 0; i < 300 && message == null; i++)

@@ -38,12 +38,7 @@ namespace TelbeRen.ValiFrame.Tests
         public void Dispose()
         {
             m_Manager?.DisconnectInstruments();
-            if (m_Instrument != null)
-            {
-                m_Instrument.Kill();
-                m_Instrument.WaitForExit();
-                m_Instrument.Dispose();
-            }
+            OutputProgram.Stop(m_Instrument);
             Directory.Delete(m_Dir, true);
         }
 
@@ -71,17 +66,7 @@ namespace TelbeRen.ValiFrame.Tests
 
         private string StartInstrument(params string[] args)
         {
-            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ScpiInstrument.exe");
-            string line = "0 " + string.Join(" ", Array.ConvertAll(args, a => a.StartsWith("--") ? a : "\"" + a.Replace("\"", "\\\"") + "\""));
-            bool mono = Type.GetType("Mono.Runtime") != null;
-            m_Instrument = Process.Start(new ProcessStartInfo(mono ? "mono" : exe, mono ? "\"" + exe + "\" " + line : line)
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true,
-            });
-            string started = m_Instrument.StandardOutput.ReadLine();
-            Assert.StartsWith("ScpiInstrument listening on 127.0.0.1:", started);
-            return "TCPIP0::127.0.0.1::" + started.Substring(started.LastIndexOf(':') + 1) + "::SOCKET";
+            return OutputProgram.StartScpiInstrument(out m_Instrument, args);
         }
 
         [Fact]

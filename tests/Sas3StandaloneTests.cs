@@ -12,16 +12,7 @@ namespace TelbeRen.ValiFrame.Tests
     {
         private static (int ExitCode, string Out, string Err) Run(params string[] args)
         {
-            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Sas3EyeOpeningScriptStandalone.exe");
-            string quoted = string.Join(" ", args.Select(a => "\"" + a + "\""));
-            bool mono = Type.GetType("Mono.Runtime") != null;
-            var info = new ProcessStartInfo(mono ? "mono" : exe, mono ? "\"" + exe + "\" " + quoted : quoted)
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true,
-                RedirectStandardError = true,
-            };
-            using (var process = Process.Start(info))
+            using (var process = OutputProgram.Start("Sas3EyeOpeningScriptStandalone.exe", true, args))
             {
                 var err = process.StandardError.ReadToEndAsync();
                 string output = process.StandardOutput.ReadToEnd();

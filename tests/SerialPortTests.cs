@@ -27,20 +27,13 @@ namespace TelbeRen.ValiFrame.Tests
         {
             Directory.CreateDirectory(m_Folder);
             m_Port = Path.Combine(m_Folder, "ttyFixture");
-            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SerialDevice.exe");
-            m_Device = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" \"" + m_Port + "\" \"STAND-IN,Fixture,1\"")
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true,
-            });
+            m_Device = OutputProgram.Start("SerialDevice.exe", false, m_Port, "STAND-IN,Fixture,1");
             Assert.StartsWith("SerialDevice on " + m_Port, m_Device.StandardOutput.ReadLine());
         }
 
         public void Dispose()
         {
-            m_Device.Kill();
-            m_Device.WaitForExit();
-            m_Device.Dispose();
+            OutputProgram.Stop(m_Device);
             Directory.Delete(m_Folder, true);
         }
 

@@ -11,31 +11,19 @@ namespace TelbeRen.ValiFrame.Tests
     // stand-in (stubs/ScpiInstrument), started here as its own process on a free loopback port.
     public class VisaInstrumentTests : IDisposable
     {
-        private readonly Process m_Instrument;
+        private Process m_Instrument;
         private readonly string m_BlockFile = Path.GetTempFileName();
         private readonly string m_Address;
 
         public VisaInstrumentTests()
         {
             File.WriteAllBytes(m_BlockFile, new byte[] { 0, 10, 200, 255 });
-            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ScpiInstrument.exe");
-            string args = "0 \"DSOX1204G\" \"2.10\" \"" + m_BlockFile + "\" --set \":CHANnel1:SCALe 0.5\"";
-            bool mono = Type.GetType("Mono.Runtime") != null;
-            m_Instrument = Process.Start(new ProcessStartInfo(mono ? "mono" : exe, mono ? "\"" + exe + "\" " + args : args)
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true,
-            });
-            string line = m_Instrument.StandardOutput.ReadLine();
-            Assert.StartsWith("ScpiInstrument listening on 127.0.0.1:", line);
-            m_Address = "TCPIP0::127.0.0.1::" + line.Substring(line.LastIndexOf(':') + 1) + "::SOCKET";
+            m_Address = OutputProgram.StartScpiInstrument(out m_Instrument, "DSOX1204G", "2.10", m_BlockFile, "--set", ":CHANnel1:SCALe 0.5");
         }
 
         public void Dispose()
         {
-            m_Instrument.Kill();
-            m_Instrument.WaitForExit();
-            m_Instrument.Dispose();
+            OutputProgram.Stop(m_Instrument);
             File.Delete(m_BlockFile);
         }
 
