@@ -21,17 +21,6 @@ namespace AllionBox
 {
     static class Program
     {
-        const int O_RDWR = 2, O_NOCTTY = 0x100;
-
-        [DllImport("libc", SetLastError = true)] static extern int posix_openpt(int flags);
-        [DllImport("libc", SetLastError = true)] static extern int grantpt(int fd);
-        [DllImport("libc", SetLastError = true)] static extern int unlockpt(int fd);
-        [DllImport("libc", SetLastError = true)] static extern int ptsname_r(int fd, byte[] buf, IntPtr buflen);
-        [DllImport("libc", SetLastError = true)] static extern int open(string path, int flags);
-        [DllImport("libc", SetLastError = true)] static extern int symlink(string target, string linkpath);
-        [DllImport("libc", SetLastError = true)] static extern IntPtr read(int fd, byte[] buf, IntPtr count);
-        [DllImport("libc", SetLastError = true)] static extern IntPtr write(int fd, byte[] buf, IntPtr count);
-
         static byte[] s_Edid, s_StartScdc, s_Scdc;
         static bool s_Powered = true;
         static string s_Mode = "Slave";
@@ -54,27 +43,26 @@ namespace AllionBox
             Array.Copy(scdc, s_StartScdc, Math.Min(scdc.Length, 256));
             s_Scdc = (byte[])s_StartScdc.Clone();
 
-            int master = posix_openpt(O_RDWR | O_NOCTTY);
-            var name = new byte[128];
-            if (master < 0 || grantpt(master) != 0 || unlockpt(master) != 0 || ptsname_r(master, name, (IntPtr)name.Length) != 0)
-                return Fail("cannot open a pseudo-terminal");
-            string terminal = Encoding.ASCII.GetString(name, 0, Array.IndexOf(name, (byte)0));
-            // Held open so that the terminal side stays up while programs open and close the port.
-            if (open(terminal, O_RDWR | O_NOCTTY) < 0)
-                return Fail("cannot open " + terminal);
-            File.Delete(args[0]);
-            if (symlink(terminal, args[0]) != 0)
-                return Fail("cannot link " + args[0]);
+            SerialDevice.PseudoTerminal port;
+            try
+            {
+                port = new SerialDevice.PseudoTerminal(args[0]);
+            }
+            catch (IOException e)
+            {
+                Console.Error.WriteLine("AllionBox: " + e.Message);
+                return 1;
+            }
             using (var key = Registry.LocalMachine.CreateSubKey(@"SYSTEM\CurrentControlSet\Enum\USB\VID_0AE3&PID_0483\STANDIN\Device Parameters"))
                 key.SetValue("PortName", args[0]);
-            Console.WriteLine("AllionBox on " + args[0] + " (" + terminal + ")");
+            Console.WriteLine("AllionBox on " + args[0] + " (" + port.Terminal + ")");
             Console.Out.Flush();
 
             var command = new List<byte>();
             var buffer = new byte[256];
             while (true)
             {
-                int n = (int)read(master, buffer, (IntPtr)buffer.Length);
+                int n = port.Read(buffer);
                 if (n < 0)
                     return Fail("read failed");
                 for (int i = 0; i < n; i++)
@@ -88,8 +76,7 @@ namespace AllionBox
                     }
                     string text = Encoding.ASCII.GetString(command.ToArray()).Trim();
                     command.Clear();
-                    byte[] answer = Encoding.ASCII.GetBytes(text + "\r\n" + string.Join("", Answer(text).Select(line => line + "\r\n")));
-                    write(master, answer, (IntPtr)answer.Length);
+                    port.Write(text + "\r\n" + string.Join("", Answer(text).Select(line => line + "\r\n")));
                 }
             }
         }

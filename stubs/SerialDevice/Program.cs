@@ -16,17 +16,6 @@ namespace SerialDevice
 {
     static class Program
     {
-        const int O_RDWR = 2, O_NOCTTY = 0x100;
-
-        [DllImport("libc", SetLastError = true)] static extern int posix_openpt(int flags);
-        [DllImport("libc", SetLastError = true)] static extern int grantpt(int fd);
-        [DllImport("libc", SetLastError = true)] static extern int unlockpt(int fd);
-        [DllImport("libc", SetLastError = true)] static extern int ptsname_r(int fd, byte[] buf, IntPtr buflen);
-        [DllImport("libc", SetLastError = true)] static extern int open(string path, int flags);
-        [DllImport("libc", SetLastError = true)] static extern int symlink(string target, string linkpath);
-        [DllImport("libc", SetLastError = true)] static extern IntPtr read(int fd, byte[] buf, IntPtr count);
-        [DllImport("libc", SetLastError = true)] static extern IntPtr write(int fd, byte[] buf, IntPtr count);
-
         static int Main(string[] args)
         {
             if (args.Length != 2)
@@ -36,18 +25,17 @@ namespace SerialDevice
             }
             string link = args[0], identity = args[1];
 
-            int master = posix_openpt(O_RDWR | O_NOCTTY);
-            var name = new byte[128];
-            if (master < 0 || grantpt(master) != 0 || unlockpt(master) != 0 || ptsname_r(master, name, (IntPtr)name.Length) != 0)
-                return Fail("cannot open a pseudo-terminal");
-            string terminal = Encoding.ASCII.GetString(name, 0, Array.IndexOf(name, (byte)0));
-            // Held open so that the terminal side stays up while programs open and close the port.
-            if (open(terminal, O_RDWR | O_NOCTTY) < 0)
-                return Fail("cannot open " + terminal);
-            File.Delete(link);
-            if (symlink(terminal, link) != 0)
-                return Fail("cannot link " + link);
-            Console.WriteLine("SerialDevice on " + link + " (" + terminal + ")");
+            PseudoTerminal port;
+            try
+            {
+                port = new PseudoTerminal(link);
+            }
+            catch (IOException e)
+            {
+                Console.Error.WriteLine("SerialDevice: " + e.Message);
+                return 1;
+            }
+            Console.WriteLine("SerialDevice on " + link + " (" + port.Terminal + ")");
             Console.Out.Flush();
 
             var values = new Dictionary<string, string>();
@@ -55,7 +43,7 @@ namespace SerialDevice
             var buffer = new byte[256];
             while (true)
             {
-                int n = (int)read(master, buffer, (IntPtr)buffer.Length);
+                int n = port.Read(buffer);
                 if (n < 0)
                     return Fail("read failed");
                 for (int i = 0; i < n; i++)
@@ -67,8 +55,7 @@ namespace SerialDevice
                     }
                     string request = Encoding.ASCII.GetString(line.ToArray()).TrimEnd('\r');
                     line.Clear();
-                    byte[] answer = Encoding.ASCII.GetBytes(Answer(request, identity, values) + "\n");
-                    write(master, answer, (IntPtr)answer.Length);
+                    port.Write(Answer(request, identity, values) + "\n");
                 }
             }
         }
