@@ -101,6 +101,22 @@ namespace TelbeRen.ValiFrame.Tests
             Assert.True(scope.GetTriggerEdgeMode(out trigger));
             Assert.Equal(DsoTriggerSourceE.CHANnel2, trigger.Source);
             Assert.Equal(DsoTriggerSlopeE.NEGative, trigger.Slope);
+
+            // Levels set on two channels read back each their own.
+            scope.SetTriggerLevel(ScopeSourceE.CHANnel1, 0.1);
+            scope.SetTriggerLevel(ScopeSourceE.CHANnel3, 0.21);
+            Assert.Equal(0.1, scope.GetTriggerLevel(ScopeSourceE.CHANnel1));
+            Assert.Equal(0.21, scope.GetTriggerLevel(ScopeSourceE.CHANnel3));
+
+            // Marker sources: a one-digit reply, and a two-digit one (FUNCtion numbers above 3 are
+            // FUNCtion4).
+            MarkerSourceE source;
+            scope.SetMarkerASource(MarkerSourceE.CHANnel3);
+            Assert.True(scope.GetMarkerASource(out source));
+            Assert.Equal(MarkerSourceE.CHANnel3, source);
+            scope.SendCommand(":MARKer:X2Y2source FUNC12");
+            Assert.True(scope.GetMarkerBSource(out source));
+            Assert.Equal(MarkerSourceE.FUNCtion4, source);
         }
 
         [Fact]

@@ -127,9 +127,8 @@ namespace TelbeRen.ValiFrame.Instruments
       // false.
       if (line.StartsWith("CHAN"))
       {
-        // Takes the last two characters as the channel number, so a reply like "CHANnel1" yields
-        // "l1" and int.Parse throws; it only parses when the reply ends in two digits.
-        int num1 = int.Parse(line.Substring(line.Length - 2));
+        // The channel number is the digits at the end of the reply, such as "CHAN1" or "CHAN12".
+        int num1 = int.Parse(line.Substring(line.TrimEnd("0123456789".ToCharArray()).Length));
         stateSetup.ClockSource = this.GetChannelByNumber(num1);
       }
       else if (line.StartsWith("DONT"))
@@ -196,9 +195,8 @@ namespace TelbeRen.ValiFrame.Instruments
         string line = this.QueryString(":TRIGger:ADVanced:DELay:TDLY:ARM:SOURce?");
         if (line.Equals(""))
           return false;
-        // int.Parse on the last two characters of the reply; a reply whose final two characters
-        // are not both digits throws instead of returning false.
-        int num1 = int.Parse(line.Substring(line.Length - 2));
+        // The channel number is the digits at the end of the reply.
+        int num1 = int.Parse(line.Substring(line.TrimEnd("0123456789".ToCharArray()).Length));
         delaySetup.ArmSource = this.GetChannelByNumber(num1);
         line = this.QueryString(":TRIGger:ADVanced:DELay:TDLY:ARM:SLOPe?");
         if (line.Equals(""))
@@ -212,7 +210,7 @@ namespace TelbeRen.ValiFrame.Instruments
         line = this.QueryString(":TRIGger:ADVanced:DELay:TDLY:TRIGger:SOURce?");
         if (line.Equals(""))
           return false;
-        int num2 = int.Parse(line.Substring(line.Length - 2));
+        int num2 = int.Parse(line.Substring(line.TrimEnd("0123456789".ToCharArray()).Length));
         delaySetup.TriggerSource = this.GetChannelByNumber(num2);
         line = this.QueryString(":TRIGger:ADVanced:DELay:TDLY:TRIGger:SLOPe?");
         if (line.Equals(""))
@@ -227,7 +225,7 @@ namespace TelbeRen.ValiFrame.Instruments
         string line = this.QueryString(":TRIGger:ADVanced:DELay:EDLY:ARM:SOURce?");
         if (line.Equals(""))
           return false;
-        int num1 = int.Parse(line.Substring(line.Length - 2));
+        int num1 = int.Parse(line.Substring(line.TrimEnd("0123456789".ToCharArray()).Length));
         delaySetup.ArmSource = this.GetChannelByNumber(num1);
         line = this.QueryString(":TRIGger:ADVanced:DELay:EDLY:ARM:SLOPe?");
         if (line.Equals(""))
@@ -242,7 +240,7 @@ namespace TelbeRen.ValiFrame.Instruments
         line = this.QueryString(":TRIGger:ADVanced:DELay:EDLY:EVENt:SOURce?");
         if (line.Equals(""))
           return false;
-        int num2 = int.Parse(line.Substring(line.Length - 2));
+        int num2 = int.Parse(line.Substring(line.TrimEnd("0123456789".ToCharArray()).Length));
         delaySetup.EventSource = this.GetChannelByNumber(num2);
         line = this.QueryString(":TRIGger:ADVanced:DELay:EDLY:EVENt:SLOPe?");
         if (line.Equals(""))
@@ -254,7 +252,7 @@ namespace TelbeRen.ValiFrame.Instruments
         line = this.QueryString(":TRIGger:ADVanced:DELay:EDLY:TRIGger:SOURce?");
         if (line.Equals(""))
           return false;
-        int num3 = int.Parse(line.Substring(line.Length - 2));
+        int num3 = int.Parse(line.Substring(line.TrimEnd("0123456789".ToCharArray()).Length));
         delaySetup.TriggerSource = this.GetChannelByNumber(num3);
         line = this.QueryString(":TRIGger:ADVanced:DELay:EDLY:TRIGger:SLOPe?");
         if (line.Equals(""))
@@ -301,7 +299,7 @@ namespace TelbeRen.ValiFrame.Instruments
       string line2 = this.QueryString(":TRIGger:ADVanced:TV:STV:SOURce?");
       if (line2.Equals(""))
         return false;
-      int num = int.Parse(line2.Substring(line2.Length - 2));
+      int num = int.Parse(line2.Substring(line2.TrimEnd("0123456789".ToCharArray()).Length));
       stvSetup.Source = this.GetChannelByNumber(num);
       string line3 = this.QueryString(":TRIGger:ADVanced:TV:STV:SPOLarity?");
       if (line3.Equals(""))
@@ -339,7 +337,7 @@ namespace TelbeRen.ValiFrame.Instruments
       string line2 = this.QueryString(":TRIGger:ADVanced:TV:UDTV:SOURce?");
       if (line2.Equals(""))
         return false;
-      int num = int.Parse(line2.Substring(line2.Length - 2));
+      int num = int.Parse(line2.Substring(line2.TrimEnd("0123456789".ToCharArray()).Length));
       udtvSetup.Source = this.GetChannelByNumber(num);
       return true;
     }
@@ -376,7 +374,7 @@ namespace TelbeRen.ValiFrame.Instruments
       string line3 = this.QueryString(":TRIGger:ADVanced:VIOLation:PWIDth:SOURce?");
       if (line3.Equals(""))
         return false;
-      int num = int.Parse(line3.Substring(line3.Length - 2));
+      int num = int.Parse(line3.Substring(line3.TrimEnd("0123456789".ToCharArray()).Length));
       pwSetup.Source = this.GetChannelByNumber(num);
       pwSetup.Width = this.QueryDouble("Trigger Violation PW width", ":TRIGger:ADVanced:VIOLation:PWIDth:WIDTh?");
       string line4 = this.QueryString(":TRIGger:PWIDth:TPOint?");

@@ -57,10 +57,8 @@ namespace TelbeRen.ValiFrame.Instruments
                 {
                     return false;
                 }
-                // The channel number is taken from the last two characters of the reply.
-                // Int32.Parse throws FormatException unless they form an integer, with leading
-                // white space allowed. For example, " 2" gives 2.
-                Int32 x = Int32.Parse(result.Substring(result.Length - 2));
+                // The channel number is the digits at the end of the reply, such as "CHAN2".
+                Int32 x = Int32.Parse(result.Substring(result.TrimEnd("0123456789".ToCharArray()).Length));
                 setupModeSetup.ClockSource = GetChannelByNumber(x);
 
                 result = QueryString(":TRIGger:ADVanced:VIOLation:SETup:HOLD:CSOurce:EDGE?");
@@ -88,7 +86,7 @@ namespace TelbeRen.ValiFrame.Instruments
                 {
                     return false;
                 }
-                x = Int32.Parse(result.Substring(result.Length - 2));
+                x = Int32.Parse(result.Substring(result.TrimEnd("0123456789".ToCharArray()).Length));
                 setupModeSetup.DataSource = GetChannelByNumber(x);
 
                 // As with the clock level, each threshold is queried for the channel passed in by
@@ -114,7 +112,7 @@ namespace TelbeRen.ValiFrame.Instruments
                 {
                     return false;
                 }
-                Int32 x = Int32.Parse(result.Substring(result.Length - 2));
+                Int32 x = Int32.Parse(result.Substring(result.TrimEnd("0123456789".ToCharArray()).Length));
                 setupModeSetup.ClockSource = GetChannelByNumber(x);
 
                 result = QueryString(":TRIGger:ADVanced:VIOLation:SETup:SETup:CSOurce:EDGE?");
@@ -140,7 +138,7 @@ namespace TelbeRen.ValiFrame.Instruments
                 {
                     return false;
                 }
-                x = Int32.Parse(result.Substring(result.Length - 2));
+                x = Int32.Parse(result.Substring(result.TrimEnd("0123456789".ToCharArray()).Length));
                 setupModeSetup.DataSource = GetChannelByNumber(x);
 
                 setupModeSetup.HighThreshold = QueryDouble(
@@ -166,7 +164,7 @@ namespace TelbeRen.ValiFrame.Instruments
                 {
                     return false;
                 }
-                Int32 x = Int32.Parse(result.Substring(result.Length - 2));
+                Int32 x = Int32.Parse(result.Substring(result.TrimEnd("0123456789".ToCharArray()).Length));
                 setupModeSetup.ClockSource = GetChannelByNumber(x);
 
                 result = QueryString(":TRIGger:ADVanced:VIOLation:SETup:SHOLd:CSOurce:EDGE?");
@@ -192,7 +190,7 @@ namespace TelbeRen.ValiFrame.Instruments
                 {
                     return false;
                 }
-                x = Int32.Parse(result.Substring(result.Length - 2));
+                x = Int32.Parse(result.Substring(result.TrimEnd("0123456789".ToCharArray()).Length));
                 setupModeSetup.DataSource = GetChannelByNumber(x);
 
                 setupModeSetup.HighThreshold = QueryDouble(
@@ -343,9 +341,8 @@ namespace TelbeRen.ValiFrame.Instruments
             {
                 return false;
             }
-            // The source channel number is taken from the last two characters of the reply.
-            // Int32.Parse throws FormatException unless they form an integer.
-            Int32 x = Int32.Parse(result.Substring(result.Length - 2));
+            // The source channel number is the digits at the end of the reply.
+            Int32 x = Int32.Parse(result.Substring(result.TrimEnd("0123456789".ToCharArray()).Length));
             transitionSetup.Source = GetChannelByNumber(x);
 
             transitionSetup.HighThreshold = QueryDouble(
@@ -463,9 +460,9 @@ namespace TelbeRen.ValiFrame.Instruments
                 return false;
             }
             string result = QueryString(":MARKer:X1Y1source?");
-            // The source number is taken from the reply's last two characters. The prefix of the
-            // full reply then chooses between channel, function and math.
-            Int32 x = Int32.Parse(result.Substring(result.Length - 2));
+            // The source number is the digits at the end of the reply. The prefix of the full
+            // reply then chooses between channel, function and math.
+            Int32 x = Int32.Parse(result.Substring(result.TrimEnd("0123456789".ToCharArray()).Length));
 
             source = GetMarkerSourceByNumber(result, x);
             return true;
@@ -560,10 +557,10 @@ namespace TelbeRen.ValiFrame.Instruments
                 source = MarkerSourceE.CHANnel1;
                 return false;
             }
-            // Marker B is parsed the same way as marker A, from the last two characters of the
+            // Marker B is parsed the same way as marker A, from the digits at the end of the
             // reply.
             string result = QueryString(":MARKer:X2Y2source?");
-            Int32 x = Int32.Parse(result.Substring(result.Length - 2));
+            Int32 x = Int32.Parse(result.Substring(result.TrimEnd("0123456789".ToCharArray()).Length));
 
             source = GetMarkerSourceByNumber(result, x);
             return true;
@@ -1259,9 +1256,8 @@ namespace TelbeRen.ValiFrame.Instruments
             {
                 source = MaskSourceE.Function;
             }
-            // The number is taken from the last two characters of the reply. Int32.Parse throws
-            // FormatException unless they form an integer, with leading white space allowed.
-            number = Int32.Parse(result.Substring(len - 2));
+            // The number is the digits at the end of the reply.
+            number = Int32.Parse(result.Substring(result.TrimEnd("0123456789".ToCharArray()).Length));
         }
     }
     #endregion //VFAgDso - Class for controlling Velmevio Scopes

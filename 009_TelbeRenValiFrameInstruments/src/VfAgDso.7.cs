@@ -48,10 +48,9 @@ namespace TelbeRen.ValiFrame.Instruments
         {
             ScopeSourceE source = ScopeSourceE.None;
             string name = QueryString(":MTES:TRIG:SOUR?");
-            // The last two characters of the reply are parsed as the channel number. A two-digit
-            // ending that is not 1 to 4 leaves None. A non-numeric ending throws
-            // FormatException.
-            int eid = Int32.Parse(name.Substring(name.Length - 2));
+            // The digits at the end of the reply are parsed as the channel number. A number that
+            // is not 1 to 4 leaves None.
+            int eid = Int32.Parse(name.Substring(name.TrimEnd("0123456789".ToCharArray()).Length));
             switch (eid)
             {
                 case 1:
@@ -287,9 +286,8 @@ namespace TelbeRen.ValiFrame.Instruments
                 source = MaskSourceE.Function;
             }
 
-            // The last two characters are parsed as the source number, so the reply must end in
-            // two digits or this throws.
-            number = Int32.Parse(name.Substring(name.Length - 2));
+            // The digits at the end of the reply are parsed as the source number.
+            number = Int32.Parse(name.Substring(name.TrimEnd("0123456789".ToCharArray()).Length));
 
             return true;
         }

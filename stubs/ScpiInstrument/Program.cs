@@ -4,7 +4,9 @@
 //   ':' continues the path of the command before it in the same message;
 // - headers are case-insensitive and long and short forms are the same key (WAVeform = WAV, CHANnel1 = CHAN1);
 // - "HEADER value" stores value (text, or the bytes of a #NLLL... definite-length block);
-//   "HEADER? [args]" answers the stored value (ON/OFF as 1/0), args ignored;
+//   "HEADER? [args]" answers the stored value (ON/OFF as 1/0);
+// - "HEADER target, value" (a first parameter that is a name, such as CHANnel3) also stores value for
+//   that target: "HEADER? target" answers it; a query with any other args answers the whole stored text;
 // - a query of a header ending in :DATA that holds nothing answers the bytes of the block file
 //   (read at each query) as a #NLLL... block;
 // - *IDN? answers "STAND-IN,<model>,0,<firmware>", *OPT? the --opt text ("0" without it), *TST? 0,
@@ -163,14 +165,21 @@ namespace ScpiInstrument
                 if (undefined.Contains(key)) errors.Enqueue("-113,\"Undefined header;" + text + "\"");
                 else if (query)
                 {
-                    byte[] answer = Answer(key);
+                    string target = key + " " + Key(value);
+                    byte[] answer = Answer(value.Length > 0 && stored.ContainsKey(target) ? target : key);
                     if (answer != null) answers.Add(answer);
                     else errors.Enqueue("-113,\"Undefined header;" + text + "\"");
                 }
                 else if (key == "*RST") Reset();
                 else if (key == "*CLS") errors.Clear();
                 else if (command.Block != null) stored[key] = command.Block;
-                else if (value.Length > 0) stored[key] = value;
+                else if (value.Length > 0)
+                {
+                    stored[key] = value;
+                    int comma = value.IndexOf(',');
+                    if (comma > 0 && char.IsLetter(value[0]))
+                        stored[key + " " + Key(value.Substring(0, comma).Trim())] = value.Substring(comma + 1).Trim();
+                }
             }
             if (answers.Count == 0) return null;
 
