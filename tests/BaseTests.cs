@@ -237,6 +237,10 @@ namespace TelbeRen.ValiFrame.Tests
             Assert.Equal(new[] { 3.0, -2.5 }, interpolation.Interpolate(2.5));
             Assert.Equal(new[] { 6.0, -10.0 }, interpolation.Interpolate(10));
             Assert.Equal(new[] { 3.0, -10.0 }, interpolation.Interpolate(15));
+            // At and beyond the ends: the end point's own y.
+            Assert.Equal(new[] { 0.0, -10.0 }, interpolation.Interpolate(20));
+            Assert.Equal(new[] { 0.0, -10.0 }, interpolation.Interpolate(25));
+            Assert.Equal(new[] { 2.0, 0.0 }, interpolation.Interpolate(-1));
             Assert.Throws<ArgumentException>(() => new Interpolation(new double[] { 0, 1 }, new double[] { 0 }));
         }
 

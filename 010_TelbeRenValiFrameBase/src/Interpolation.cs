@@ -95,12 +95,13 @@ namespace TelbeRen.ValiFrame.Base
             {
                 if (value < m_xValues[xDatasetIndex])
                 {
+                    // Below the first x: the first point's y.
                     if (xDatasetIndex == 0)
                     {
-                        interpolatedYValues[0] = Math.Sin(m_yValuesSet1[0]) / m_yValuesSet1[0];
+                        interpolatedYValues[0] = m_yValuesSet1[0];
                         if (m_NumberOfYValuesToInterpolate == InterpolationYValuesE._2YDataSetsForOneXDataSet)
                         {
-                            interpolatedYValues[1] = Math.Sin(m_yValuesSet2[0]) / m_yValuesSet2[0];
+                            interpolatedYValues[1] = m_yValuesSet2[0];
                         }
                         return interpolatedYValues;
                     }
@@ -121,11 +122,11 @@ namespace TelbeRen.ValiFrame.Base
                 }
             }
 
-            // Reached only when value is at or above every x.
-            interpolatedYValues[0] = Math.Sin(m_yValuesSet1[m_yValuesSet1.Length - 1]) / m_yValuesSet1[m_yValuesSet1.Length - 1];
+            // Reached only when value is at or above every x: the last point's y.
+            interpolatedYValues[0] = m_yValuesSet1[m_yValuesSet1.Length - 1];
             if (m_NumberOfYValuesToInterpolate == InterpolationYValuesE._2YDataSetsForOneXDataSet)
             {
-                interpolatedYValues[1] = Math.Sin(m_yValuesSet2[m_yValuesSet2.Length-1]) / m_yValuesSet2[m_yValuesSet2.Length - 1];
+                interpolatedYValues[1] = m_yValuesSet2[m_yValuesSet2.Length - 1];
             }
             return interpolatedYValues;
         }
