@@ -1,7 +1,8 @@
 // Stand-in for the CodeMeter runtime's .NET API (outside code that talks to a licence service).
-// It behaves as a CodeMeter runtime with no licence container attached: the runtime answers,
-// CmGetBoxes finds no container, every access to a product item fails and the last error says
-// that there is no licence. It never grants a licence, and nothing configures it to.
+// It behaves as a CodeMeter runtime with no licence container attached: only the access that lists
+// the containers gets a handle, CmGetBoxes then finds none, every access that opens a product item
+// (product code 0 included) fails and the last error says that there is no licence. It never grants
+// a licence, and nothing configures it to.
 using System;
 
 namespace CodeMeter
@@ -121,12 +122,14 @@ namespace CodeMeter
         }
 
         /// <summary>
-        /// The runtime answers an access to itself (no product code, no container) with a handle;
-        /// an access to a container or a product item fails, since no container is attached.
+        /// Only the access that lists the containers (no product code, no container, asking for the
+        /// box info with its product items) gets a handle; every other access, to a container or a
+        /// product item of any code, fails, since no container is attached.
         /// </summary>
         public HCMSysEntry CmAccess2(CmAccessOption option, CmAccess2 access)
         {
             if (access.ProductCode == 0 && access.SerialNumber == 0
+                && (access.Ctrl & CmAccess.Option.IncludeProductItemsAndAppDatasetInCmBoxInfo) != 0
                 && (access.Ctrl & CmAccess.Option.AccessFirmItemOnly) == 0)
             {
                 m_LastError = CmError.NoError;
