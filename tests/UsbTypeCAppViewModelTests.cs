@@ -172,7 +172,7 @@ namespace TelbeRen.ValiFrame.Tests
         }
 
         [Fact]
-        public void ConnectWithoutAFixtureReportsDisconnected()
+        public void ConnectWithoutAFixtureReportsDisconnectedAndLogsWhy()
         {
             MainViewModel viewModel = NewViewModel();
             Environment.SetEnvironmentVariable("N7018A_STUB_DEVICES", "0");
@@ -187,6 +187,7 @@ namespace TelbeRen.ValiFrame.Tests
 
             Assert.False(viewModel.IsConnected);
             Assert.Equal("Disconnected", viewModel.ControllerConnectionStatus);
+            Assert.Contains("no devices found; aborting" + Environment.NewLine, viewModel.LogText);
         }
     }
 }

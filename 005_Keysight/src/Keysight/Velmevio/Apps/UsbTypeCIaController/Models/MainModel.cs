@@ -15,6 +15,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.Models
     {
         readonly TypeCTestController controller;
         public event EventHandler<ControllerConnectionChangedEventArgs> ControllerConnectionChanged;
+        public event EventHandler<MessageEventArgs> MessageLogged;
 
         /// <summary>
         /// The args parameter is not read here.
@@ -395,6 +396,11 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.Models
         }
         internal void WriteToLog(string message)
         {
+            var handler = MessageLogged;
+            if (handler != null)
+            {
+                handler(this, new MessageEventArgs { Message = message });
+            }
         }
         #endregion
     }

@@ -57,6 +57,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 
 			// Register event handlers
 			mainModel.ControllerConnectionChanged += ViewModel_ControllerConnectionChanged;
+			mainModel.MessageLogged += ViewModel_MessageLogged;
 		}
 
 		/// <summary>
@@ -917,6 +918,52 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 			set
 			{
 				var ret = Set(() => ControllerConnectionStatusColor, ref controllerConnectionStatusColor, value);
+			}
+		}
+		#endregion
+
+		#region Log
+		/// <summary>
+		/// Event handler for a message the main model logs: one line of the log
+		/// </summary>
+		/// <param name="sender">Sender object</param>
+		/// <param name="e">Event args</param>
+		private void ViewModel_MessageLogged(object sender, MessageEventArgs e)
+		{
+			LogText += e.Message + Environment.NewLine;
+			// The log view scrolls to the bottom when LogAutoScroll turns true, so it turns off and
+			// on again for each line.
+			LogAutoScroll = false;
+			LogAutoScroll = true;
+		}
+
+		/// <summary>
+		/// Gets or sets the messages logged so far, one a line
+		/// </summary>
+		public string LogText
+		{
+			get
+			{
+				return logText;
+			}
+			set
+			{
+				var ret = Set(() => LogText, ref logText, value);
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets whether the log view scrolls to its last line
+		/// </summary>
+		public bool LogAutoScroll
+		{
+			get
+			{
+				return logAutoScroll;
+			}
+			set
+			{
+				var ret = Set(() => LogAutoScroll, ref logAutoScroll, value);
 			}
 		}
 		#endregion
@@ -2038,6 +2085,9 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 
 		private string controllerConnectionStatus = "Disconnected";
 		private Brush controllerConnectionStatusColor = Brushes.Yellow;
+
+		private string logText = "";
+		private bool logAutoScroll;
 
 		private bool dataConnectionMade;
 		private string dataConnectionStatus = "Disconnected";
