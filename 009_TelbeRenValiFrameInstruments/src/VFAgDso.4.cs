@@ -1153,7 +1153,7 @@ namespace TelbeRen.ValiFrame.Instruments
             var source = QueryString(":TRIGger:GLITch:SOURce?");
             if (source.Equals(""))
                 return false;
-            var num = int.Parse(source.Substring(source.TrimEnd("0123456789".ToCharArray()).Length));
+            var num = TrailingNumber(source);
             if (source.StartsWith("CHAN"))
                 glitchSetup.Source = GetChannelByNumber(num);
             else if (source.StartsWith("AUX"))
@@ -1218,7 +1218,7 @@ namespace TelbeRen.ValiFrame.Instruments
             var source = QueryString(":TRIGger:ADVanced:COMM:SOURce?");
             if (source.Equals(""))
                 return false;
-            var num = int.Parse(source.Substring(source.TrimEnd("0123456789".ToCharArray()).Length));
+            var num = TrailingNumber(source);
             if (source.StartsWith("CHAN"))
                 commSetup.Source = GetChannelByNumber(num);
             else if (source.StartsWith("AUX"))

@@ -128,7 +128,7 @@ namespace TelbeRen.ValiFrame.Instruments
       if (line.StartsWith("CHAN"))
       {
         // The channel number is the digits at the end of the reply, such as "CHAN1" or "CHAN12".
-        int num1 = int.Parse(line.Substring(line.TrimEnd("0123456789".ToCharArray()).Length));
+        int num1 = TrailingNumber(line);
         stateSetup.ClockSource = this.GetChannelByNumber(num1);
       }
       else if (line.StartsWith("DONT"))
@@ -196,7 +196,7 @@ namespace TelbeRen.ValiFrame.Instruments
         if (line.Equals(""))
           return false;
         // The channel number is the digits at the end of the reply.
-        int num1 = int.Parse(line.Substring(line.TrimEnd("0123456789".ToCharArray()).Length));
+        int num1 = TrailingNumber(line);
         delaySetup.ArmSource = this.GetChannelByNumber(num1);
         line = this.QueryString(":TRIGger:ADVanced:DELay:TDLY:ARM:SLOPe?");
         if (line.Equals(""))
@@ -210,7 +210,7 @@ namespace TelbeRen.ValiFrame.Instruments
         line = this.QueryString(":TRIGger:ADVanced:DELay:TDLY:TRIGger:SOURce?");
         if (line.Equals(""))
           return false;
-        int num2 = int.Parse(line.Substring(line.TrimEnd("0123456789".ToCharArray()).Length));
+        int num2 = TrailingNumber(line);
         delaySetup.TriggerSource = this.GetChannelByNumber(num2);
         line = this.QueryString(":TRIGger:ADVanced:DELay:TDLY:TRIGger:SLOPe?");
         if (line.Equals(""))
@@ -225,7 +225,7 @@ namespace TelbeRen.ValiFrame.Instruments
         string line = this.QueryString(":TRIGger:ADVanced:DELay:EDLY:ARM:SOURce?");
         if (line.Equals(""))
           return false;
-        int num1 = int.Parse(line.Substring(line.TrimEnd("0123456789".ToCharArray()).Length));
+        int num1 = TrailingNumber(line);
         delaySetup.ArmSource = this.GetChannelByNumber(num1);
         line = this.QueryString(":TRIGger:ADVanced:DELay:EDLY:ARM:SLOPe?");
         if (line.Equals(""))
@@ -240,7 +240,7 @@ namespace TelbeRen.ValiFrame.Instruments
         line = this.QueryString(":TRIGger:ADVanced:DELay:EDLY:EVENt:SOURce?");
         if (line.Equals(""))
           return false;
-        int num2 = int.Parse(line.Substring(line.TrimEnd("0123456789".ToCharArray()).Length));
+        int num2 = TrailingNumber(line);
         delaySetup.EventSource = this.GetChannelByNumber(num2);
         line = this.QueryString(":TRIGger:ADVanced:DELay:EDLY:EVENt:SLOPe?");
         if (line.Equals(""))
@@ -252,7 +252,7 @@ namespace TelbeRen.ValiFrame.Instruments
         line = this.QueryString(":TRIGger:ADVanced:DELay:EDLY:TRIGger:SOURce?");
         if (line.Equals(""))
           return false;
-        int num3 = int.Parse(line.Substring(line.TrimEnd("0123456789".ToCharArray()).Length));
+        int num3 = TrailingNumber(line);
         delaySetup.TriggerSource = this.GetChannelByNumber(num3);
         line = this.QueryString(":TRIGger:ADVanced:DELay:EDLY:TRIGger:SLOPe?");
         if (line.Equals(""))
@@ -299,7 +299,7 @@ namespace TelbeRen.ValiFrame.Instruments
       string line2 = this.QueryString(":TRIGger:ADVanced:TV:STV:SOURce?");
       if (line2.Equals(""))
         return false;
-      int num = int.Parse(line2.Substring(line2.TrimEnd("0123456789".ToCharArray()).Length));
+      int num = TrailingNumber(line2);
       stvSetup.Source = this.GetChannelByNumber(num);
       string line3 = this.QueryString(":TRIGger:ADVanced:TV:STV:SPOLarity?");
       if (line3.Equals(""))
@@ -337,7 +337,7 @@ namespace TelbeRen.ValiFrame.Instruments
       string line2 = this.QueryString(":TRIGger:ADVanced:TV:UDTV:SOURce?");
       if (line2.Equals(""))
         return false;
-      int num = int.Parse(line2.Substring(line2.TrimEnd("0123456789".ToCharArray()).Length));
+      int num = TrailingNumber(line2);
       udtvSetup.Source = this.GetChannelByNumber(num);
       return true;
     }
@@ -374,7 +374,7 @@ namespace TelbeRen.ValiFrame.Instruments
       string line3 = this.QueryString(":TRIGger:ADVanced:VIOLation:PWIDth:SOURce?");
       if (line3.Equals(""))
         return false;
-      int num = int.Parse(line3.Substring(line3.TrimEnd("0123456789".ToCharArray()).Length));
+      int num = TrailingNumber(line3);
       pwSetup.Source = this.GetChannelByNumber(num);
       pwSetup.Width = this.QueryDouble("Trigger Violation PW width", ":TRIGger:ADVanced:VIOLation:PWIDth:WIDTh?");
       string line4 = this.QueryString(":TRIGger:PWIDth:TPOint?");

@@ -58,7 +58,7 @@ namespace TelbeRen.ValiFrame.Instruments
                     return false;
                 }
                 // The channel number is the digits at the end of the reply, such as "CHAN2".
-                Int32 x = Int32.Parse(result.Substring(result.TrimEnd("0123456789".ToCharArray()).Length));
+                Int32 x = TrailingNumber(result);
                 setupModeSetup.ClockSource = GetChannelByNumber(x);
 
                 result = QueryString(":TRIGger:ADVanced:VIOLation:SETup:HOLD:CSOurce:EDGE?");
@@ -86,7 +86,7 @@ namespace TelbeRen.ValiFrame.Instruments
                 {
                     return false;
                 }
-                x = Int32.Parse(result.Substring(result.TrimEnd("0123456789".ToCharArray()).Length));
+                x = TrailingNumber(result);
                 setupModeSetup.DataSource = GetChannelByNumber(x);
 
                 // As with the clock level, each threshold is queried for the channel passed in by
@@ -112,7 +112,7 @@ namespace TelbeRen.ValiFrame.Instruments
                 {
                     return false;
                 }
-                Int32 x = Int32.Parse(result.Substring(result.TrimEnd("0123456789".ToCharArray()).Length));
+                Int32 x = TrailingNumber(result);
                 setupModeSetup.ClockSource = GetChannelByNumber(x);
 
                 result = QueryString(":TRIGger:ADVanced:VIOLation:SETup:SETup:CSOurce:EDGE?");
@@ -138,7 +138,7 @@ namespace TelbeRen.ValiFrame.Instruments
                 {
                     return false;
                 }
-                x = Int32.Parse(result.Substring(result.TrimEnd("0123456789".ToCharArray()).Length));
+                x = TrailingNumber(result);
                 setupModeSetup.DataSource = GetChannelByNumber(x);
 
                 setupModeSetup.HighThreshold = QueryDouble(
@@ -164,7 +164,7 @@ namespace TelbeRen.ValiFrame.Instruments
                 {
                     return false;
                 }
-                Int32 x = Int32.Parse(result.Substring(result.TrimEnd("0123456789".ToCharArray()).Length));
+                Int32 x = TrailingNumber(result);
                 setupModeSetup.ClockSource = GetChannelByNumber(x);
 
                 result = QueryString(":TRIGger:ADVanced:VIOLation:SETup:SHOLd:CSOurce:EDGE?");
@@ -190,7 +190,7 @@ namespace TelbeRen.ValiFrame.Instruments
                 {
                     return false;
                 }
-                x = Int32.Parse(result.Substring(result.TrimEnd("0123456789".ToCharArray()).Length));
+                x = TrailingNumber(result);
                 setupModeSetup.DataSource = GetChannelByNumber(x);
 
                 setupModeSetup.HighThreshold = QueryDouble(
@@ -342,7 +342,7 @@ namespace TelbeRen.ValiFrame.Instruments
                 return false;
             }
             // The source channel number is the digits at the end of the reply.
-            Int32 x = Int32.Parse(result.Substring(result.TrimEnd("0123456789".ToCharArray()).Length));
+            Int32 x = TrailingNumber(result);
             transitionSetup.Source = GetChannelByNumber(x);
 
             transitionSetup.HighThreshold = QueryDouble(
@@ -462,7 +462,7 @@ namespace TelbeRen.ValiFrame.Instruments
             string result = QueryString(":MARKer:X1Y1source?");
             // The source number is the digits at the end of the reply. The prefix of the full
             // reply then chooses between channel, function and math.
-            Int32 x = Int32.Parse(result.Substring(result.TrimEnd("0123456789".ToCharArray()).Length));
+            Int32 x = TrailingNumber(result);
 
             source = GetMarkerSourceByNumber(result, x);
             return true;
@@ -560,7 +560,7 @@ namespace TelbeRen.ValiFrame.Instruments
             // Marker B is parsed the same way as marker A, from the digits at the end of the
             // reply.
             string result = QueryString(":MARKer:X2Y2source?");
-            Int32 x = Int32.Parse(result.Substring(result.TrimEnd("0123456789".ToCharArray()).Length));
+            Int32 x = TrailingNumber(result);
 
             source = GetMarkerSourceByNumber(result, x);
             return true;
@@ -1257,7 +1257,7 @@ namespace TelbeRen.ValiFrame.Instruments
                 source = MaskSourceE.Function;
             }
             // The number is the digits at the end of the reply.
-            number = Int32.Parse(result.Substring(result.TrimEnd("0123456789".ToCharArray()).Length));
+            number = TrailingNumber(result);
         }
     }
     #endregion //VFAgDso - Class for controlling Velmevio Scopes

@@ -16,6 +16,16 @@ namespace TelbeRen.ValiFrame.Instruments
 
         public static readonly object m_ConnectLocker = new object();
 
+        private static readonly char[] m_Digits = "0123456789".ToCharArray();
+
+        /// <summary>
+        /// The number at the end of a reply such as "CHAN3" or "FUNC12".
+        /// </summary>
+        private static int TrailingNumber(string reply)
+        {
+            return int.Parse(reply.Substring(reply.TrimEnd(m_Digits).Length));
+        }
+
         #region equalizer
         /// <summary>
         ///     Sets the CTLE state, as well as the tap calc state to ON (if operating on E-series)

@@ -50,7 +50,7 @@ namespace TelbeRen.ValiFrame.Instruments
             string name = QueryString(":MTES:TRIG:SOUR?");
             // The digits at the end of the reply are parsed as the channel number. A number that
             // is not 1 to 4 leaves None.
-            int eid = Int32.Parse(name.Substring(name.TrimEnd("0123456789".ToCharArray()).Length));
+            int eid = TrailingNumber(name);
             switch (eid)
             {
                 case 1:
@@ -287,7 +287,7 @@ namespace TelbeRen.ValiFrame.Instruments
             }
 
             // The digits at the end of the reply are parsed as the source number.
-            number = Int32.Parse(name.Substring(name.TrimEnd("0123456789".ToCharArray()).Length));
+            number = TrailingNumber(name);
 
             return true;
         }

@@ -165,7 +165,7 @@ namespace ScpiInstrument
                 if (undefined.Contains(key)) errors.Enqueue("-113,\"Undefined header;" + text + "\"");
                 else if (query)
                 {
-                    string target = key + " " + Key(value);
+                    string target = TargetKey(key, value);
                     byte[] answer = Answer(value.Length > 0 && stored.ContainsKey(target) ? target : key);
                     if (answer != null) answers.Add(answer);
                     else errors.Enqueue("-113,\"Undefined header;" + text + "\"");
@@ -178,7 +178,7 @@ namespace ScpiInstrument
                     stored[key] = value;
                     int comma = value.IndexOf(',');
                     if (comma > 0 && char.IsLetter(value[0]))
-                        stored[key + " " + Key(value.Substring(0, comma).Trim())] = value.Substring(comma + 1).Trim();
+                        stored[TargetKey(key, value.Substring(0, comma).Trim())] = value.Substring(comma + 1).Trim();
                 }
             }
             if (answers.Count == 0) return null;
@@ -236,6 +236,12 @@ namespace ScpiInstrument
                 if (word.Length > 4) word = word.Substring(0, "AEIOU".IndexOf(word[3]) >= 0 ? 3 : 4);
                 return word + node.Substring(end);
             }));
+        }
+
+        // Key of the value that "HEADER target, value" stores for its target.
+        static string TargetKey(string key, string target)
+        {
+            return key + " " + Key(target);
         }
 
         static void Reset()
