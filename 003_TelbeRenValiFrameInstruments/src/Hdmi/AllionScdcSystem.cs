@@ -392,16 +392,16 @@ namespace TelbeRen.ValiFrame.Instruments.Hdmi
         /// <returns></returns>
         static CharacterError ChecksumValidity(CharacterError cher, IEnumerable<ushort> errorCountUInts)
         {
-            // The checksum is valid when the low byte of the sum of all error-count words plus the
+            // The checksum is valid when the low byte of the sum of all error-count bytes plus the
             // checksum byte is zero. For example, counts 0x0001, 0x0002, 0x0003 and checksum 0xFA
-            // sum to 0x100, so the low byte is 0x00 and the checksum passes. Each count is added
-            // as a whole 16-bit value, not split into its two bytes.
+            // sum to 0x100, so the low byte is 0x00 and the checksum passes. Each count is split
+            // into its low and high byte, and both bytes are added.
             int sum = 0;
             // errorCountUInts is a deferred query over the response lines, so Count() and each
             // ElementAt() re-run the parse. The values stay the same because the source array does
             // not change.
             for (int i = 0; i < errorCountUInts.Count(); i++)
-                sum += errorCountUInts.ElementAt(i);
+                sum += (errorCountUInts.ElementAt(i) & 0xFF) + (errorCountUInts.ElementAt(i) >> 8);
             sum += cher.Checksum;
             int last8 = sum & 0xFF;
             cher.ChecksumValid = (last8 == 0);
