@@ -140,8 +140,8 @@ namespace TelbeRen.ValiFrame.Instruments
             {
                 // Bit 15 of the port number marks an adapter already held open; the connect is
                 // refused only when that bit is set and closing the port reports that it closed
-                // something.
-                if ((((devices[0].Port & AardvarkApi.AA_PORT_NOT_FREE) >> 15) == 1) && (AardvarkApi.aa_close((int)(devices[0].Port)) > 0))
+                // nothing.
+                if ((((devices[0].Port & AardvarkApi.AA_PORT_NOT_FREE) >> 15) == 1) && (AardvarkApi.aa_close((int)(devices[0].Port)) <= 0))
                 {
                     throw new Exception ("Controller already in use (port: " + devices[0].Port + "). Cannot close port, please disconnect or unplug/plug USB cable and try again");
                 }
