@@ -317,6 +317,10 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.N7018A
             OperationModel operationModel = this.OperationModelContainer.GetModel(ControlLineOperation.CypressDefaultConfig);
 
             this.WriteSettingsToCache(operationModel);
+
+            if (IsSimulatedDevice)
+                return;
+
             this.WriteCacheToBoard();
             this.ReadFromHardware();
         }
