@@ -976,7 +976,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.N7018A
             // At the same time PP_5V0 is set to remove VBUS OVP protection.
             // [PP_5V0]
             Driver.Write32FpgaRegisterMasked(FpgaGpioRegister, 0x0001, 0x01);  // Enable PP_5V output to DUT, VBUS protection is removed
-            Driver.Write32FpgaRegisterMasked(FpgaGpioRegister, 0x0000, 0x01);  // Disable optos for transistors that control PROG POWER                                 
+            Driver.Write32FpgaRegisterMasked(FpgaGpioRegister, 0x0000, 0x1E);  // Disable optos for transistors that control PROG POWER                                 
         }
 
         /// <summary>
