@@ -189,8 +189,8 @@ namespace TelbeRen.ValiFrame.Instruments {
             String[] temperatures = response.Split(',');
 
             // The cast truncates toward zero, so 3.7 becomes 3 and -2.9 becomes -2. Double.Parse
-            // uses the current culture when reading the reply.
-            return (int)Double.Parse(temperatures[0]);
+            // uses the invariant culture when reading the reply.
+            return (int)Double.Parse(temperatures[0], System.Globalization.CultureInfo.InvariantCulture);
         }
 
         /// <summary>
@@ -374,7 +374,7 @@ namespace TelbeRen.ValiFrame.Instruments {
 
             String op = "";
             // These operations take a source plus a numeric argument. val is formatted with
-            // ToString, which uses the current culture.
+            // ToString, using the invariant culture.
             switch (operation)
             {
                 case DsoMathFunctionE.ADD:
@@ -389,7 +389,7 @@ namespace TelbeRen.ValiFrame.Instruments {
                     throw new NotSupportedException("Function " + operation.ToString() + " can not be called with an numeric parameter.");
             }
 
-            this.SendCommand(":" + function.ToString() + op + " " + source + "," + val.ToString());
+            this.SendCommand(":" + function.ToString() + op + " " + source + "," + val.ToString(System.Globalization.CultureInfo.InvariantCulture));
         }
 
         /// <summary>
@@ -623,9 +623,9 @@ namespace TelbeRen.ValiFrame.Instruments {
             {
                 //try querying
                 result = QueryDouble("Skew", ":MEAS:DELT? " + sourceA + ", " + sourceB);
-                // The retry check uses ret.StdDev again, which comes from the earlier GetResult
-                // call and not from the direct query.
-                if ((result > 1e9) || (ret.StdDev >= maxStdDev))
+                // The retry check only tests the queried value, since the direct query returns no
+                // spread.
+                if (result > 1e9)
                 {
                     throw new ApplicationException("Skew measurement failed. No valid signals were found.");
                 }
@@ -1234,10 +1234,10 @@ namespace TelbeRen.ValiFrame.Instruments {
                             }
                             else //legacy oscilloscopes
                             {
-                                // Unlike the TransitionMeasurement case, this legacy delta
-                                // definition has no MIDD position after the start edge.
+                                // As in the TransitionMeasurement case, this legacy delta
+                                // definition has a MIDD position after each edge.
                                 SendCommand(":MEAS:DEF DELT, " + measurementSetup.GetSCPIforTransitions(measurementSetup.StartEdgeDirection)
-                                                            + ", " + measurementSetup.StartEdgeNumber + ", "
+                                                            + ", " + measurementSetup.StartEdgeNumber + ", MIDD, "
                                                             + measurementSetup.GetSCPIforTransitions(measurementSetup.StopEdgeDirection)
                                                             + ", " + measurementSetup.StopEdgeNumber + ", MIDD");
 
