@@ -229,11 +229,11 @@ namespace TelbeRen.ValiFrame.Instruments
             // use the same Time value.
             if (transitionSetup.LessThan)
             {
-                lessGreatThan = "TRIGger:ADVanced:VIOLation:TRANsition:LTHan " + transitionSetup.Time;
+                lessGreatThan = ":TRIGger:ADVanced:VIOLation:TRANsition:LTHan " + transitionSetup.Time;
             }
             else
             {
-                lessGreatThan = "TRIGger:ADVanced:VIOLation:TRANsition:GTHan " + transitionSetup.Time;
+                lessGreatThan = ":TRIGger:ADVanced:VIOLation:TRANsition:GTHan " + transitionSetup.Time;
             }
 
             // The threshold, time, source and type settings are chained with ';' into a single
@@ -653,7 +653,7 @@ namespace TelbeRen.ValiFrame.Instruments
             {
                 return;
             }
-            SendCommand(":MTES:AMAS:SAVE " + filename);
+            SendCommand(":MTES:AMAS:SAVE \"" + filename + "\"");
         }
 
         public void MaskLoad(string filename)
@@ -1123,7 +1123,7 @@ namespace TelbeRen.ValiFrame.Instruments
             {
                 return false;
             }
-            return (QueryBool("Mask Stop on Failure", ":MTES:SOF?"));
+            return (QueryBool("Mask Stop on Failure", ":MTES:RUM:SOF?"));
         }
 
         public bool GetMaskScaleBind()
