@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Threading;
 using TelbeRen.ValiFrame.Base;
@@ -65,9 +66,9 @@ namespace TelbeRen.ValiFrame.Instruments {
         }
 
         public void SetOffset(double offset) {
-            // The number is joined with the current culture's format, so a culture with a decimal
-            // comma turns 0.5 into "0,5", which the instrument would read as two values.
-            SendCommand(m_Chan + ":OFFS " + offset);
+            // The number is formatted with the invariant culture, so 0.5 is always sent as "0.5"
+            // and never with a decimal comma, which the instrument would read as two values.
+            SendCommand(m_Chan + ":OFFS " + offset.ToString(CultureInfo.InvariantCulture));
         }
 
         public double GetSkew() {
@@ -75,7 +76,7 @@ namespace TelbeRen.ValiFrame.Instruments {
         }
 
         public void SetSkew(double skew) {
-            SendCommand(m_Chan + ":PROB:SKEW " + skew);
+            SendCommand(m_Chan + ":PROB:SKEW " + skew.ToString(CultureInfo.InvariantCulture));
         }
 
 
@@ -84,7 +85,7 @@ namespace TelbeRen.ValiFrame.Instruments {
         }
 
         public void SetRange(double range) {
-            SendCommand(m_Chan + ":RANG " + range);
+            SendCommand(m_Chan + ":RANG " + range.ToString(CultureInfo.InvariantCulture));
         }
 
 
@@ -98,9 +99,9 @@ namespace TelbeRen.ValiFrame.Instruments {
             // multiplied by eight divisions, for example 0.1 V per division sends a range of 0.8
             // V.
             if (m_Chan.StartsWith(":FUNC"))  // for math functions, seting the scale does not work
-                SendCommand(m_Chan + ":RANG " + scale * 8);
+                SendCommand(m_Chan + ":RANG " + (scale * 8).ToString(CultureInfo.InvariantCulture));
             else
-                SendCommand(m_Chan + ":SCAL " + scale);
+                SendCommand(m_Chan + ":SCAL " + scale.ToString(CultureInfo.InvariantCulture));
         }
 
         public bool GetDisplay() {
@@ -119,7 +120,7 @@ namespace TelbeRen.ValiFrame.Instruments {
         }
 
         public void SetDisplayOffset(double offset) {
-            SendCommand(m_Chan + ":DISP:OFFS " + offset);
+            SendCommand(m_Chan + ":DISP:OFFS " + offset.ToString(CultureInfo.InvariantCulture));
         }
 
         public double GetDisplayRange() {
@@ -138,7 +139,7 @@ namespace TelbeRen.ValiFrame.Instruments {
         }
 
         public void SetDisplayRange(double range) {
-            SendCommand(m_Chan + ":DISP:RANG " + range);
+            SendCommand(m_Chan + ":DISP:RANG " + range.ToString(CultureInfo.InvariantCulture));
         }
 
         public void SetDisplayRangeAutomatic(double range) {
@@ -153,7 +154,7 @@ namespace TelbeRen.ValiFrame.Instruments {
         }
 
         public void SetDisplayScale(double scale) {
-            SendCommand(m_Chan + ":DISP:SCAL " + scale);
+            SendCommand(m_Chan + ":DISP:SCAL " + scale.ToString(CultureInfo.InvariantCulture));
         }
 
         /// <param name="differential" > Set the differential channel ON or OFF.</param>
@@ -242,12 +243,12 @@ namespace TelbeRen.ValiFrame.Instruments {
             // The gain is sent in one of two forms, a plain ratio or a decibel value, as chosen by
             // gainRatio.
             if (gainRatio)
-                SendCommand(m_Chan + ":PROB:EXT:GAIN " + gain + ", RATIO");
+                SendCommand(m_Chan + ":PROB:EXT:GAIN " + gain.ToString(CultureInfo.InvariantCulture) + ", RATIO");
             else
-                SendCommand(m_Chan + ":PROB:EXT:GAIN " + gain + ", DEC");
+                SendCommand(m_Chan + ":PROB:EXT:GAIN " + gain.ToString(CultureInfo.InvariantCulture) + ", DEC");
             // Gain, offset and unit are all sent before external scaling is switched on, so the
             // scaling takes effect with its final values together.
-            SendCommand(m_Chan + ":PROB:EXT:OFFS " + offset);
+            SendCommand(m_Chan + ":PROB:EXT:OFFS " + offset.ToString(CultureInfo.InvariantCulture));
             SendCommand(m_Chan + ":PROB:EXT:UNIT " + unit);
             SendCommand(m_Chan + ":PROB:EXT ON");
         }
@@ -308,7 +309,7 @@ namespace TelbeRen.ValiFrame.Instruments {
             if (terminationType != VFDsoProbeHeadTerminationE.INT)
                 SendCommand(m_Chan + ":PROBe:HEAD:VTERm " + terminationType);
             else
-                SendCommand(m_Chan + ":PROBe:HEAD:VTERm " + terminationType + "," + voltageForInternalTermination);
+                SendCommand(m_Chan + ":PROBe:HEAD:VTERm " + terminationType + "," + voltageForInternalTermination.ToString(CultureInfo.InvariantCulture));
         }
 
         public void SetProbeMode(ProbeModeE mode) {
@@ -397,7 +398,7 @@ namespace TelbeRen.ValiFrame.Instruments {
         [InstrumentOption("N5465A InfiniiSim")]
         public void InfSimSetBandwidthLimit(double bandwidth) {
 
-            SendCommand(":CHAN" + Channel + ":ISIM:BANDwidth " + bandwidth);
+            SendCommand(":CHAN" + Channel + ":ISIM:BANDwidth " + bandwidth.ToString(CultureInfo.InvariantCulture));
         }
 
 
@@ -463,7 +464,7 @@ namespace TelbeRen.ValiFrame.Instruments {
         [InstrumentOption("N5465A InfiniiSim")]
         public void InfSimSetMaxTimeSpan(double maxtime) {
 
-            SendCommand(":CHAN" + Channel + ":ISIM:SPAN " + maxtime);
+            SendCommand(":CHAN" + Channel + ":ISIM:SPAN " + maxtime.ToString(CultureInfo.InvariantCulture));
         }
 
 
@@ -531,7 +532,7 @@ namespace TelbeRen.ValiFrame.Instruments {
         public void SetFftResolution(double resolution) {
             // Span divided by (points minus one), so for example a 1 GHz span over 1001 points
             // gives a resolution of 1 MHz.
-            string command = m_Chan + ":FFT:RES " + resolution;
+            string command = m_Chan + ":FFT:RES " + resolution.ToString(CultureInfo.InvariantCulture);
             SendCommand(command);
         }
 
@@ -551,7 +552,7 @@ namespace TelbeRen.ValiFrame.Instruments {
         /// </summary>
         /// <param name="frequency" >  frequency to set</param>
         public void SetFftCenterFrequency(double frequency) {
-            string command = m_Chan + ":FFT:FREQ " + frequency;
+            string command = m_Chan + ":FFT:FREQ " + frequency.ToString(CultureInfo.InvariantCulture);
             SendCommand(command);
         }
 
@@ -560,7 +561,7 @@ namespace TelbeRen.ValiFrame.Instruments {
         /// </summary>
         /// <param name="span" >  span to set</param>
         public void SetFftSpan(double span) {
-            string command = m_Chan + ":FFT:SPAN " + span;
+            string command = m_Chan + ":FFT:SPAN " + span.ToString(CultureInfo.InvariantCulture);
             SendCommand(command);
         }
 
