@@ -235,6 +235,7 @@ namespace TelbeRen.ValiFrame.Base.Drawing
 						} else if (current == '(' || current == ')') {
 							yield return part;
 							yield return currentS;
+							part = "";
 							tokenInProgress = null;
 						} else {
 							throw new System.ArgumentException ("Illegal character in token!");
@@ -249,6 +250,7 @@ namespace TelbeRen.ValiFrame.Base.Drawing
 						} else if (current == '(' || current == ')') {
 							yield return part;
 							yield return currentS;
+							part = "";
 							tokenInProgress = null;
 						} else {
 							throw new System.ArgumentException ("Illegal character in token!");
