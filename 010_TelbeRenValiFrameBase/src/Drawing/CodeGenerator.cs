@@ -52,6 +52,7 @@ namespace TelbeRen.ValiFrame.Base.Drawing
 			public string Name { get; private set; }
 			public bool Created { get; private set; }
 			public bool Written { get; private set; }
+			public bool Declared { get; private set; }
 
 			public ObjectState(string name)
 			{
@@ -67,6 +68,11 @@ namespace TelbeRen.ValiFrame.Base.Drawing
 			public void wrote()
 			{
 				Written = true;
+			}
+
+			public void declared()
+			{
+				Declared = true;
 			}
 		}
 
@@ -309,8 +315,8 @@ namespace TelbeRen.ValiFrame.Base.Drawing
 		/// <returns>Name for the given object</returns>
 		public string NameOf(CodeWriteable obj)
 		{
-			// A name is assigned on first request. Merely naming an object registers it, which
-			// makes isDeclared true even if no declaration was written.
+			// A name is assigned on first request. Naming an object registers it, but it counts
+			// as declared only once a declaration has been written.
 			if (!objects.ContainsKey(obj))
 				objects.Add(obj, new ObjectState("obj" + (objects.Count + 1)));
 
@@ -341,6 +347,7 @@ namespace TelbeRen.ValiFrame.Base.Drawing
 			Append(obj.GetType().FullName);
 			Append(" ");
 			Append(NameOf(obj));
+			objects[obj].declared();
 
 			EndStatement();
 
@@ -356,8 +363,8 @@ namespace TelbeRen.ValiFrame.Base.Drawing
 		/// <param name="obj">Object that is to be created</param>
 		private void create(CodeWriteable obj)
 		{
-			// Objects named through NameOf count as declared, so they go to the instructions
-			// branch. That branch assigns to a variable with no declaration line of its own.
+			// Objects only named through NameOf are not yet declared, so they get a declaration
+			// line here. The instructions branch assigns to an already declared variable.
 			if (!isDeclared(obj))
 			{
 				// Save the old StringBuilder
@@ -373,6 +380,7 @@ namespace TelbeRen.ValiFrame.Base.Drawing
 				Append(obj.GetType().FullName);
 				Append(" ");
 				Append(NameOf(obj));
+				objects[obj].declared();
 				Append(" = new ");
 				// The generated code assumes the type has a public parameterless constructor.
 				Append(obj.GetType().FullName);
@@ -536,7 +544,7 @@ namespace TelbeRen.ValiFrame.Base.Drawing
 		/// <returns>Whether this object is declared as a local variable or not</returns>
 		private bool isDeclared(CodeWriteable obj)
 		{
-			return objects.ContainsKey(obj);
+			return objects.ContainsKey(obj) && objects[obj].Declared;
 		}
 
 		/// <summary>
