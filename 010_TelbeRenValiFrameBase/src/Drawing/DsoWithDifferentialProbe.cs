@@ -103,9 +103,9 @@ namespace TelbeRen.ValiFrame.Base.Drawing
         public override string SecondaryDataInputsDescription => m_DifferentialProbe2.DataInputsDescription;
 
         /// <summary>
-        /// Holds a null-dereference for single-probe setups in the same way.
+        /// Returns only the first probe's inputs when there is only one probe.
         /// </summary>
-        public override SmaDifferentialPair[] AllDataInputs => new SmaDifferentialPair[] { m_DifferentialProbe1.DataInputs, m_DifferentialProbe2.DataInputs };
+        public override SmaDifferentialPair[] AllDataInputs => m_DifferentialProbe2 != null ? new SmaDifferentialPair[] { m_DifferentialProbe1.DataInputs, m_DifferentialProbe2.DataInputs } : new SmaDifferentialPair[] { m_DifferentialProbe1.DataInputs };
 
         public override VFConnectionPoint AuxTrigger => m_Dso.AuxTrigger;
 
