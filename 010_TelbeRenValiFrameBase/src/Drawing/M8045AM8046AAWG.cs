@@ -481,7 +481,7 @@ namespace TelbeRen.ValiFrame.Base.Drawing
 
         public VFConnectionPoint RefClkOutput { get { return GetPointFromName("REF CLK OUT"); } }
 
-        public VFConnectionPoint RefClkInput { get { return GetPointFromName("REF CLK OUT"); } }
+        public VFConnectionPoint RefClkInput { get { return GetPointFromName("REF CLK IN"); } }
 
         #endregion C# Syntax Sugar. Interface implementations below. pls no judge
     }
