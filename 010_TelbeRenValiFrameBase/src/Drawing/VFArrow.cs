@@ -58,12 +58,14 @@ namespace TelbeRen.ValiFrame.Base.Drawing
 				return;
 			
 			PointF[] arrowPoints = GetArrowPoints();
-			Pen pen = new Pen(GetDrawingLineColor(), LineWidth);
-			Brush brush = new SolidBrush(GetDrawingFillColor());
-			g.DrawLine(pen, arrowPoints[0], arrowPoints[1]);
-			// The head is a closed four-point shape: the tip, one side, a notched back and the
-			// other side.
-			g.FillPolygon(brush, new PointF[] {arrowPoints[2], arrowPoints[3], arrowPoints[4], arrowPoints[5] });
+			using (Pen pen = new Pen(GetDrawingLineColor(), LineWidth))
+			using (Brush brush = new SolidBrush(GetDrawingFillColor()))
+			{
+				g.DrawLine(pen, arrowPoints[0], arrowPoints[1]);
+				// The head is a closed four-point shape: the tip, one side, a notched back and the
+				// other side.
+				g.FillPolygon(brush, new PointF[] {arrowPoints[2], arrowPoints[3], arrowPoints[4], arrowPoints[5] });
+			}
 		}
 
 		private PointF[] GetArrowPoints()
