@@ -1043,6 +1043,7 @@ namespace TelbeRen.ValiFrame.Base.Drawing
                         // On the last segment the point goes through AddPointAt so it is appended
                         // and also recorded relative to both owners.
                         this.AddPointAt(newPoint);
+                        newPoint = m_AbsolutePoints[m_AbsolutePoints.Count - 1];
                     }
                     // Points after the new one move up by one so IndexOnConnection keeps matching
                     // the list order.
@@ -1060,6 +1061,7 @@ namespace TelbeRen.ValiFrame.Base.Drawing
                     }
                     newPoint = new VFPoint(correctMouseLocation.X, correctMouseLocation.Y, 0, FillColor);
                     this.AddPointAt(newPoint);
+                    newPoint = m_AbsolutePoints[m_AbsolutePoints.Count - 1];
                 }
                 this.m_SelectedPointForDragging = newPoint;
             }
@@ -1172,6 +1174,7 @@ namespace TelbeRen.ValiFrame.Base.Drawing
                     else
                     {
                         this.AddPointAt(newPoint);
+                        newPoint = m_AbsolutePoints[m_AbsolutePoints.Count - 1];
                     }
                     for (i = indexForNew + 1; i < m_AbsolutePoints.Count; i++)
                     {
@@ -1182,6 +1185,7 @@ namespace TelbeRen.ValiFrame.Base.Drawing
                 {
                     newPoint = new VFPoint(correctMouseLocation.X, correctMouseLocation.Y, 0, FillColor);
                     this.AddPointAt(newPoint);
+                    newPoint = m_AbsolutePoints[m_AbsolutePoints.Count - 1];
                 }
                 this.m_SelectedPointForDragging = newPoint;
             }
