@@ -101,9 +101,8 @@ namespace TelbeRen.ValiFrame.Base.Drawing
             //set the full path of the instrument
             if (root == string.Empty || root == null)
             {
-                // With no root given, the directory of xml becomes the base, so a relative xml
-                // path is then combined with its own directory part.
-                root = System.IO.Path.GetDirectoryName(xml);
+                // With no root given, a relative xml path is used as it is.
+                root = string.Empty;
             }
 
             if (System.IO.Path.IsPathRooted(xml))
@@ -195,11 +194,11 @@ namespace TelbeRen.ValiFrame.Base.Drawing
                                         // The element text must hold at least two values split by
                                         // '|'; "12.5|40" gives x = 12.5 and y = 40. One value
                                         // throws IndexOutOfRangeException and bad numbers throw
-                                        // FormatException. float.Parse uses the current culture's
+                                        // FormatException. float.Parse uses the invariant culture's
                                         // decimal separator.
                                         string[] locs = loc.Split(new char[] { '|' });
-                                        float x = float.Parse(locs[0]);
-                                        float y = float.Parse(locs[1]);
+                                        float x = float.Parse(locs[0], System.Globalization.CultureInfo.InvariantCulture);
+                                        float y = float.Parse(locs[1], System.Globalization.CultureInfo.InvariantCulture);
 
 
                                         VFConnectionPoint p = new VFConnectionPoint(x, y, name, ang, zin);
