@@ -97,10 +97,11 @@ namespace TelbeRen.ValiFrame.Base.Drawing
                 if (Owner == null) {
                     m_Size = value;
                 } else {
-                    // This turns the requested size into a factor against the unscaled size. For
-                    // example, a width of 50 set to 100 gives an xFactor of 2.
-                    xFactor = value.Width / m_Size.Width;
-                    yFactor = value.Height / m_Size.Height;
+                    // This turns the requested size into a factor against the unscaled size times
+                    // the owner's total factor. For example, a width of 50 set to 100 under an
+                    // unscaled owner gives an xFactor of 2.
+                    xFactor = value.Width / (m_Size.Width * Owner.FinalXFactor);
+                    yFactor = value.Height / (m_Size.Height * Owner.FinalYFactor);
                 }
 
                 OnMoveOrResize();
