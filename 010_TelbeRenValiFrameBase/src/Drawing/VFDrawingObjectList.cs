@@ -360,6 +360,7 @@ namespace TelbeRen.ValiFrame.Base.Drawing {
                             File.Delete(path);
                         } catch { }
                     }
+                    return;
                 }
             }
             VFImage.m_SaveMode = false;
@@ -435,11 +436,10 @@ namespace TelbeRen.ValiFrame.Base.Drawing {
 
             if (owner != null) {
                 owner.ReviveAfterDeserialization(allInstrumentsDict);
-            } else {
-                foreach (VFDrawingObject o in DrawingObjects) {
-                    if (owner != null) o.Owner = owner;
-                    o.ReviveAfterDeserialization(allInstrumentsDict);
-                }
+            }
+            foreach (VFDrawingObject o in DrawingObjects) {
+                if (owner != null) o.Owner = owner;
+                o.ReviveAfterDeserialization(allInstrumentsDict);
             }
 
             TryInvokeEvent();
