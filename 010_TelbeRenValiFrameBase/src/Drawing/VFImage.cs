@@ -302,6 +302,11 @@ namespace TelbeRen.ValiFrame.Base.Drawing
 
         private void Tilt()
         {
+            // delayed image loading if required
+            if (m_Image == null)
+                LoadImage();
+            if (m_Image == null)
+                return;
             Bitmap newImage = new Bitmap(m_Image.Height, m_Image.Width);
             Graphics graphics = Graphics.FromImage(newImage);
             graphics.Clear(Color.Transparent);
