@@ -182,7 +182,17 @@ namespace TelbeRen.ValiFrame.Base.Drawing
                 return;
 
             if (m_Font == null)
-                m_Font = Font.FromHdc(g.GetHdc());
+            {
+                IntPtr hdc = g.GetHdc();
+                try
+                {
+                    m_Font = Font.FromHdc(hdc);
+                }
+                finally
+                {
+                    g.ReleaseHdc(hdc);
+                }
+            }
 
             PointF point = new PointF(FinalSize.Width < 0 ? FinalLocation.X + FinalSize.Width : FinalLocation.X,
                                       FinalSize.Height < 0 ? FinalLocation.Y + FinalSize.Height : FinalLocation.Y);
