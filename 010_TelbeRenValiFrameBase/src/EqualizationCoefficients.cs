@@ -136,6 +136,16 @@ namespace TelbeRen.ValiFrame.Base
 
         public CoefficientsFloat ToCoefficientsFloat()
         {
+            if (m_CoefficientsFromUint)
+            {
+                var steps = m_PreCursor + m_Cursor + m_PostCursor;
+                return new CoefficientsFloat
+                {
+                    PreCursor = -m_PreCursor / steps,
+                    Cursor = m_Cursor / steps,
+                    PostCursor = -m_PostCursor / steps
+                };
+            }
             return new CoefficientsFloat
             {
                 PreCursor = m_PreCursor,
