@@ -541,9 +541,9 @@ namespace TelbeRen.ValiFrame.Base
 			while (data.Contains("//"))
 			{
 				int slashIndex = data.IndexOf("//");
-				// A "//" comment needs a following '\n'. IndexOf returns -1 without one, which
-				// makes the Remove length negative.
+				// A "//" comment runs to the next '\n', or to the end of the text without one.
 				int EOL = data.IndexOf('\n', slashIndex);
+				if (EOL < 0) EOL = data.Length;
 				data = data.Remove(slashIndex, EOL - slashIndex);
 			}
 			string[] commalines = data.Split(new char[6] { ',', ';', ' ', '\t', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
@@ -809,6 +809,7 @@ namespace TelbeRen.ValiFrame.Base
 						string[] datablocks = entry.Split(',');
 						for (int i = 0; i < datablocks.Length; i++)
 						{
+							desc = default(DataBlockDescription);
 							desc.RawMode = false;
 							string datastr = datablocks[i].Trim();
 							if (datastr.StartsWith("B\"") || datastr.StartsWith("LB") || datastr.StartsWith("R\"") || datastr.StartsWith("LR"))
@@ -853,7 +854,7 @@ namespace TelbeRen.ValiFrame.Base
 									path = datastr;
 									if (!Path.IsPathRooted(path))
 									{
-										path = patternPath + "\\" + path;
+										path = Path.Combine(patternPath, path);
 									}
 									filecontent = ReadFile(path);
 								}
