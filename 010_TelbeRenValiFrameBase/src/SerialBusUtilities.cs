@@ -43,6 +43,8 @@ namespace TelbeRen.ValiFrame.Base
             const double MIN_TEST_DURATION_SECONDS = 0.3;
             if (testDuration < MIN_TEST_DURATION_SECONDS)
                 testDuration = MIN_TEST_DURATION_SECONDS;
+            if (double.IsInfinity(testDuration))
+                return TimeSpan.MaxValue;
             return TimeSpan.FromMilliseconds(testDuration * 1000.0);
         }
     }
