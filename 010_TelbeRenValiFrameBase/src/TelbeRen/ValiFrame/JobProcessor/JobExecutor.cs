@@ -192,9 +192,9 @@ namespace TelbeRen.ValiFrame.JobProcessor
 
             lock (m_LockResults)
             {
-                // Waits for a single pulse; each finished job pulses once, so each waiting caller
-                // receives one result.
-                if (m_FinishedJobs.Count <= 0)
+                // Waits until a result is queued; another caller may take a pulsed result first,
+                // so the count is checked again after each wake.
+                while (m_FinishedJobs.Count <= 0)
                 {
                     Monitor.Wait(m_LockResults);
                 }
