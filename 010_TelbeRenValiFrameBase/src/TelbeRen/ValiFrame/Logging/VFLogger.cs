@@ -210,6 +210,11 @@ namespace TelbeRen.ValiFrame.Logging
         /// <param name="exception">The optional exception</param>
         public void Internal(string message, Exception exception)
         {
+            if (exception == null)
+            {
+                Log(VFLogSeverityE.Internal, message);
+                return;
+            }
             message += " " + ExceptionToMessage(exception);
             string details = ExceptionToDetails(exception);
             Log(VFLogSeverityE.Internal, message, details);
