@@ -201,7 +201,7 @@ namespace TelbeRen.ValiFrame.Base
             if (obj == null || !(obj is VFAccessRights)) {
                 return false;
             }
-            return GetHashCode() == obj.GetHashCode();
+            return this == (VFAccessRights)obj;
         }
 
 
