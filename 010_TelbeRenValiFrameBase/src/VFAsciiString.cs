@@ -263,6 +263,9 @@ namespace TelbeRen.ValiFrame.Base {
         /// <returns><see langword="true" /> if the left and right objects have the 
         /// same value; <see langword="false" /> otherwise.</returns>
         public static bool operator ==(VFAsciiString left, string right) {
+			if(Object.ReferenceEquals(left, null))
+				return Object.ReferenceEquals(right, null);
+
 			// Each byte is compared with the UTF-16 code of the matching char. A non-ASCII char is
 			// above 255 or above 127, so it never equals a stored ASCII byte.
 			return CompareData(left.m_Data, right);
