@@ -89,12 +89,13 @@ namespace TelbeRen.ValiFrame.Base
         }
 
         /// <summary>
-        /// Restores name and value only, so visibility falls back to the field initializer's empty
-        /// dictionary.
+        /// Restores name and value only, so visibility is rebuilt with every member visible.
         /// </summary>
         protected VFEnum(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
-            : base(info.GetString("Name"), (TEnum)info.GetValue("Value", typeof(TEnum))) // nothing to do
-        { }
+            : base(info.GetString("Name"), (TEnum)info.GetValue("Value", typeof(TEnum))) // visibility rebuilt below
+        {
+            Initialize();
+        }
 
         public override void CopyTo(VFObject obj)
         {
