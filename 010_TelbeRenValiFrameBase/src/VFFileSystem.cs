@@ -451,12 +451,11 @@ namespace TelbeRen.ValiFrame.Base
         /// </summary>
         public static void ChangeFileRightsToEveryone(string filename)
         {
-            // Grants Everyone full control on the directory that contains the file, inherited by
-            // files and subfolders in it, not only on the file itself.
+            // Grants Everyone full control on the file itself only.
             try
             {
                 FileInfo fi = new FileInfo(filename);
-                System.Security.AccessControl.DirectorySecurity dirAcl = Directory.GetAccessControl(fi.DirectoryName);
+                System.Security.AccessControl.FileSecurity dirAcl = File.GetAccessControl(fi.FullName);
 
                 System.Security.Principal.SecurityIdentifier everyone
                     = new System.Security.Principal.SecurityIdentifier
@@ -464,14 +463,11 @@ namespace TelbeRen.ValiFrame.Base
 
                 dirAcl.AddAccessRule(new System.Security.AccessControl.FileSystemAccessRule(everyone,
                     System.Security.AccessControl.FileSystemRights.FullControl,
-                    System.Security.AccessControl.InheritanceFlags.ObjectInherit |
-                    System.Security.AccessControl.InheritanceFlags.ContainerInherit,
-                    System.Security.AccessControl.PropagationFlags.None,
                     System.Security.AccessControl.AccessControlType.Allow));
 
                 // Failures, such as missing rights, are logged and not thrown, so the caller
                 // cannot tell whether this worked.
-                Directory.SetAccessControl(fi.DirectoryName, dirAcl);
+                File.SetAccessControl(fi.FullName, dirAcl);
             }
             catch (Exception e)
             {
