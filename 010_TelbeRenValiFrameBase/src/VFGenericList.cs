@@ -8,7 +8,8 @@ namespace TelbeRen.ValiFrame.Base
     /// <summary>
     /// String parameter that also carries a list type name, serialized as "ListType Value".
     /// </summary>
-    public class VFGenericList : VFParameter<string>
+    [Serializable]
+    public class VFGenericList : VFParameter<string>, ISerializable
     {
         public string ListType
         {
