@@ -186,7 +186,14 @@ namespace TelbeRen.ValiFrame.Base
 		{
 			try
 			{
-				Value = Convert.ToDouble(str);
+				if (str == "Invalid")
+					Value = Invalid;
+				else if (str == "N/A")
+					Value = NotApplicable;
+				else if (str == "")
+					Value = EmptyString;
+				else
+					Value = Convert.ToDouble(str);
 			}
 			catch (VFOutOfRangeException ex)
 			{
