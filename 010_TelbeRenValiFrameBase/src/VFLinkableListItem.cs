@@ -109,9 +109,9 @@ namespace TelbeRen.ValiFrame.Base
                     if (Parent.GetType() == this.GetType())
                     {
 
-                        // Uses the parent's full ObjectPath, not its PathWithSameType, so higher
-                        // levels of other types are included.
-                        return Parent.ObjectPath + @"\" + Name;
+                        // Uses the parent's PathWithSameType, so higher levels of other types
+                        // are left out.
+                        return Parent.PathWithSameType + @"\" + Name;
                     }
                     else
                     {
