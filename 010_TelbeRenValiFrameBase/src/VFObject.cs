@@ -243,26 +243,28 @@ namespace TelbeRen.ValiFrame.Base {
     private static bool m_cleanUpInProgress=false;
     protected void CleanUpAllObjectsList() {
       // The static flag makes a nested call return at once, so a cleanup cannot restart itself.
+      lock(m_allObjectsList) {
       if (m_cleanUpInProgress) return;   
       m_cleanUpInProgress=true;
       int n=AllObjectsList.Keys.Count;      
       Hashtable tmpList=new Hashtable();
       try {
         // Only entries whose target is still alive are copied; collected entries are dropped when
-        // the list is replaced.
+        // the list is refilled.
         foreach (long id in AllObjectsList.Keys) {
           if (GetObject(id)!=null) {
             tmpList.Add(id,AllObjectsList[id]);            
           }        
         }      
+        // The list is refilled in place only when enumeration completed.
+        m_allObjectsList.Clear();
+        foreach (DictionaryEntry entry in tmpList) m_allObjectsList.Add(entry.Key, entry.Value);
       }
       catch (Exception ex) {
         Log.Critical(ex);      
       }
-      // Replaces the list even when enumeration threw, in which case only the entries copied so
-      // far survive.
-      m_allObjectsList=tmpList;
       m_cleanUpInProgress=false;
+      }
     }
     #endregion
     
