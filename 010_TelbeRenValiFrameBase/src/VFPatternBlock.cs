@@ -78,7 +78,7 @@ namespace TelbeRen.ValiFrame.Base {
                 List<Process> processList = new List<Process>(Process.GetProcesses());
 
                 foreach (Process p in processList) {
-                    appDirectories.Remove(p.ProcessName + p.Id);
+                    appDirectories.Remove(Path.Combine(mainDirectory, p.ProcessName + p.Id));
                 }
 
                 foreach (string dir in appDirectories) {
@@ -145,6 +145,7 @@ namespace TelbeRen.ValiFrame.Base {
                 String guid = DateTime.Now.Ticks.ToString().Replace(" ", "_");
                 String directory = Path.Combine(m_BaseWorkingDirectory, m_MainDirectory);
                 directory = Path.Combine(directory, m_AppDirectory);
+                Directory.CreateDirectory(directory);
 
 
                 returnValue = Path.Combine(directory, "File" + guid + m_NumberOfCreatedFiles + ".txt");
