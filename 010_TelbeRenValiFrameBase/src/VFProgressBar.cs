@@ -72,7 +72,19 @@ namespace TelbeRen.ValiFrame.Base
             }
             if (progressBar != null)
             {
-                progressBar.Value = progress;
+                if (progressBar.InvokeRequired)
+                {
+                    progressBar.Invoke(
+                    new MethodInvoker(
+                    delegate
+                    {
+                        progressBar.Value = progress;
+                    }));
+                }
+                else
+                {
+                    progressBar.Value = progress;
+                }
             }
         }
 
@@ -221,11 +233,23 @@ namespace TelbeRen.ValiFrame.Base
             try
             {
                 Thread.Sleep(200);
-                foreach (Form progressBarWindow in m_progressBarWindows.Values)
+                foreach (Form progressBarWindow in new ArrayList(m_progressBarWindows.Values))
                 {
                     if (progressBarWindow != null)
                     {
-                        progressBarWindow.Close();
+                        if (progressBarWindow.InvokeRequired)
+                        {
+                            progressBarWindow.Invoke(
+                            new MethodInvoker(
+                            delegate
+                            {
+                                progressBarWindow.Close();
+                            }));
+                        }
+                        else
+                        {
+                            progressBarWindow.Close();
+                        }
                     }
                 }
                 m_progressBarWindows.Clear();
