@@ -164,7 +164,7 @@ namespace TelbeRen.ValiFrame.Base
                 // A null or whitespace comment is omitted.
                 if (!String.IsNullOrWhiteSpace(Comment))
                 {
-                    version = version + BuildTypeCommentSeparator + Comment;
+                    version = version + (BuildType == BuildTypeE.Release ? BuildTypeCommentSeparator : "") + BuildTypeCommentSeparator + Comment;
                 }
                 return version;
             }
