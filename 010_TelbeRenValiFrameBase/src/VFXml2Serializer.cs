@@ -395,7 +395,7 @@ namespace TelbeRen.ValiFrame.Base
         /// </summary>
         private void RemoveNode(string folderName, XmlNode xmlElement)
         {
-            foreach (XmlNode childNode in xmlElement.ChildNodes)
+            foreach (XmlNode childNode in xmlElement.ChildNodes.Cast<XmlNode>().ToList())
             {
                 if (childNode.Name == "Folder" || childNode.Name == "Property")
                 {
@@ -428,7 +428,7 @@ namespace TelbeRen.ValiFrame.Base
             if (xmlElement != null)
             {
                 //For all childnodes
-                foreach (XmlNode stationfolderNode in xmlElement.ChildNodes)
+                foreach (XmlNode stationfolderNode in xmlElement.ChildNodes.Cast<XmlNode>().ToList())
                 {
                     //if it is not a station with singular instruments
                     if (stationfolderNode.Attributes.Count > 0 && stationfolderNode.Attributes[0].Value != stationName)
@@ -596,6 +596,14 @@ namespace TelbeRen.ValiFrame.Base
             //if folder does not exist
             if (itemFolder == null)
             {
+                //create main node if the document has none
+                if (m_Settings.DocumentElement == null)
+                {
+                    XmlElement rootFolder = m_Settings.CreateElement("Folder");
+                    rootFolder.SetAttribute("name", "ValiFrame");
+                    m_Settings.AppendChild(rootFolder);
+                }
+
                 //create folder
                 XmlElement newPropertyFolder = m_Settings.CreateElement("Folder");
                 //Set folder name and add to folder
@@ -642,6 +650,14 @@ namespace TelbeRen.ValiFrame.Base
             //if setting doesn't exist
             if (itemFolder == null)
             {
+                //create main node if the document has none
+                if (m_Settings.DocumentElement == null)
+                {
+                    XmlElement rootFolder = m_Settings.CreateElement("Folder");
+                    rootFolder.SetAttribute("name", "ValiFrame");
+                    m_Settings.AppendChild(rootFolder);
+                }
+
                 //create setting
                 XmlNode xmlElement = null;
 
@@ -808,6 +824,8 @@ namespace TelbeRen.ValiFrame.Base
             //set rights
             VFFileSystem.ChangeFileRightsToEveryone(path);
 
+            //Keep the working settings to restore them afterwards
+            XmlDocument previousSettings = m_Settings;
             //Create standalone xml
             m_Settings = new XmlDocument();
             //Create main node
@@ -823,6 +841,8 @@ namespace TelbeRen.ValiFrame.Base
 
             //Save document
             SaveSettingsFileInternal(m_Settings, filename);
+            //Restore working settings
+            m_Settings = previousSettings;
         }
         /// <summary>
         /// Loads settings from a standalone file independent of the currently opened settings file.
