@@ -48,7 +48,7 @@ namespace TelbeRen.ValiFrame.Instruments
 
         public void UpdateAlpLevels(double alp)
         {
-            V_OL = alp;
+            V_ALP = alp;
         }
 
         public override bool Equals(object obj)
