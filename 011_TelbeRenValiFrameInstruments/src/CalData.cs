@@ -223,7 +223,7 @@ namespace TelbeRen.ValiFrame.Instruments
 			}
 
 			// Reload from file to make sure that exported data is correct and valid
-			if (offline && !LoadCalTableIfExists(table, directoryPath, true))
+			if (offline && !LoadCalTableIfExists(table, finalDirectoryPath, false))
 			{
 				VFLogger.Instance.Warning("Could not re-load calibration data after saving it.");
 			}
