@@ -159,9 +159,9 @@ namespace TelbeRen.ValiFrame.Instruments.Hdmi
             m_Red.EndValue = (int)Math.Round(m_Red.EndValue * factor);
             m_Green.EndValue = (int)Math.Round(m_Green.EndValue * factor);
             m_Blue.EndValue = (int)Math.Round(m_Blue.EndValue * factor);
-            m_Red.BitMask = (uint)Math.Round(m_Red.BitMask * factor);
-            m_Green.BitMask = (uint)Math.Round(m_Green.BitMask * factor);
-            m_Blue.BitMask = (uint)Math.Round(m_Blue.BitMask * factor);
+            m_Red.BitMask = (uint)Math.Floor(m_Red.BitMask * factor);
+            m_Green.BitMask = (uint)Math.Floor(m_Green.BitMask * factor);
+            m_Blue.BitMask = (uint)Math.Floor(m_Blue.BitMask * factor);
         }
 
         public ColorParameter Red
@@ -551,8 +551,9 @@ namespace TelbeRen.ValiFrame.Instruments.Hdmi
                                 return;
                             }
                         }
-                        // If pos is 0 here, because every share rounded to zero, this throws
-                        // DivideByZeroException.
+                        // An empty row, or shares that all round to zero, leave pos at 0; the colour stays black.
+                        if (pos == 0)
+                            break;
                         x %= pos;
                     }
                 }
@@ -566,8 +567,9 @@ namespace TelbeRen.ValiFrame.Instruments.Hdmi
                             pos += m_HResolution / PixelRepetition / m_ColorTableData[r].Length;
                     }
                     // The cast is redundant, since pos is already an int. An empty row makes pos
-                    // 0, and this modulo throws.
-                    x %= (int)pos;
+                    // 0, and the colour stays black.
+                    if (pos > 0)
+                        x %= (int)pos;
                     pos = 0;
                     for (int i = 0; i < m_ColorTableData[r].Length; i++)
                     {
@@ -575,13 +577,13 @@ namespace TelbeRen.ValiFrame.Instruments.Hdmi
                             pos += m_ColorTableData[r][i].Repetition;
                         else
                             pos += m_HResolution / PixelRepetition / m_ColorTableData[r].Length;
-                        // There is no break, so the loop continues. Every later entry also passes
-                        // the test, so the last entry of the row is the one that is returned.
+                        // The first entry whose cumulative end passes x wins.
                         if (pos > x)
                         {
                             red = m_ColorTableData[r][i].D0;
                             green = m_ColorTableData[r][i].D1;
                             blue = m_ColorTableData[r][i].D2;
+                            break;
                         }
                     }
                 }
@@ -621,8 +623,8 @@ namespace TelbeRen.ValiFrame.Instruments.Hdmi
                 // the width gives a value one step above the normal maximum.
                 if (pictureType == PictureE.left)
                     x = m_HResolution / PixelRepetition - x;
-                // The comparison uses the full resolution, without dividing by PixelRepetition.
-                if (m_HResolution < m_MaxColorValue)
+                // The comparison uses the width after pixel repetition, as in the single view.
+                if (m_HResolution / PixelRepetition < m_MaxColorValue)
                 {
                     red = (int)((double)m_MaxColorValue / (m_HResolution / PixelRepetition - 1) * x + (0));
                     green = (int)((double)m_MaxColorValue / (m_HResolution / PixelRepetition - 1) * x + (0));
@@ -646,9 +648,12 @@ namespace TelbeRen.ValiFrame.Instruments.Hdmi
             }
             else if (ColorSource == ColorSourceE.YCbCrTestImage)
             {
-                // Calls the single-image overload with x already divided. PixelRepetition is
-                // therefore applied twice, and the view is ignored.
-                GetColor(x, y, out red, out green, out blue);
+                // Same layout as the single image, with x already divided. The view is ignored.
+                int vStart = m_VResolution / 2;
+                if (y < vStart)
+                    GetColorForColorBar7(x, y, out red, out green, out blue);
+                else
+                    GetColorFor4PixelBlackWhite(x, y, out red, out green, out blue);
             }
             else if (ColorSource == ColorSourceE.YCbCrTestColorBar7)
             {
@@ -967,11 +972,12 @@ namespace TelbeRen.ValiFrame.Instruments.Hdmi
         /// <summary>
         /// Restores the depth, source, channel limits, resolution and table. Picture,
         /// PixelRepetition, ColorBarIntensity, AspectRatio and the register are not read, so they
-        /// keep their field defaults. The maximum colour value is not recomputed here.
+        /// keep their field defaults. The maximum colour value is recomputed from the depth.
         /// </summary>
         protected ColorScale(SerializationInfo info, StreamingContext context)
         {
             m_ColorDepth = info.GetInt32("ColorDepth");
+            m_MaxColorValue = (int)Math.Pow(2, m_ColorDepth) - 1;
             this.ColorSource = (ColorSourceE)Enum.Parse(typeof(ColorSourceE),
                                    info.GetString("ColorSource"));
             m_Red.BitMask = info.GetUInt32("RedBitMask");
