@@ -39,9 +39,9 @@ namespace TelbeRen.ValiFrame.Instruments.Hdmi
 			headerDescription = null;
 			Enabled = dp.Enabled;
 			m_HdmiCoding = new HdmiCoding();
-			// This assigns the source's array itself, not a copy, so the two packets share one
+			// This assigns a copy of the source's array, so the two packets do not share one
 			// byte buffer.
-			bPacket = dp.bPacket;
+			bPacket = dp.bPacket == null ? null : (byte[])dp.bPacket.Clone();
 		}
 
 		/// <summary>
