@@ -71,6 +71,7 @@ namespace TelbeRen.ValiFrame.Instruments
 		private List<ConnectionStruct> m_ConnectionList;
 		private List<SwitchPath> m_SwitchPathList;
 		private List<string> m_SwitchPathStrings;
+		private List<string> m_VisitedConnectors = new List<string>();
 		protected IVFSwitch m_SwitchSystem;
 
 
@@ -248,6 +249,7 @@ namespace TelbeRen.ValiFrame.Instruments
 		/// <param name="endConnector"></param>
 		public void MakeConnectionNew(string startInstrument, string startConnector, string endInstrument, string endConnector)
 		{
+			m_VisitedConnectors.Clear();
 			if (!CheckConnection(startInstrument, startConnector, endInstrument, endConnector))
 			{
 				throw new Exception("MakeConnection of: " + startInstrument + ", " + startConnector + ", "
@@ -426,6 +428,14 @@ namespace TelbeRen.ValiFrame.Instruments
 		{
 			// build the whole 'hardware'-connections list from the .ioconfig-file ('ConnectionList');
 			//If the measurement reaches the switch input, then look if there is output according to the switch input which leads with one or several connections finally again to a wished hardware output ('SwitchPathList');
+
+			// a connector already explored in this search cannot lead anywhere new
+			string visitedKey = inInstrument + "\n" + inConnector;
+			if (m_VisitedConnectors.Contains(visitedKey))
+			{
+				return false;
+			}
+			m_VisitedConnectors.Add(visitedKey);
 
 			// take the first available hardware connection into account ...
 			string foundConnection = null;
