@@ -222,10 +222,10 @@ namespace TelbeRen.ValiFrame.Instruments
         {
             VisaInstrumentConnectionTypeE result = VisaInstrumentConnectionTypeE.Other;
             string Delimiter = "::";
-            // Splits on "::" only, so a VISA resource string must have exactly four fields to get
-            // past Other. Any other count, including an empty address, always yields Other.
+            // Splits on "::" only, so a VISA resource string must have four fields, or five or six for USB,
+            // to get past Other. Any other count, including an empty address, always yields Other.
             string[] result1 = address.Split(new string[] { Delimiter }, StringSplitOptions.None);
-            if (result1.Length == 4)//It's a socket, tcpip, usb
+            if (result1.Length == 4 || ((result1.Length == 5 || result1.Length == 6) && result1[0].Contains("USB")))//It's a socket, tcpip, usb
             {
                 // The first field is tested with Contains, so the board index may follow the
                 // interface name. The USB test runs first, so a first field that holds both names
@@ -651,10 +651,10 @@ namespace TelbeRen.ValiFrame.Instruments
 
         private bool IsWholeNumber(string strNumber)
         {
-            // Matches any non-digit, so an empty string counts as a whole number. Int32.Parse then
-            // throws on it, for example for the "" part that "1..2" produces.
+            // Matches any non-digit. An empty string, such as the "" part that "1..2" produces,
+            // is not counted as a whole number.
             Regex objNotWholePattern = new Regex("[^0-9]");
-            return !objNotWholePattern.IsMatch(strNumber);
+            return strNumber != "" && !objNotWholePattern.IsMatch(strNumber);
         }
 
         private bool IsHexadecimal(string strToCheck)
