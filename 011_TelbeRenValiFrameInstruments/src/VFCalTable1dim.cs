@@ -1232,9 +1232,8 @@ namespace TelbeRen.ValiFrame.Instruments
             double ty = -99;
             bool someMinFound = false;
 
-            // The loop runs to Count but reads the initial arrays, so only indices valid in both
-            // contribute; each failed index logs an error.
-            for (int i = 0; i < Count; i++)
+            // The loop runs over all points of the initial arrays.
+            for (int i = 0; i < CountInitial; i++)
             {
                 if (GetInitial(i, out tx, out ty))
                 {
@@ -1264,7 +1263,7 @@ namespace TelbeRen.ValiFrame.Instruments
             double ty = -99;
             bool someMaxFound = false;
 
-            for (int i = 0; i < Count; i++)
+            for (int i = 0; i < CountInitial; i++)
             {
                 if (GetInitial(i, out tx, out ty))
                 {
@@ -1293,7 +1292,7 @@ namespace TelbeRen.ValiFrame.Instruments
             double ty = -99;
             bool someMinFound = false;
 
-            for (int i = 0; i < Count; i++)
+            for (int i = 0; i < CountInitial; i++)
             {
                 if (GetInitial(i, out tx, out ty))
                 {
@@ -1321,7 +1320,7 @@ namespace TelbeRen.ValiFrame.Instruments
             double ty = -99;
             bool someMaxFound = false;
 
-            for (int i = 0; i < Count; i++)
+            for (int i = 0; i < CountInitial; i++)
             {
                 if (GetInitial(i, out tx, out ty))
                 {
