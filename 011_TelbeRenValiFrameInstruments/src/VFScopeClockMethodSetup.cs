@@ -14,7 +14,7 @@ namespace TelbeRen.ValiFrame.Instruments
         VFValue m_DampingFactor = new VFValue("Damping Factor", 1.0, UnitType.NoUnit);
         VFEnum<ScopeSourceE> m_Source = new VFEnum<ScopeSourceE>("Source", ScopeSourceE.CHANnel1);
         VFTransition m_ClockEdges = new VFTransition("Start Edge Direction", TransitionType.Rising);
-        private FixedModeE m_FixedMode;
+        private VFEnum<FixedModeE> m_FixedMode = new VFEnum<FixedModeE>("Fixed Mode", default(FixedModeE));
         VFInteger m_ClockMultiplier = new VFInteger("Clock Multiplier", 1);
         VFValue m_Frequency = new VFValue("Clock Frequency", 2.5, UnitType.Frequency);
         VFValue m_JTFPeaking = new VFValue("JTF Peaking", 1.25, UnitType.Decibel);
@@ -72,8 +72,8 @@ namespace TelbeRen.ValiFrame.Instruments
         /// <summary>   Gets or sets the mode of the fixed. </summary>
         public FixedModeE FixedMode
         {
-            get { return m_FixedMode; }
-            set { m_FixedMode = value; }
+            get { return m_FixedMode.Value; }
+            set { m_FixedMode.Value = value; }
         }
 
         /// <summary>   Gets or sets the clock multiplier. </summary>
