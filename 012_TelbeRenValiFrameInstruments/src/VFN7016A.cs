@@ -34,13 +34,14 @@ namespace TelbeRen.ValiFrame.Instruments
         public override bool Connected => m_Client.Connected;
 
         /// <summary>
-        /// A new network client replaces the current one on every call, including a client chosen
-        /// for offline mode in the constructor. The base connect always receives false for
+        /// A new network client replaces the current one on every call, except a client chosen
+        /// for offline mode in the constructor, which is kept while the instrument is offline. The base connect always receives false for
         /// performReset.
         /// </summary>
         public override void Connect(string address, TimeSpan timeOut, bool queryIdentity, bool performReset)
         {
-            m_Client = new VFN7016AClient();
+            if (!DoNotConnect || !(m_Client is OfflineClient))
+                m_Client = new VFN7016AClient();
             m_Client.ConnectToServer(address);
             base.Connect(address, timeOut, queryIdentity, false);
         }
