@@ -32,7 +32,10 @@ namespace TelbeRen.ValiFrame.Instruments
 
         public override void Connect(string address, TimeSpan timeOut, bool queryIdentity, bool performReset)
         {
-            m_Client = new Sas3EyeOpeningScriptClient();
+            if (!DoNotConnect || !(m_Client is OfflineClient))
+            {
+                m_Client = new Sas3EyeOpeningScriptClient();
+            }
             m_Client.ConnectToServer(address);
 
             if (m_Client is Sas3EyeOpeningScriptClient)
