@@ -311,9 +311,17 @@ namespace TelbeRen.ValiFrame.Instruments
                 return m_RemoteServer.ReadLine();
 
             string retVal = "";
+            DateTime start = DateTime.UtcNow;
             // read chunks from the instrument until there's a new line
             do
             {
+                if (DateTime.UtcNow.Subtract(start) > TimeOut)
+                    throw new TimeoutException(m_SerialPort.PortName + ": no complete line read from " + Name + " within " + TimeOut);
+                if (m_SerialPort.BytesToRead == 0)
+                {
+                    System.Threading.Thread.Sleep(10);
+                    continue;
+                }
                 retVal += m_SerialPort.ReadExisting();
             }
             while (!retVal.Contains("\n"));
