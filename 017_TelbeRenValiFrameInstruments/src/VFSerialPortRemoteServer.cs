@@ -19,7 +19,7 @@ namespace TelbeRen.ValiFrame.Instruments
         /// </summary>
         public bool Connected
         {
-            get { return m_SerialPortInstrument.Connected; }
+            get { return m_SerialPortInstrument != null && m_SerialPortInstrument.Connected; }
         }
 
         ////////////////////////////////////////////////////////
