@@ -454,6 +454,10 @@ namespace TelbeRen.ValiFrame.UserInterface
             }
 
             Image img = GetCurrentConnectionSetupImage();
+            if (img == null)
+            {
+                return;
+            }
                 
             //convert location in picturebox to location in image 
             PointF imageOriginInPictureBox = GetPropotionallyScaledPictureOriginInPictureBox();
@@ -504,7 +508,12 @@ namespace TelbeRen.ValiFrame.UserInterface
 
         private void MoveZoomedArea(Point fromPoint, Point toPoint)
         {
-            Size imgSize = GetCurrentConnectionSetupImage().Size;  
+            Image currentImg = GetCurrentConnectionSetupImage();
+            if (currentImg == null)
+            {
+                return;
+            }
+            Size imgSize = currentImg.Size;  
                  
 
             //convert move location in picturebox to location in image 
