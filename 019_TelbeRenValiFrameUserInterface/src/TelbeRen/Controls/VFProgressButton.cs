@@ -79,6 +79,7 @@ namespace TelbeRen.Controls
             // The animation gets its own thread because it sleeps 400 ms per frame. Running it on
             // the GUI thread would freeze the form.
             System.Threading.Thread t = new System.Threading.Thread(new System.Threading.ThreadStart(ShowWorkProgress));
+            t.IsBackground = true;
             t.Start();
             System.Threading.ThreadPool.QueueUserWorkItem(wait);
         }
@@ -101,9 +102,15 @@ namespace TelbeRen.Controls
         {
             if ( this.InvokeRequired ) {
                 StringDelegate d = new StringDelegate(SetTextInternal);
-                this.Invoke(d, new object[] { text });
+                try {
+                    this.Invoke(d, new object[] { text });
+                }
+                catch ( System.ObjectDisposedException ) {
+                }
+                catch ( System.InvalidOperationException ) {
+                }
             }
-            else
+            else if ( !this.IsDisposed )
                 this.Text = text;
         }
 
@@ -111,9 +118,15 @@ namespace TelbeRen.Controls
         {
             if ( this.InvokeRequired ) {
                 BoolDelegate d = new BoolDelegate(SetButtonState);
-                this.Invoke(d, new object[] { state });
+                try {
+                    this.Invoke(d, new object[] { state });
+                }
+                catch ( System.ObjectDisposedException ) {
+                }
+                catch ( System.InvalidOperationException ) {
+                }
             }
-            else
+            else if ( !this.IsDisposed )
                 this.Enabled = state;
         }
 
