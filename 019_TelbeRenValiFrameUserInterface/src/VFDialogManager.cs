@@ -22,6 +22,7 @@ namespace TelbeRen.ValiFrame.UserInterface
 		public event VFDialogHandler ShowDialogEvent;
 
 		static VFDialogManager m_Me;
+		private static GCHandle s_soundHandle;
 		private string m_sequenceEndSound = "";
 		private string m_dialogSound = "";
 		private string m_connectionSound = "";
@@ -176,7 +177,13 @@ namespace TelbeRen.ValiFrame.UserInterface
 				myStream.Read(dataSet, 0, (int)myStream.Length);
 				// SND_MEMORY plays from the byte array and SND_ASYNC returns at once, so dialogs
 				// are not held up by playback.
-				PlaySound(dataSet, IntPtr.Zero, SND_ASYNC | SND_MEMORY);
+				lock (lockObject)
+				{
+					PlaySound(null, IntPtr.Zero, 0);
+					if (s_soundHandle.IsAllocated) s_soundHandle.Free();
+					s_soundHandle = GCHandle.Alloc(dataSet, GCHandleType.Pinned);
+					PlaySound(dataSet, IntPtr.Zero, SND_ASYNC | SND_MEMORY);
+				}
 			}
 			catch(System.NullReferenceException)
 			{
