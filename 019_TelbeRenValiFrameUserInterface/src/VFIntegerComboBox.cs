@@ -16,10 +16,11 @@ namespace TelbeRen.ValiFrame.UserInterface {
 		public VFInteger Value
 		{
 			get	{return m_Value;}
-			// Every assignment adds another ValueChanged handler, including the re-assignment at
-			// the end of validation.
+			// Every assignment moves the ValueChanged handler to the new value, including the
+			// re-assignment at the end of validation.
 			set
 			{
+				if(m_Value != null) m_Value.ValueChanged -= new EventHandler(m_Value_ValueChanged);
 				m_Value = value;
 				if(m_Value != null)
 				{
