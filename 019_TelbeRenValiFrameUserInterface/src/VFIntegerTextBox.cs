@@ -11,19 +11,23 @@ namespace TelbeRen.ValiFrame.UserInterface {
 	public class VFIntegerTextBox: TextBox
 	{
 		private VFInteger m_Value;
+		private int m_ConfirmedValue;
+		private bool m_Typing;
 		private bool m_EnterToConfirm;
 
 		[Browsable(false)]
 		public VFInteger Value
 		{
 			get	{return m_Value;}
-			// Every assignment adds another ValueChanged handler, including the re-assignment at
-			// the end of validation.
+			// Every assignment moves the ValueChanged handler to the assigned value, including the
+			// re-assignment at the end of validation.
 			set
 			{
+				if(m_Value != null) m_Value.ValueChanged -= new EventHandler(m_Value_ValueChanged);
 				m_Value = value;
 				if(m_Value != null)
 				{
+					m_ConfirmedValue = m_Value.Value;
 					this.Text = m_Value.ToString();
 					m_Value.ValueChanged +=new EventHandler(m_Value_ValueChanged);
 				}
@@ -38,7 +42,10 @@ namespace TelbeRen.ValiFrame.UserInterface {
 			}
 			else
 			{
-				if(m_Value != null) this.Text = m_Value.ToString();
+				if(m_Value == null) return;
+				// A change made by the program, not by typing, is the new confirmed value.
+				if(!m_Typing) m_ConfirmedValue = m_Value.Value;
+				this.Text = m_Value.ToString();
 			}
 		}
 		public VFIntegerTextBox()
@@ -64,7 +71,10 @@ namespace TelbeRen.ValiFrame.UserInterface {
 		{
 			// An empty box is allowed while typing; otherwise text that won't parse is replaced by
 			// the last good value.
-			if (m_Value != null && this.Text.Length > 0 && !m_Value.FromString(this.Text))
+			m_Typing = true;
+			bool parsed = m_Value == null || this.Text.Length == 0 || m_Value.FromString(this.Text);
+			m_Typing = false;
+			if (!parsed)
 			{
 				int old = this.SelectionStart;
 				this.Text = m_Value.ToString();
@@ -133,7 +143,7 @@ namespace TelbeRen.ValiFrame.UserInterface {
 		private void VFIntegerTextBox_Validate(object sender, System.ComponentModel.CancelEventArgs e)
 		{
 			if(m_Value == null) return;
-			int oldValue = m_Value.Value;
+			int oldValue = m_ConfirmedValue;
 			// Text that won't parse is replaced by the last good value before the limit checks.
 			if (!m_Value.FromString(Text)) Text = m_Value.ToString();
 			if (!m_Value.CheckMinLimit())
