@@ -238,7 +238,7 @@ namespace TelbeRen.ValiFrame.UserInterface
                     start += 2;
                 }
                 // The selection includes the line break after the line.
-                end = start + lines[i].Length + 2;
+                end = (n_lines > 0) ? start + lines[i].Length + 2 : start;
             }
 
             m_logFileText.Select(start, end - start);
