@@ -278,23 +278,25 @@ namespace TelbeRen.ValiFrame.UserInterface
 
         public void AdjustWindowSize()
         {
-            // Requires Parameters to be set with at least one entry. For 3 rows of height 20, the
-            // buttons go to y = 90, the panel to height 70 and the client area to height 130.
+            // Requires Parameters to be set with at least one entry. For 3 rows of height 20 and no
+            // description, the buttons go to y = 90, the panel to height 70 and the client area to
+            // height 130.
             int n_params = m_Values.Length - 1;
+            int n_description = DescriptionLabel.Text.Length > 0 ? DescriptionLabel.Height + m_SpaceBetweenRows : 0;
 
             ParameterPanel.SuspendLayout();
             SuspendLayout();
 
-            SetButton.Location = new System.Drawing.Point(SetButton.Location.X, 50 + n_params * m_TextBoxes[0].Size.Height);
-            AbortButton.Location = new System.Drawing.Point(AbortButton.Location.X, 50 + n_params * m_TextBoxes[0].Size.Height);
+            SetButton.Location = new System.Drawing.Point(SetButton.Location.X, 50 + n_description + n_params * m_TextBoxes[0].Size.Height);
+            AbortButton.Location = new System.Drawing.Point(AbortButton.Location.X, 50 + n_description + n_params * m_TextBoxes[0].Size.Height);
 
             ParameterPanel.Size = new System.Drawing.Size(ParameterPanel.Width, 30 + n_params * m_TextBoxes[0].Size.Height);
 
-            DescriptionLabel.Size = new System.Drawing.Size(DescriptionLabel.Width, 30 + n_params * m_TextBoxes[0].Size.Height);
+            DescriptionLabel.Location = new System.Drawing.Point(DescriptionLabel.Location.X, 50 + n_params * m_TextBoxes[0].Size.Height);
 
             // AutoSize is turned off so the fixed client height is kept.
             AutoSize = false;
-            ClientSize = new System.Drawing.Size(ClientSize.Width, 90 + n_params * m_TextBoxes[0].Size.Height);
+            ClientSize = new System.Drawing.Size(ClientSize.Width, 90 + n_description + n_params * m_TextBoxes[0].Size.Height);
         }
     }
 }
