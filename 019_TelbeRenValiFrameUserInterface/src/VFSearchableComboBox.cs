@@ -13,7 +13,7 @@ namespace TelbeRen.ValiFrame.UserInterface
         private System.ComponentModel.IContainer components;
 
         [DllImport("user32.dll", EntryPoint = "SendMessageA")]
-        static extern IntPtr SendMessage(IntPtr hWnd, uint Msg, Int64 wParam, Int64 lParam);
+        static extern IntPtr SendMessage(IntPtr hWnd, uint Msg, IntPtr wParam, IntPtr lParam);
 
         const uint WM_SETCURSOR = 0x20;
         
@@ -46,11 +46,12 @@ namespace TelbeRen.ValiFrame.UserInterface
             // Opening the list after each keystroke shows the narrowed entries while typing
             // continues.
             this.DroppedDown = true;
-            SendMessage(this.Handle, WM_SETCURSOR, 0, 0);
+            SendMessage(this.Handle, WM_SETCURSOR, IntPtr.Zero, IntPtr.Zero);
         }
 
         protected override void OnTextChanged(EventArgs e)
         {
+            base.OnTextChanged(e);
             // An empty text or an empty filtered list would leave nothing to pick, so the full
             // list comes back.
             if ((this.Text == string.Empty) || (Items.Count == 0))
@@ -63,7 +64,7 @@ namespace TelbeRen.ValiFrame.UserInterface
         {
             base.OnPreviewKeyDown(e);
 
-            if (Items.Contains(this.Text) == false)
+            if (Items.Cast<object>().Any(x => GetItemText(x) == this.Text) == false)
             {
                 if ((e.KeyCode == Keys.Return) || (e.KeyCode == Keys.Escape) || (e.KeyCode == Keys.Tab))
                 {
@@ -75,8 +76,11 @@ namespace TelbeRen.ValiFrame.UserInterface
                     }
                     Items.Clear();
                     Items.AddRange(m_CollectionList.ToArray());
-                    // SelectedIndex 0 throws if the master list is empty too.
-                    this.SelectedIndex = 0;
+                    // Nothing is selected if the master list is empty too.
+                    if (Items.Count > 0)
+                    {
+                        this.SelectedIndex = 0;
+                    }
                 }
             }
         }
@@ -102,7 +106,10 @@ namespace TelbeRen.ValiFrame.UserInterface
             {
                 Items.Clear();
                 Items.AddRange(m_CollectionList.ToArray());
-                this.SelectedIndex = 0;
+                if (Items.Count > 0)
+                {
+                    this.SelectedIndex = 0;
+                }
             }
         }
 
