@@ -93,13 +93,16 @@ namespace TelbeRen.ValiFrame.UserInterface
         }
 
         /// <summary>
-        /// Re-evaluates only editability. Visibility set to expert mode only does not follow later
-        /// expert-mode changes, only changes to the visibility rights.
+        /// Re-evaluates editability and visibility that are granted only in expert mode.
         /// </summary>
         public void ExpertMode_ValueChanged(Object src, EventArgs args)
         {
             InvokeOnGui(delegate
             {
+                if (m_Property.AccessRights.VisibleInEditor == AccessRightE.InExpertMode)
+                {
+                    m_Control.Visible = m_ExpertMode.Value;
+                }
                 if (m_Property.AccessRights.Writeable == AccessRightE.InExpertMode)
                 {
                     m_Control.Enabled = m_ExpertMode.Value;
