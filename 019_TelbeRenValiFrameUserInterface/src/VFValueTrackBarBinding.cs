@@ -16,6 +16,7 @@ namespace TelbeRen.ValiFrame.UserInterface
 		TrackBar m_TrackBar;
 		Timer m_TrackBarTimer;
 		Base.VFValue m_VFValue;
+		bool m_SettingTrackBar;
 
 		/// <summary>
 		/// Constructor for a value track bar
@@ -66,6 +67,11 @@ namespace TelbeRen.ValiFrame.UserInterface
 		/// </summary>
 		void TrackBar_ValueChanged(object src, EventArgs args)
 		{
+			if (m_SettingTrackBar)
+			{
+				return;
+			}
+
 			InvokeOnGui(() =>
 			{
 				// The first change in a burst is applied at once; later ones wait for the timer
@@ -106,10 +112,18 @@ namespace TelbeRen.ValiFrame.UserInterface
 
 				// Values outside the limits would give a position outside the track bar's range,
 				// so the result is clamped.
-				m_TrackBar.Value = Base.VFMath.Clamp(
-					newTrackValue,
-					m_TrackBar.Minimum,
-					m_TrackBar.Maximum);
+				m_SettingTrackBar = true;
+				try
+				{
+					m_TrackBar.Value = Base.VFMath.Clamp(
+						newTrackValue,
+						m_TrackBar.Minimum,
+						m_TrackBar.Maximum);
+				}
+				finally
+				{
+					m_SettingTrackBar = false;
+				}
 			});
 		}
 
