@@ -309,8 +309,12 @@ namespace TelbeRen.ValiFrame.Instruments
                     // firmware.
                     string[] resourceDescriptor = ReadString().Split(',');
 
-                    // A reply with fewer than four fields throws IndexOutOfRangeException, which
-                    // the catch below does not handle.
+                    // A reply with fewer than four fields is skipped and its session closed.
+                    if (resourceDescriptor.Length < 4)
+                    {
+                        CloseElement(m_InstrumentId);
+                        continue;
+                    }
                     var instrumentInfo = new Instrument
                     {
                         VisaAddress = desc,
