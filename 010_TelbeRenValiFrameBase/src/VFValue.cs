@@ -502,6 +502,9 @@ namespace TelbeRen.ValiFrame.Base
 		/// </summary>
 		public override bool FromString(String str)
 		{
+			// The sentinels that ToString writes are read back as themselves.
+			if (str == "Invalid") { Value = VFNumber.Invalid; return true; }
+			if (str == "N/A") { Value = VFNumber.NotApplicable; return true; }
 			// Try to find last digit of number in the given string
 			int lastDigitPosition = str.LastIndexOfAny(VFValue.m_digits);
 			if (lastDigitPosition < 0)
