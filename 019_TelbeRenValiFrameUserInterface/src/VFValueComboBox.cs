@@ -114,7 +114,9 @@ namespace TelbeRen.ValiFrame.UserInterface
             // the result is 5 again and no event fires.
             double oldValue = m_Value.Value;
 
-            m_Value.FromString(Text);
+            // Unedited rounded text is not parsed back, so the exact value is kept.
+            if (!(m_ShowRoundedNumbers && Text == m_Value.ToFormattedNumberString()))
+                m_Value.FromString(Text);
 
             // The minimum is checked first and only one limit is applied. e.Cancel is never set,
             // so focus may still leave after a clamp.
