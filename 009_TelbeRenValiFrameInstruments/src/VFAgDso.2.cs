@@ -1,5 +1,6 @@
 namespace TelbeRen.ValiFrame.Instruments {
     using System;
+    using System.Globalization;
 
     /// <summary>
     /// Implements the common functionalities for Velmevio Agilent Oscilloscopes
@@ -214,7 +215,7 @@ namespace TelbeRen.ValiFrame.Instruments {
 
             // The user calibration value is the second field. A reply without a comma throws
             // IndexOutOfRangeException.
-            return (int)Double.Parse(temperatures[1]);
+            return (int)Double.Parse(temperatures[1], CultureInfo.InvariantCulture);
         }
 
         /// <summary>
@@ -506,7 +507,7 @@ namespace TelbeRen.ValiFrame.Instruments {
 
             // The DC voltage is only appended for DC. In all other modes it is ignored.
             if (mode == AuxOutputModeE.DC)
-                setmode = setmode + "," + dcVoltage;
+                setmode = setmode + "," + dcVoltage.ToString(CultureInfo.InvariantCulture);
 
             this.SendCommand(setmode);
         }
@@ -1122,9 +1123,9 @@ namespace TelbeRen.ValiFrame.Instruments {
                                     SendCommand(":MEAS:THR:METH " + measurementSetup.Source + ", ABS");
                                     specificScopeScpiCmd.Append(":MEAS:THR:ABS ");
                                     specificScopeScpiCmd.Append(measurementSetup.Source);
-                                    specificScopeScpiCmd.Append(", " + measurementSetup.ThresholdUpperVoltage);
-                                    specificScopeScpiCmd.Append(", " + measurementSetup.ThresholdMiddleVoltage);
-                                    specificScopeScpiCmd.Append(", " + measurementSetup.ThresholdLowerVoltage);
+                                    specificScopeScpiCmd.Append(", " + measurementSetup.ThresholdUpperVoltage.ToString(CultureInfo.InvariantCulture));
+                                    specificScopeScpiCmd.Append(", " + measurementSetup.ThresholdMiddleVoltage.ToString(CultureInfo.InvariantCulture));
+                                    specificScopeScpiCmd.Append(", " + measurementSetup.ThresholdLowerVoltage.ToString(CultureInfo.InvariantCulture));
                                 }
                             }
                             else //legacy oscilloscopes
@@ -1143,9 +1144,9 @@ namespace TelbeRen.ValiFrame.Instruments {
                                 else
                                 {
                                     specificScopeScpiCmd.Append(", VOLT");
-                                    specificScopeScpiCmd.Append(", " + measurementSetup.ThresholdUpperVoltage);
-                                    specificScopeScpiCmd.Append(", " + measurementSetup.ThresholdMiddleVoltage);
-                                    specificScopeScpiCmd.Append(", " + measurementSetup.ThresholdLowerVoltage);
+                                    specificScopeScpiCmd.Append(", " + measurementSetup.ThresholdUpperVoltage.ToString(CultureInfo.InvariantCulture));
+                                    specificScopeScpiCmd.Append(", " + measurementSetup.ThresholdMiddleVoltage.ToString(CultureInfo.InvariantCulture));
+                                    specificScopeScpiCmd.Append(", " + measurementSetup.ThresholdLowerVoltage.ToString(CultureInfo.InvariantCulture));
                                 }
                                 specificScopeScpiCmd.Append(", " + measurementSetup.Source);
                             }
@@ -1179,8 +1180,8 @@ namespace TelbeRen.ValiFrame.Instruments {
                                 specificScopeScpiCmd.Clear();
                                 specificScopeScpiCmd.Append(":MEAS:THR:HYST ");
                                 specificScopeScpiCmd.Append(measurementSetup.Source);
-                                specificScopeScpiCmd.Append(", " + measurementSetup.ThresholdHysteresisRange);
-                                specificScopeScpiCmd.Append(", " + measurementSetup.ThresholdHysteresisLevel);
+                                specificScopeScpiCmd.Append(", " + measurementSetup.ThresholdHysteresisRange.ToString(CultureInfo.InvariantCulture));
+                                specificScopeScpiCmd.Append(", " + measurementSetup.ThresholdHysteresisLevel.ToString(CultureInfo.InvariantCulture));
                             }
                             else //legacy oscilloscopes
                             {
@@ -1188,9 +1189,9 @@ namespace TelbeRen.ValiFrame.Instruments {
                                 // Legacy scopes have no hysteresis command, so the window is sent
                                 // as three absolute voltages centered on the level. For example, a
                                 // level of 0.2 V and a range of 0.05 V send 0.25, 0.2 and 0.15.
-                                specificScopeScpiCmd.Append("," + (measurementSetup.ThresholdHysteresisLevel + measurementSetup.ThresholdHysteresisRange));
-                                specificScopeScpiCmd.Append("," + measurementSetup.ThresholdHysteresisLevel);
-                                specificScopeScpiCmd.Append("," + (measurementSetup.ThresholdHysteresisLevel - measurementSetup.ThresholdHysteresisRange));
+                                specificScopeScpiCmd.Append("," + (measurementSetup.ThresholdHysteresisLevel + measurementSetup.ThresholdHysteresisRange).ToString(CultureInfo.InvariantCulture));
+                                specificScopeScpiCmd.Append("," + measurementSetup.ThresholdHysteresisLevel.ToString(CultureInfo.InvariantCulture));
+                                specificScopeScpiCmd.Append("," + (measurementSetup.ThresholdHysteresisLevel - measurementSetup.ThresholdHysteresisRange).ToString(CultureInfo.InvariantCulture));
                                 specificScopeScpiCmd.Append("," + measurementSetup.Source);
                             }
                             SendCommand(specificScopeScpiCmd.ToString());
@@ -1224,9 +1225,9 @@ namespace TelbeRen.ValiFrame.Instruments {
                                     SendCommand(":MEAS:THR:METH " + measurementSetup.Source + ", ABS");
                                     specificScopeScpiCmd.Append(":MEAS:THR:ABS ");
                                     specificScopeScpiCmd.Append(measurementSetup.Source);
-                                    specificScopeScpiCmd.Append(", " + measurementSetup.ThresholdUpperVoltage);
-                                    specificScopeScpiCmd.Append(", " + measurementSetup.ThresholdMiddleVoltage);
-                                    specificScopeScpiCmd.Append(", " + measurementSetup.ThresholdLowerVoltage);
+                                    specificScopeScpiCmd.Append(", " + measurementSetup.ThresholdUpperVoltage.ToString(CultureInfo.InvariantCulture));
+                                    specificScopeScpiCmd.Append(", " + measurementSetup.ThresholdMiddleVoltage.ToString(CultureInfo.InvariantCulture));
+                                    specificScopeScpiCmd.Append(", " + measurementSetup.ThresholdLowerVoltage.ToString(CultureInfo.InvariantCulture));
                                 }
                                 SendCommand(specificScopeScpiCmd.ToString());
                                 SetMeasurementThresholdTopBaseMethod(measurementSetup);
@@ -1254,9 +1255,9 @@ namespace TelbeRen.ValiFrame.Instruments {
                                 else
                                 {
                                     specificScopeScpiCmd.Append(", VOLT");
-                                    specificScopeScpiCmd.Append(", " + measurementSetup.ThresholdUpperVoltage);
-                                    specificScopeScpiCmd.Append(", " + measurementSetup.ThresholdMiddleVoltage);
-                                    specificScopeScpiCmd.Append(", " + measurementSetup.ThresholdLowerVoltage);
+                                    specificScopeScpiCmd.Append(", " + measurementSetup.ThresholdUpperVoltage.ToString(CultureInfo.InvariantCulture));
+                                    specificScopeScpiCmd.Append(", " + measurementSetup.ThresholdMiddleVoltage.ToString(CultureInfo.InvariantCulture));
+                                    specificScopeScpiCmd.Append(", " + measurementSetup.ThresholdLowerVoltage.ToString(CultureInfo.InvariantCulture));
                                 }
                                 specificScopeScpiCmd.Append(", " + measurementSetup.Source);
 
@@ -1296,7 +1297,7 @@ namespace TelbeRen.ValiFrame.Instruments {
                     SendCommand(":MEAS:THR:TOPB:METH " + measurementSetup.Source + ", ABS");
                     // The threshold upper and lower voltages are reused as the absolute top and
                     // base levels. Changing them also changes the top-base definition.
-                    SendCommand(":MEAS:THR:TOPB:ABS " + measurementSetup.Source + ", " + measurementSetup.ThresholdUpperVoltage + ", " + measurementSetup.ThresholdLowerVoltage);
+                    SendCommand(":MEAS:THR:TOPB:ABS " + measurementSetup.Source + ", " + measurementSetup.ThresholdUpperVoltage.ToString(CultureInfo.InvariantCulture) + ", " + measurementSetup.ThresholdLowerVoltage.ToString(CultureInfo.InvariantCulture));
                     break;
                 default:
                     break;

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text;
@@ -32,8 +33,8 @@ namespace TelbeRen.ValiFrame.Instruments
                     break;
 
                 case ThresholdMethodE.Custom:
-                    build.Append((", " + measurementSetup.ThresholdUpperVoltage));
-                    build.Append((", " + measurementSetup.ThresholdLowerVoltage));
+                    build.Append((", " + measurementSetup.ThresholdUpperVoltage.ToString(CultureInfo.InvariantCulture)));
+                    build.Append((", " + measurementSetup.ThresholdLowerVoltage.ToString(CultureInfo.InvariantCulture)));
                     break;
             }
 
@@ -135,7 +136,7 @@ namespace TelbeRen.ValiFrame.Instruments
         private int ParseInt(string stringToParse)
         {
             double Value;
-            if (double.TryParse(stringToParse, out Value))
+            if (double.TryParse(stringToParse, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out Value))
                 return (int)Value;
 
             return -1;
@@ -146,7 +147,7 @@ namespace TelbeRen.ValiFrame.Instruments
         private double ParseDouble(string stringToParse)
         {
             double Value;
-            if (!double.TryParse(stringToParse, out Value))
+            if (!double.TryParse(stringToParse, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out Value))
                 Value = double.NaN;
             return Value;
         }
@@ -343,13 +344,13 @@ namespace TelbeRen.ValiFrame.Instruments
 
                         case FixedModeE.SEMI:
                             completeCommand.Append(" FIXed, SEMI, ");
-                            completeCommand.Append(clockSetup.Frequency);
+                            completeCommand.Append(clockSetup.Frequency.ToString(CultureInfo.InvariantCulture));
                             SendCommand(completeCommand.ToString());
                             break;
 
                         case FixedModeE.MAN:
                             completeCommand.Append(" FIXed, ");
-                            completeCommand.Append(clockSetup.Frequency);
+                            completeCommand.Append(clockSetup.Frequency.ToString(CultureInfo.InvariantCulture));
                             SendCommand(completeCommand.ToString());
                             break;
                         // An unknown fixed mode sends nothing at all.
@@ -414,8 +415,8 @@ namespace TelbeRen.ValiFrame.Instruments
                     // instrument reads them by position.
                     SendCommand(baseCommand + " EXPFOPLL, " + clockSetup.Source + ", "
                                   + clockSetup.GetSCPIforTransitions(clockSetup.ClockEdges) + ", "
-                                  + clockSetup.ClockMultiplier + ", " + clockSetup.Frequency + ", "
-                                  + clockSetup.LoopBandwidth);
+                                  + clockSetup.ClockMultiplier + ", " + clockSetup.Frequency.ToString(CultureInfo.InvariantCulture) + ", "
+                                  + clockSetup.LoopBandwidth.ToString(CultureInfo.InvariantCulture));
                     break;
 
                 case DsoClockMethodJtfE.ExplicitSecondOrderPhaseLockedLoop:
@@ -424,7 +425,7 @@ namespace TelbeRen.ValiFrame.Instruments
 
                 case DsoClockMethodJtfE.FirstOrderPhaseLockedLoop:
                     SendCommand(baseCommand + " FOPLL, "
-                                + clockSetup.Frequency + ", " + clockSetup.LoopBandwidth);
+                                + clockSetup.Frequency.ToString(CultureInfo.InvariantCulture) + ", " + clockSetup.LoopBandwidth.ToString(CultureInfo.InvariantCulture));
                     break;
 
                 case DsoClockMethodJtfE.SecondOrderPhaseLockedLoop:
@@ -454,15 +455,15 @@ namespace TelbeRen.ValiFrame.Instruments
             command.Append(clockSetup.Source + ", ");
             command.Append(clockSetup.GetSCPIforTransitions(clockSetup.ClockEdges) + ", ");
             command.Append(clockSetup.ClockMultiplier + ", ");
-            command.Append(clockSetup.Frequency + ", ");
-            command.Append(clockSetup.LoopBandwidth);
+            command.Append(clockSetup.Frequency.ToString(CultureInfo.InvariantCulture) + ", ");
+            command.Append(clockSetup.LoopBandwidth.ToString(CultureInfo.InvariantCulture));
 
             // The peaking argument is only appended for the new command set, since older firmware
             // takes one argument fewer.
             if (ScpiUsesNewClockMethodCommands())
             {
                 command.Append(", ");
-                command.Append(clockSetup.Peaking);
+                command.Append(clockSetup.Peaking.ToString(CultureInfo.InvariantCulture));
             }
             return command.ToString();
         }
@@ -472,21 +473,21 @@ namespace TelbeRen.ValiFrame.Instruments
             StringBuilder command = new StringBuilder();
             command.Append(clockMethodJtfCommand);
             command.Append(" SOPLL, ");
-            command.Append(clockSetup.Frequency + ", ");
-            command.Append(clockSetup.LoopBandwidth);
+            command.Append(clockSetup.Frequency.ToString(CultureInfo.InvariantCulture) + ", ");
+            command.Append(clockSetup.LoopBandwidth.ToString(CultureInfo.InvariantCulture));
 
             if (ScpiUsesNewClockMethodCommands())
             {
                 command.Append(", ");
-                command.Append(clockSetup.Peaking);
+                command.Append(clockSetup.Peaking.ToString(CultureInfo.InvariantCulture));
             }
             return command.ToString();
         }
 
         public void SetTieFilter(VFScopeTieFilterSetup setup)
         {
-            SendCommand(":MEASure:TIEFilter:STARt " + setup.StartFrequency);
-            SendCommand(":MEASure:TIEFilter:STOP " + setup.StopFrequency);
+            SendCommand(":MEASure:TIEFilter:STARt " + setup.StartFrequency.ToString(CultureInfo.InvariantCulture));
+            SendCommand(":MEASure:TIEFilter:STOP " + setup.StopFrequency.ToString(CultureInfo.InvariantCulture));
             SendCommand(":MEASure:TIEFilter:TYPE " + setup.FilterType);
             // Start, stop and type are sent first so the filter runs with the new settings when it
             // is switched on.
@@ -514,8 +515,8 @@ namespace TelbeRen.ValiFrame.Instruments
                 // Manual mode is chosen first so the offset and range that follow are used instead
                 // of auto scaling.
                 SendCommand(":MEASure:JITTer:TRENd:VERTical MANual");
-                SendCommand(":MEASure:JITTer:TRENd:VERTical:OFFSet " + setup.Offset);
-                SendCommand(":MEASure:JITTer:TRENd:VERTical:RANGe " + setup.Range);
+                SendCommand(":MEASure:JITTer:TRENd:VERTical:OFFSet " + setup.Offset.ToString(CultureInfo.InvariantCulture));
+                SendCommand(":MEASure:JITTer:TRENd:VERTical:RANGe " + setup.Range.ToString(CultureInfo.InvariantCulture));
             }
             else
                 SendCommand(":MEASure:JITTer:TRENd:VERTical AUTO");
@@ -793,7 +794,7 @@ namespace TelbeRen.ValiFrame.Instruments
         {
             double dVal;
 
-            if (Double.TryParse(sVal, out dVal))
+            if (Double.TryParse(sVal, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out dVal))
                 return dVal;
 
             return double.NaN;
@@ -949,7 +950,7 @@ namespace TelbeRen.ValiFrame.Instruments
                     rmsRJ = 0.0d;
                     return false;
                 default:
-                    rmsRJ = double.Parse(response.Split(new char[] { ',' })[1]);
+                    rmsRJ = double.Parse(response.Split(new char[] { ',' })[1], CultureInfo.InvariantCulture);
                     return true;
             }
         }
@@ -961,7 +962,7 @@ namespace TelbeRen.ValiFrame.Instruments
             {
                 case EzRemoveScopeRjStateE.ON:
                     // Default 0.2 ps rms when none is given.
-                    SendCommand(":MEASure:RJDJ:SCOP:RJ ON," + rmsRJ);
+                    SendCommand(":MEASure:RJDJ:SCOP:RJ ON," + rmsRJ.ToString(CultureInfo.InvariantCulture));
                     break;
                 case EzRemoveScopeRjStateE.AUTO:
                     SendCommand(":MEASure:RJDJ:SCOP:RJ AUTO");
@@ -986,7 +987,7 @@ namespace TelbeRen.ValiFrame.Instruments
                     // -1 stands for a switched-off specified RJ, not a measured value.
                     return -1.0d;
                 default:
-                    return double.Parse(response.Split(new char[] { ',' })[1]);
+                    return double.Parse(response.Split(new char[] { ',' })[1], CultureInfo.InvariantCulture);
             }
         }
 
@@ -995,7 +996,7 @@ namespace TelbeRen.ValiFrame.Instruments
         {
             if (switchOn)
             {
-                SendCommand(":MEASure:RJDJ:RJ ON," + rmsRJ);
+                SendCommand(":MEASure:RJDJ:RJ ON," + rmsRJ.ToString(CultureInfo.InvariantCulture));
             }
             else
             {

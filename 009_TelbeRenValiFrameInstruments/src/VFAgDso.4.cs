@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text;
 using System.Threading;
 
@@ -91,9 +92,9 @@ namespace TelbeRen.ValiFrame.Instruments
         public double MeasureVTime(ScopeSourceE source, VFScopeMeasurementSetup measurementSetup, double time, double integrationTimeInSeconds)
         {
             SetMeasurementParameter(measurementSetup);
-            // The double is formatted with the current culture; a locale using a comma decimal
-            // separator would produce text the instrument cannot parse.
-            SendCommand(":MEAS:VTIM " + time + "," + source);
+            // The double is formatted with the invariant culture, so a locale using a comma decimal
+            // separator does not change the text sent to the instrument.
+            SendCommand(":MEAS:VTIM " + time.ToString(CultureInfo.InvariantCulture) + "," + source);
             return GetVTime(source, time, integrationTimeInSeconds);
         }
 
@@ -108,7 +109,7 @@ namespace TelbeRen.ValiFrame.Instruments
             // Unlike VRMS and Vpp there is no wait for a finite value here, so an unmeasurable
             // result can be returned as the sentinel.
             Thread.Sleep((int)(integrationTimeInSeconds * 1000));
-            return QueryDouble("Voltage Time", ":MEAS:VTIM? " + time + "," + source);
+            return QueryDouble("Voltage Time", ":MEAS:VTIM? " + time.ToString(CultureInfo.InvariantCulture) + "," + source);
         }
 
         /// <summary>
@@ -308,8 +309,8 @@ namespace TelbeRen.ValiFrame.Instruments
                 return;
             // Y1 takes the low value and Y2 the high value, matching the order that
             // GetHistogramVerticalLimits returns: [0] is Y1, [1] is Y2.
-            SendCommand(":HIST:WIND:Y1P " + lowValue);
-            SendCommand(":HIST:WIND:Y2P " + highValue);
+            SendCommand(":HIST:WIND:Y1P " + lowValue.ToString(CultureInfo.InvariantCulture));
+            SendCommand(":HIST:WIND:Y2P " + highValue.ToString(CultureInfo.InvariantCulture));
         }
 
         /// <summary>
@@ -337,8 +338,8 @@ namespace TelbeRen.ValiFrame.Instruments
             // cannot tell that the window was not set.
             try
             {
-                SendCommand(":HIST:WIND:X1P " + startValue);
-                SendCommand(":HIST:WIND:X2P " + endValue);
+                SendCommand(":HIST:WIND:X1P " + startValue.ToString(CultureInfo.InvariantCulture));
+                SendCommand(":HIST:WIND:X2P " + endValue.ToString(CultureInfo.InvariantCulture));
             }
             catch (Exception m)
             {
@@ -632,7 +633,7 @@ namespace TelbeRen.ValiFrame.Instruments
         /// <param name="scale"></param>
         public void SetTimeBaseScale(double scale)
         {
-            SendCommand(":TIMEBASE:SCALE " + scale);
+            SendCommand(":TIMEBASE:SCALE " + scale.ToString(CultureInfo.InvariantCulture));
         }
 
         /// <inheritdoc />
@@ -655,7 +656,7 @@ namespace TelbeRen.ValiFrame.Instruments
         /// <param name="position"></param>
         public void SetTimeBasePosition(double position)
         {
-            SendCommand(":TIMEBASE:POSITION " + position);
+            SendCommand(":TIMEBASE:POSITION " + position.ToString(CultureInfo.InvariantCulture));
         }
 
         /// <inheritdoc />
@@ -680,7 +681,7 @@ namespace TelbeRen.ValiFrame.Instruments
         {
             if (!Connected)
                 return;
-            SendCommand(":TIMebase:RANGe " + scaleRange);
+            SendCommand(":TIMebase:RANGe " + scaleRange.ToString(CultureInfo.InvariantCulture));
         }
 
         /// <inheritdoc />
@@ -820,7 +821,7 @@ namespace TelbeRen.ValiFrame.Instruments
         {
             if (!Connected)
                 return;
-            SendCommand(":TIMebase:WINDow:POSition " + position);
+            SendCommand(":TIMebase:WINDow:POSition " + position.ToString(CultureInfo.InvariantCulture));
         }
 
         /// <summary>
@@ -843,7 +844,7 @@ namespace TelbeRen.ValiFrame.Instruments
         {
             if (!Connected)
                 return;
-            SendCommand(":TIMebase:WINDow:RANGe " + range);
+            SendCommand(":TIMebase:WINDow:RANGe " + range.ToString(CultureInfo.InvariantCulture));
         }
 
         /// <summary>
@@ -865,7 +866,7 @@ namespace TelbeRen.ValiFrame.Instruments
         {
             if (!Connected)
                 return;
-            SendCommand(":TIMebase:WINDow:SCALe " + scale);
+            SendCommand(":TIMebase:WINDow:SCALe " + scale.ToString(CultureInfo.InvariantCulture));
         }
 
         /// <summary>
@@ -917,7 +918,7 @@ namespace TelbeRen.ValiFrame.Instruments
         /// <param name="holdOffTime"></param>
         public void SetHoldOffTime(double holdOffTime)
         {
-            SendCommand(":TRIGger:HOLDoff " + holdOffTime);
+            SendCommand(":TRIGger:HOLDoff " + holdOffTime.ToString(CultureInfo.InvariantCulture));
         }
 
         /// <summary>
@@ -938,7 +939,7 @@ namespace TelbeRen.ValiFrame.Instruments
         /// <param name="channel"></param>
         public void SetHighThresHoldVoltage(int channel, double value)
         {
-            SendCommand(":TRIGger:HTHReshold CHANnel" + channel + "," + value);
+            SendCommand(":TRIGger:HTHReshold CHANnel" + channel + "," + value.ToString(CultureInfo.InvariantCulture));
         }
 
         /// <summary>
@@ -1013,7 +1014,7 @@ namespace TelbeRen.ValiFrame.Instruments
         /// <param name="level"></param>
         public void SetTriggerLevel(ScopeSourceE source, double level)
         {
-            SendCommand(":TRIGger:LEVel " + source + ", " + level);
+            SendCommand(":TRIGger:LEVel " + source + ", " + level.ToString(CultureInfo.InvariantCulture));
         }
 
         /// <summary>
@@ -1033,7 +1034,7 @@ namespace TelbeRen.ValiFrame.Instruments
         /// <param name="channel"></param>
         public void SetLowThresHoldVoltage(int channel, double value)
         {
-            SendCommand(":TRIGger:LTHReshold CHANnel" + channel + "," + value);
+            SendCommand(":TRIGger:LTHReshold CHANnel" + channel + "," + value.ToString(CultureInfo.InvariantCulture));
         }
 
         /// <summary>
@@ -1140,7 +1141,7 @@ namespace TelbeRen.ValiFrame.Instruments
         public void SetTriggerGlitchMode(VFTriggerGlitchSetup glitchSetup)
         {
             SetTriggerMode(DsoTriggerModeE.GLIT);
-            SendCommand(":TRIGger:GLITch:SOURce " + glitchSetup.Source + ";:TRIGger:GLITch:POLarity " + glitchSetup.Polarity + ";:TRIGger:GLITch:WIDTh " + glitchSetup.Width);
+            SendCommand(":TRIGger:GLITch:SOURce " + glitchSetup.Source + ";:TRIGger:GLITch:POLarity " + glitchSetup.Polarity + ";:TRIGger:GLITch:WIDTh " + glitchSetup.Width.ToString(CultureInfo.InvariantCulture));
         }
 
         public bool GetTriggerGlitchMode(out VFTriggerGlitchSetup glitchSetup)
@@ -1177,9 +1178,9 @@ namespace TelbeRen.ValiFrame.Instruments
         {
             SetTriggerMode(DsoTriggerModeE.ADV);
             SendCommand(":TRIGger:ADVanced:MODE COMM");
-            SendCommand(":TRIGger:ADVanced:COMM:BWIDth " + commSetup.BitWidth +
+            SendCommand(":TRIGger:ADVanced:COMM:BWIDth " + commSetup.BitWidth.ToString(CultureInfo.InvariantCulture) +
                         ";:TRIGger:ADVanced:COMM:ENCode " + commSetup.Encoding +
-                        ";:TRIGger:ADVanced:COMM:LEVel CHANnel" + commSetup.ChannelNumber + "," + commSetup.Level +
+                        ";:TRIGger:ADVanced:COMM:LEVel CHANnel" + commSetup.ChannelNumber + "," + commSetup.Level.ToString(CultureInfo.InvariantCulture) +
                         ";:TRIGger:ADVanced:COMM:PATTern " + commSetup.Pattern +
                         ";:TRIGger:ADVanced:COMM:POLarity " + commSetup.Polarity +
                         ";:TRIGger:ADVanced:COMM:SOURce " + commSetup.Source);
@@ -1246,19 +1247,19 @@ namespace TelbeRen.ValiFrame.Instruments
                     sb.Append(condition);
                     break;
                 case DsoTriggerPatternCondition.GT:
-                    sb.Append(condition + "," + patternSetup.Time + "," + patternSetup.GtMode);
+                    sb.Append(condition + "," + patternSetup.Time.ToString(CultureInfo.InvariantCulture) + "," + patternSetup.GtMode);
                     break;
                 case DsoTriggerPatternCondition.LT:
-                    sb.Append(condition + "," + patternSetup.Time);
+                    sb.Append(condition + "," + patternSetup.Time.ToString(CultureInfo.InvariantCulture));
                     break;
                 case DsoTriggerPatternCondition.RANGe:
-                    sb.Append(condition + "," + patternSetup.GtTime + "," + patternSetup.LtTime);
+                    sb.Append(condition + "," + patternSetup.GtTime.ToString(CultureInfo.InvariantCulture) + "," + patternSetup.LtTime.ToString(CultureInfo.InvariantCulture));
                     break;
             }
             sb.Append(";:TRIGger:ADVanced:PATTern:LOGic CHANnel" + patternSetup.ChannelPatternLogic + "," +
                       patternSetup.PatternLogic +
                       ";:TRIGger:ADVanced:PATTern:THReshold:LEVel CHANnel" + patternSetup.ChannelThreshold + "," +
-                      patternSetup.ThresholdLevel);
+                      patternSetup.ThresholdLevel.ToString(CultureInfo.InvariantCulture));
 
             SendCommand(sb.ToString());
         }

@@ -1,6 +1,7 @@
 namespace TelbeRen.ValiFrame.Instruments
 {
   using System;
+  using System.Globalization;
   using TelbeRen.ValiFrame;
   using TelbeRen.ValiFrame.Instruments;
 
@@ -40,14 +41,14 @@ namespace TelbeRen.ValiFrame.Instruments
           patternSetup.PatternCondition = DsoTriggerPatternCondition.LT;
         else
           patternSetup.PatternCondition = DsoTriggerPatternCondition.GT;
-        // double.Parse uses the current culture, so a reply with a "." decimal separator can throw
-        // or misread under a culture that uses ",".
-        patternSetup.Time = double.Parse(strArray1[1]);
+        // double.Parse uses the invariant culture, so a reply with a "." decimal separator is read
+        // correctly even under a culture that uses ",".
+        patternSetup.Time = double.Parse(strArray1[1], CultureInfo.InvariantCulture);
       }
       else if (strArray1[0].StartsWith("G"))
       {
         patternSetup.PatternCondition = DsoTriggerPatternCondition.GT;
-        patternSetup.Time = double.Parse(strArray1[1]);
+        patternSetup.Time = double.Parse(strArray1[1], CultureInfo.InvariantCulture);
         if (strArray1[2].StartsWith("P"))
           patternSetup.GtMode = DsoPatternGTModeE.PEXits;
         else
@@ -56,8 +57,8 @@ namespace TelbeRen.ValiFrame.Instruments
       else
       {
         patternSetup.PatternCondition = DsoTriggerPatternCondition.RANGe;
-        patternSetup.GtTime = double.Parse(strArray1[1]);
-        patternSetup.LtTime = double.Parse(strArray1[2]);
+        patternSetup.GtTime = double.Parse(strArray1[1], CultureInfo.InvariantCulture);
+        patternSetup.LtTime = double.Parse(strArray1[2], CultureInfo.InvariantCulture);
       }
       string command = ":TRIGger:ADVanced:PATTern:LOGic? CHANnel" + patternSetup.ChannelPatternLogic;
       line = this.QueryString(command);
@@ -106,7 +107,7 @@ namespace TelbeRen.ValiFrame.Instruments
         str = ":TRIGger:ADVanced:STATe:CLOCk " + stateSetup.ClockSource.ToString();
       // All state settings go in one message joined by ";" with full ":" paths, so each command is
       // rooted and does not depend on the path of the one before it.
-      string command1 = string.Concat(new object[13]{ str, ";:TRIGger:ADVanced:STATe:LOGic CHANnel", stateSetup.ChannelPatternLogic, ",", stateSetup.PatternLogic.ToString(), ";:TRIGger:ADVanced:STATe:LTYPe ", stateSetup.LogicType.ToString(), ";:TRIGger:ADVanced:STATe:SLOPe ", stateSetup.Slope.ToString(), ";:TRIGger:ADVanced:STATe:THReshold:LEVel CHANnel", stateSetup.ChannelThreshold, ",", stateSetup.ThresholdLevel });
+      string command1 = string.Concat(new object[13]{ str, ";:TRIGger:ADVanced:STATe:LOGic CHANnel", stateSetup.ChannelPatternLogic, ",", stateSetup.PatternLogic.ToString(), ";:TRIGger:ADVanced:STATe:LTYPe ", stateSetup.LogicType.ToString(), ";:TRIGger:ADVanced:STATe:SLOPe ", stateSetup.Slope.ToString(), ";:TRIGger:ADVanced:STATe:THReshold:LEVel CHANnel", stateSetup.ChannelThreshold, ",", stateSetup.ThresholdLevel.ToString(CultureInfo.InvariantCulture) });
       this.SendCommand(command1);
     }
 
@@ -168,7 +169,7 @@ namespace TelbeRen.ValiFrame.Instruments
       if (delayByTime)
       {
         this.SendCommand(":TRIGger:ADVanced:DELay:MODE TDLY");
-        this.SendCommand(string.Concat(new object[10]{ ":TRIGger:ADVanced:DELay:TDLY:ARM:SOURce ", delaySetup.ArmSource.ToString(), ";" + ":TRIGger:ADVanced:DELay:TDLY:ARM:SLOPe ", delaySetup.ArmSlope.ToString(), ";" + ":TRIGger:ADVanced:DELay:TDLY:DELay ", delaySetup.TimeDelay, ";" + ":TRIGger:ADVanced:DELay:TDLY:TRIGger:SOURce ", delaySetup.TriggerSource.ToString(), ";" + ":TRIGger:ADVanced:DELay:TDLY:TRIGger:SLOPe ", delaySetup.TriggerSlope.ToString() }));
+        this.SendCommand(string.Concat(new object[10]{ ":TRIGger:ADVanced:DELay:TDLY:ARM:SOURce ", delaySetup.ArmSource.ToString(), ";" + ":TRIGger:ADVanced:DELay:TDLY:ARM:SLOPe ", delaySetup.ArmSlope.ToString(), ";" + ":TRIGger:ADVanced:DELay:TDLY:DELay ", delaySetup.TimeDelay.ToString(CultureInfo.InvariantCulture), ";" + ":TRIGger:ADVanced:DELay:TDLY:TRIGger:SOURce ", delaySetup.TriggerSource.ToString(), ";" + ":TRIGger:ADVanced:DELay:TDLY:TRIGger:SLOPe ", delaySetup.TriggerSlope.ToString() }));
       }
       else
       {
@@ -315,7 +316,7 @@ namespace TelbeRen.ValiFrame.Instruments
       // User-defined TV shares the TV advanced mode with the standard TV setup and is picked by
       // the UDTV sub-mode.
       this.SendCommand(":TRIGger:ADVanced:TV:MODE UDTV");
-      object[] objArray = new object[8]{ ":TRIGger:ADVanced:TV:UDTV:ENUMber ", udtvSetup.NumberOfEvents, ";" + ":TRIGger:ADVanced:TV:UDTV:PGTHan ", udtvSetup.MinPulseWidth, ";" + ":TRIGger:ADVanced:TV:UDTV:POLarity ", udtvSetup.Polarity.ToString(), ";:TRIGger:ADVanced:TV:UDTV:SOURce ", udtvSetup.Source.ToString() };
+      object[] objArray = new object[8]{ ":TRIGger:ADVanced:TV:UDTV:ENUMber ", udtvSetup.NumberOfEvents, ";" + ":TRIGger:ADVanced:TV:UDTV:PGTHan ", udtvSetup.MinPulseWidth.ToString(CultureInfo.InvariantCulture), ";" + ":TRIGger:ADVanced:TV:UDTV:POLarity ", udtvSetup.Polarity.ToString(), ";:TRIGger:ADVanced:TV:UDTV:SOURce ", udtvSetup.Source.ToString() };
       string command = string.Concat(objArray);
       this.SendCommand(command);
     }
@@ -347,7 +348,7 @@ namespace TelbeRen.ValiFrame.Instruments
       this.SetTriggerMode(DsoTriggerModeE.ADV);
       this.SendCommand(":TRIGger:ADVanced:MODE VIOLation");
       this.SendCommand(":TRIGger:ADVanced:VIOLation:MODE PWIDth");
-      this.SendCommand(string.Concat(new object[8]{ ":TRIGger:ADVanced:VIOLation:PWIDth:DIRection ", pwSetup.Direction.ToString(), ";" + ":TRIGger:ADVanced:VIOLation:PWIDth:POLarity ", pwSetup.Polarity.ToString(), ";" + ":TRIGger:ADVanced:VIOLation:PWIDth:SOURce ", pwSetup.Source.ToString(), ";" + ":TRIGger:ADVanced:VIOLation:PWIDth:WIDTh ", pwSetup.Width }));
+      this.SendCommand(string.Concat(new object[8]{ ":TRIGger:ADVanced:VIOLation:PWIDth:DIRection ", pwSetup.Direction.ToString(), ";" + ":TRIGger:ADVanced:VIOLation:PWIDth:POLarity ", pwSetup.Polarity.ToString(), ";" + ":TRIGger:ADVanced:VIOLation:PWIDth:SOURce ", pwSetup.Source.ToString(), ";" + ":TRIGger:ADVanced:VIOLation:PWIDth:WIDTh ", pwSetup.Width.ToString(CultureInfo.InvariantCulture) }));
       // Sent separately because the trigger-point command sits under the plain pulse-width trigger
       // path, not the advanced violation path.
       this.SendCommand(":TRIGger:PWIDth:TPOint " + pwSetup.TriggerPoint.ToString());
@@ -397,15 +398,15 @@ namespace TelbeRen.ValiFrame.Instruments
       {
         case DsoTriggerSetupViolationModeE.SETup:
           // Setup-only mode sends SetupTime and ignores HoldTime.
-          this.SendCommand(string.Concat(new object[20]{ ":TRIGger:ADVanced:VIOLation:SETup:SETup:CSOurce ", setupModeSetup.ClockSource.ToString(), ";" + ":TRIGger:ADVanced:VIOLation:SETup:SETup:CSOurce:EDGE ", setupModeSetup.ClockEdge.ToString(), ";" + ":TRIGger:ADVanced:VIOLation:SETup:SETup:CSOurce:LEVel CHANnel", setupModeSetup.ChannelClockSourceLevel, ",", setupModeSetup.ClockSourceLevel, ";" + ":TRIGger:ADVanced:VIOLation:SETup:SETup:DSOurce ", setupModeSetup.DataSource.ToString(), ";" + ":TRIGger:ADVanced:VIOLation:SETup:SETup:DSOurce:HTHReshold CHANnel", setupModeSetup.ChannelHighThreshold, ",", setupModeSetup.HighThreshold, ";" + ":TRIGger:ADVanced:VIOLation:SETup:SETup:DSOurce:LTHReshold CHANnel", setupModeSetup.ChannelLowThreshold, ",", setupModeSetup.LowThreshold, ";" + ":TRIGger:ADVanced:VIOLation:SETup:SETup:TIME ", setupModeSetup.SetupTime }));
+          this.SendCommand(string.Concat(new object[20]{ ":TRIGger:ADVanced:VIOLation:SETup:SETup:CSOurce ", setupModeSetup.ClockSource.ToString(), ";" + ":TRIGger:ADVanced:VIOLation:SETup:SETup:CSOurce:EDGE ", setupModeSetup.ClockEdge.ToString(), ";" + ":TRIGger:ADVanced:VIOLation:SETup:SETup:CSOurce:LEVel CHANnel", setupModeSetup.ChannelClockSourceLevel, ",", setupModeSetup.ClockSourceLevel.ToString(CultureInfo.InvariantCulture), ";" + ":TRIGger:ADVanced:VIOLation:SETup:SETup:DSOurce ", setupModeSetup.DataSource.ToString(), ";" + ":TRIGger:ADVanced:VIOLation:SETup:SETup:DSOurce:HTHReshold CHANnel", setupModeSetup.ChannelHighThreshold, ",", setupModeSetup.HighThreshold.ToString(CultureInfo.InvariantCulture), ";" + ":TRIGger:ADVanced:VIOLation:SETup:SETup:DSOurce:LTHReshold CHANnel", setupModeSetup.ChannelLowThreshold, ",", setupModeSetup.LowThreshold.ToString(CultureInfo.InvariantCulture), ";" + ":TRIGger:ADVanced:VIOLation:SETup:SETup:TIME ", setupModeSetup.SetupTime.ToString(CultureInfo.InvariantCulture) }));
           break;
         case DsoTriggerSetupViolationModeE.HOLD:
           // Hold-only mode sends HoldTime and ignores SetupTime.
-          this.SendCommand(string.Concat(new object[20]{ ":TRIGger:ADVanced:VIOLation:SETup:HOLD:CSOurce ", setupModeSetup.ClockSource.ToString(), ";" + ":TRIGger:ADVanced:VIOLation:SETup:HOLD:CSOurce:EDGE ", setupModeSetup.ClockEdge.ToString(), ";" + ":TRIGger:ADVanced:VIOLation:SETup:HOLD:CSOurce:LEVel CHANnel", setupModeSetup.ChannelClockSourceLevel, ",", setupModeSetup.ClockSourceLevel, ";" + ":TRIGger:ADVanced:VIOLation:SETup:HOLD:DSOurce ", setupModeSetup.DataSource.ToString(), ";" + ":TRIGger:ADVanced:VIOLation:SETup:HOLD:DSOurce:HTHReshold CHANnel", setupModeSetup.ChannelHighThreshold, ",", setupModeSetup.HighThreshold, ";" + ":TRIGger:ADVanced:VIOLation:SETup:HOLD:DSOurce:LTHReshold CHANnel", setupModeSetup.ChannelLowThreshold, ",", setupModeSetup.LowThreshold, ";" + ":TRIGger:ADVanced:VIOLation:SETup:HOLD:TIME ", setupModeSetup.HoldTime }));
+          this.SendCommand(string.Concat(new object[20]{ ":TRIGger:ADVanced:VIOLation:SETup:HOLD:CSOurce ", setupModeSetup.ClockSource.ToString(), ";" + ":TRIGger:ADVanced:VIOLation:SETup:HOLD:CSOurce:EDGE ", setupModeSetup.ClockEdge.ToString(), ";" + ":TRIGger:ADVanced:VIOLation:SETup:HOLD:CSOurce:LEVel CHANnel", setupModeSetup.ChannelClockSourceLevel, ",", setupModeSetup.ClockSourceLevel.ToString(CultureInfo.InvariantCulture), ";" + ":TRIGger:ADVanced:VIOLation:SETup:HOLD:DSOurce ", setupModeSetup.DataSource.ToString(), ";" + ":TRIGger:ADVanced:VIOLation:SETup:HOLD:DSOurce:HTHReshold CHANnel", setupModeSetup.ChannelHighThreshold, ",", setupModeSetup.HighThreshold.ToString(CultureInfo.InvariantCulture), ";" + ":TRIGger:ADVanced:VIOLation:SETup:HOLD:DSOurce:LTHReshold CHANnel", setupModeSetup.ChannelLowThreshold, ",", setupModeSetup.LowThreshold.ToString(CultureInfo.InvariantCulture), ";" + ":TRIGger:ADVanced:VIOLation:SETup:HOLD:TIME ", setupModeSetup.HoldTime.ToString(CultureInfo.InvariantCulture) }));
           break;
         case DsoTriggerSetupViolationModeE.SHOLd:
           // Combined mode sends both times, hold first, then setup.
-          this.SendCommand(string.Concat(new object[22]{ ":TRIGger:ADVanced:VIOLation:SETup:SHOLd:CSOurce ", setupModeSetup.ClockSource.ToString(), ";" + ":TRIGger:ADVanced:VIOLation:SETup:SHOLd:CSOurce:EDGE ", setupModeSetup.ClockEdge.ToString(), ";" + ":TRIGger:ADVanced:VIOLation:SETup:SHOLd:CSOurce:LEVel CHANnel", setupModeSetup.ChannelClockSourceLevel, ",", setupModeSetup.ClockSourceLevel, ";" + ":TRIGger:ADVanced:VIOLation:SETup:SHOLd:DSOurce ", setupModeSetup.DataSource.ToString(), ";" + ":TRIGger:ADVanced:VIOLation:SETup:SHOLd:DSOurce:HTHReshold CHANnel", setupModeSetup.ChannelHighThreshold, ",", setupModeSetup.HighThreshold, ";" + ":TRIGger:ADVanced:VIOLation:SETup:SHOLd:DSOurce:LTHReshold CHANnel", setupModeSetup.ChannelLowThreshold, ",", setupModeSetup.LowThreshold, ";" + ":TRIGger:ADVanced:VIOLation:SETup:SHOLd:HoldTIMe ", setupModeSetup.HoldTime, ";" + ":TRIGger:ADVanced:VIOLation:SETup:SHOLd:SetupTIMe ", setupModeSetup.SetupTime }));
+          this.SendCommand(string.Concat(new object[22]{ ":TRIGger:ADVanced:VIOLation:SETup:SHOLd:CSOurce ", setupModeSetup.ClockSource.ToString(), ";" + ":TRIGger:ADVanced:VIOLation:SETup:SHOLd:CSOurce:EDGE ", setupModeSetup.ClockEdge.ToString(), ";" + ":TRIGger:ADVanced:VIOLation:SETup:SHOLd:CSOurce:LEVel CHANnel", setupModeSetup.ChannelClockSourceLevel, ",", setupModeSetup.ClockSourceLevel.ToString(CultureInfo.InvariantCulture), ";" + ":TRIGger:ADVanced:VIOLation:SETup:SHOLd:DSOurce ", setupModeSetup.DataSource.ToString(), ";" + ":TRIGger:ADVanced:VIOLation:SETup:SHOLd:DSOurce:HTHReshold CHANnel", setupModeSetup.ChannelHighThreshold, ",", setupModeSetup.HighThreshold.ToString(CultureInfo.InvariantCulture), ";" + ":TRIGger:ADVanced:VIOLation:SETup:SHOLd:DSOurce:LTHReshold CHANnel", setupModeSetup.ChannelLowThreshold, ",", setupModeSetup.LowThreshold.ToString(CultureInfo.InvariantCulture), ";" + ":TRIGger:ADVanced:VIOLation:SETup:SHOLd:HoldTIMe ", setupModeSetup.HoldTime.ToString(CultureInfo.InvariantCulture), ";" + ":TRIGger:ADVanced:VIOLation:SETup:SHOLd:SetupTIMe ", setupModeSetup.SetupTime.ToString(CultureInfo.InvariantCulture) }));
           break;
       }
     }

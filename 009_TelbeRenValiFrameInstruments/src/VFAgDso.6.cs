@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace TelbeRen.ValiFrame.Instruments
 {
@@ -229,18 +230,18 @@ namespace TelbeRen.ValiFrame.Instruments
             // use the same Time value.
             if (transitionSetup.LessThan)
             {
-                lessGreatThan = ":TRIGger:ADVanced:VIOLation:TRANsition:LTHan " + transitionSetup.Time;
+                lessGreatThan = ":TRIGger:ADVanced:VIOLation:TRANsition:LTHan " + transitionSetup.Time.ToString(CultureInfo.InvariantCulture);
             }
             else
             {
-                lessGreatThan = ":TRIGger:ADVanced:VIOLation:TRANsition:GTHan " + transitionSetup.Time;
+                lessGreatThan = ":TRIGger:ADVanced:VIOLation:TRANsition:GTHan " + transitionSetup.Time.ToString(CultureInfo.InvariantCulture);
             }
 
             // The threshold, time, source and type settings are chained with ';' into a single
-            // write. The doubles and enum values are inserted with their default ToString
-            // formatting.
+            // write. The doubles are formatted with the invariant culture and the enum values with
+            // their default ToString formatting.
             SendCommand(":TRIGger:ADVanced:VIOLation:TRANsition:SOURce:HTHReshold CHANnel" + transitionSetup.ChannelHighThreshold + "," +
-              transitionSetup.HighThreshold + ";:TRIGger:ADVanced:VIOLation:TRANsition:SOURce:LTHReshold CHANnel" + transitionSetup.ChannelLowThreshold + "," + transitionSetup.LowThreshold + ";" +
+              transitionSetup.HighThreshold.ToString(CultureInfo.InvariantCulture) + ";:TRIGger:ADVanced:VIOLation:TRANsition:SOURce:LTHReshold CHANnel" + transitionSetup.ChannelLowThreshold + "," + transitionSetup.LowThreshold.ToString(CultureInfo.InvariantCulture) + ";" +
               lessGreatThan + ";:TRIGger:ADVanced:VIOLation:TRANsition:SOURce " + transitionSetup.Source + ";:TRIGger:ADVanced:VIOLation:TRANsition:TYPE " +
               transitionSetup.Type.ToString());
         }
@@ -287,7 +288,7 @@ namespace TelbeRen.ValiFrame.Instruments
             SendCommand(":TRIGger:SEQuence:TERM" + source
               + " EDGE" + source);
             SendCommand(":TRIGger:EDGE" + source + ":SOURce CHANnel" + source + ";:TRIGger:EDGE" + source + ":SLOPe " + trigger.GetSlope());
-            SendCommand(":TRIGger:LEVel CHANnel" + source + ", " + trigger.GetTriggerLevel());
+            SendCommand(":TRIGger:LEVel CHANnel" + source + ", " + trigger.GetTriggerLevel().ToString(CultureInfo.InvariantCulture));
         }
 
         /// <summary>
@@ -301,8 +302,8 @@ namespace TelbeRen.ValiFrame.Instruments
               + " GLITch" + source);
             SendCommand(":TRIGger:GLITch2:SOURce CHANnel" + source);
             SendCommand(":TRIGger:GLITch2:POLarity " + trigger.GetGlitchPolarity());
-            SendCommand(":TRIGger:GLITch2:WIDTh " + trigger.GetGlitchWidth());
-            SendCommand(":TRIGger:LEVel CHANnel" + source + ", " + trigger.GetTriggerLevel());
+            SendCommand(":TRIGger:GLITch2:WIDTh " + trigger.GetGlitchWidth().ToString(CultureInfo.InvariantCulture));
+            SendCommand(":TRIGger:LEVel CHANnel" + source + ", " + trigger.GetTriggerLevel().ToString(CultureInfo.InvariantCulture));
         }
 
         /// <summary>
@@ -380,7 +381,7 @@ namespace TelbeRen.ValiFrame.Instruments
 
         public void SetMarkerAx(double markerAx)
         {
-            SendCommand(":MARKer:X1Position " + markerAx);
+            SendCommand(":MARKer:X1Position " + markerAx.ToString(CultureInfo.InvariantCulture));
         }
 
         public double GetMarkerBx()
@@ -400,7 +401,7 @@ namespace TelbeRen.ValiFrame.Instruments
             {
                 return;
             }
-            SendCommand(":MARKer:X2Position " + markerBx);
+            SendCommand(":MARKer:X2Position " + markerBx.ToString(CultureInfo.InvariantCulture));
         }
 
         public void SetMarkerMode(MarkerModeE markerMode)
@@ -590,7 +591,7 @@ namespace TelbeRen.ValiFrame.Instruments
             {
                 return;
             }
-            SendCommand(":MARKer:Y1Position " + markerAy);
+            SendCommand(":MARKer:Y1Position " + markerAy.ToString(CultureInfo.InvariantCulture));
         }
 
         public double GetMarkerAy()
@@ -608,7 +609,7 @@ namespace TelbeRen.ValiFrame.Instruments
             {
                 return;
             }
-            SendCommand(":MARKer:Y2Position " + markerBy);
+            SendCommand(":MARKer:Y2Position " + markerBy.ToString(CultureInfo.InvariantCulture));
         }
 
         public double GetMarkerBy()
@@ -726,7 +727,7 @@ namespace TelbeRen.ValiFrame.Instruments
             {
                 return;
             }
-            SendCommand(":MTES:AMAS:XDEL " + deltaX + ";:MTES:AMAS:YDEL " + deltaY);
+            SendCommand(":MTES:AMAS:XDEL " + deltaX.ToString(CultureInfo.InvariantCulture) + ";:MTES:AMAS:YDEL " + deltaY.ToString(CultureInfo.InvariantCulture));
         }
 
         public void SetMaskAverage(bool enable, Int32 count)
@@ -944,7 +945,7 @@ namespace TelbeRen.ValiFrame.Instruments
         }
         void SetMaskEyeHorizontalPositionInternal(double position)
         {
-            SendCommand(":MTES:FOLD:TPOS " + position);
+            SendCommand(":MTES:FOLD:TPOS " + position.ToString(CultureInfo.InvariantCulture));
         }
 
         public int GetMaskEyeNumberOfWaveforms()
@@ -962,7 +963,7 @@ namespace TelbeRen.ValiFrame.Instruments
         }
         private void SetMaskEyeHorizontalScaleInternal(double scale)
         {
-            SendCommand(":MTES:FOLD:TSC " + scale);
+            SendCommand(":MTES:FOLD:TSC " + scale.ToString(CultureInfo.InvariantCulture));
         }
 
         public double GetMaskMaxAmplitude()
@@ -982,7 +983,7 @@ namespace TelbeRen.ValiFrame.Instruments
             {
                 return;
             }
-            SendCommand(":MTES:HAMP " + maxAmplitude);
+            SendCommand(":MTES:HAMP " + maxAmplitude.ToString(CultureInfo.InvariantCulture));
         }
 
         public double GetMaskMinAmplitude()
@@ -1001,7 +1002,7 @@ namespace TelbeRen.ValiFrame.Instruments
             {
                 return;
             }
-            SendCommand(":MTES:LAMP " + minAmplitude);
+            SendCommand(":MTES:LAMP " + minAmplitude.ToString(CultureInfo.InvariantCulture));
         }
 
         public bool GetMaskInvert()
@@ -1057,12 +1058,12 @@ namespace TelbeRen.ValiFrame.Instruments
             }
             if (runMode == MaskRunModeE.Time)
             {
-                SendCommand(":MTES:RUM  TIME, " + units);
+                SendCommand(":MTES:RUM  TIME, " + units.ToString(CultureInfo.InvariantCulture));
                 return;
             }
 
             //Waveforms
-            SendCommand(":MTES:RUM  WAV, " + units);
+            SendCommand(":MTES:RUM  WAV, " + units.ToString(CultureInfo.InvariantCulture));
         }
 
         public bool GetMaskRunMode(out MaskRunModeE runMode, out double units)
@@ -1087,16 +1088,16 @@ namespace TelbeRen.ValiFrame.Instruments
             else if (result[0].StartsWith("T"))
             {
                 runMode = MaskRunModeE.Time;
-                // Double.Parse uses the current culture, so the count must be in that culture's
-                // number format.
-                units = Double.Parse(result[1]);
+                // Double.Parse uses the invariant culture, so the count is read with "." as the
+                // decimal separator.
+                units = Double.Parse(result[1], CultureInfo.InvariantCulture);
             }
             else
             {
                 // Any mode reply other than "F" or "T" is treated as a waveform count and needs a
                 // second field.
                 runMode = MaskRunModeE.Waveforms;
-                units = Double.Parse(result[1]);
+                units = Double.Parse(result[1], CultureInfo.InvariantCulture);
             }
             return true;
         }
@@ -1166,7 +1167,7 @@ namespace TelbeRen.ValiFrame.Instruments
             {
                 return;
             }
-            SendCommand(":MTES:SCAL:X1 " + scaleX1);
+            SendCommand(":MTES:SCAL:X1 " + scaleX1.ToString(CultureInfo.InvariantCulture));
         }
 
         public double GetMaskScaleXDelta()
@@ -1184,7 +1185,7 @@ namespace TelbeRen.ValiFrame.Instruments
             {
                 return;
             }
-            SendCommand(":MTES:SCAL:XDEL " + scaleXDelta);
+            SendCommand(":MTES:SCAL:XDEL " + scaleXDelta.ToString(CultureInfo.InvariantCulture));
         }
 
         public double GetMaskScaleY1()
@@ -1202,7 +1203,7 @@ namespace TelbeRen.ValiFrame.Instruments
             {
                 return;
             }
-            SendCommand(":MTES:SCAL:Y1 " + scaleY1);
+            SendCommand(":MTES:SCAL:Y1 " + scaleY1.ToString(CultureInfo.InvariantCulture));
         }
 
         public double GetMaskScaleY2()
@@ -1220,7 +1221,7 @@ namespace TelbeRen.ValiFrame.Instruments
             {
                 return;
             }
-            SendCommand(":MTES:SCAL:Y2 " + scaleY2);
+            SendCommand(":MTES:SCAL:Y2 " + scaleY2.ToString(CultureInfo.InvariantCulture));
         }
 
         public void SetMaskSource(MaskSourceE source, Int32 number)

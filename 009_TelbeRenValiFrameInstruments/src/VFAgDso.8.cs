@@ -1,5 +1,6 @@
 using TelbeRen.ValiFrame.Base;
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
@@ -245,16 +246,16 @@ namespace TelbeRen.ValiFrame.Instruments
         {
             if (InstrumentRevisionObject < MiniumVersionForMultiLaneEqualization)
             {
-                // Tap index and value are sent as "tap,value" using the current culture's number
-                // format.
-                SendCommand(":SPRocessing:DFEQualizer:TAP " + tap + "," + value);
+                // Tap index and value are sent as "tap,value", with the value in the invariant
+                // culture's number format.
+                SendCommand(":SPRocessing:DFEQualizer:TAP " + tap + "," + value.ToString(CultureInfo.InvariantCulture));
                 return;
             }
 
             var lane = GetLaneIdentifier(eqSource);
 
             // target tap value
-            string command = lane + ":EQUalizer:DFE:TAP " + tap + "," + value;
+            string command = lane + ":EQUalizer:DFE:TAP " + tap + "," + value.ToString(CultureInfo.InvariantCulture);
             SendCommand(command);
         }
 
@@ -291,12 +292,12 @@ namespace TelbeRen.ValiFrame.Instruments
         {
             if (InstrumentRevisionObject < MiniumVersionForMultiLaneEqualization)
             {
-                SendCommand(":SPRocessing:DFEQualizer:TAP:WIDTh " + eyeWidth);
+                SendCommand(":SPRocessing:DFEQualizer:TAP:WIDTh " + eyeWidth.ToString(CultureInfo.InvariantCulture));
                 return;
             }
 
             var lane = GetLaneIdentifier(eqSource);
-            string command = lane + ":EQUalizer:DFE:TAP:WIDTh " + eyeWidth;
+            string command = lane + ":EQUalizer:DFE:TAP:WIDTh " + eyeWidth.ToString(CultureInfo.InvariantCulture);
             SendCommand(command);
         }
 
@@ -312,11 +313,11 @@ namespace TelbeRen.ValiFrame.Instruments
         {
             if (InstrumentRevisionObject < MiniumVersionForMultiLaneEqualization)
             {
-                SendCommand(":SPRocessing:DFEQualizer:TAP:MAX " + maxTapValue);
+                SendCommand(":SPRocessing:DFEQualizer:TAP:MAX " + maxTapValue.ToString(CultureInfo.InvariantCulture));
                 return;
             }
 
-            string command = GetLaneIdentifier(eqSource) + ":EQUalizer:DFE:TAP:MAXV " + maxTapValue;
+            string command = GetLaneIdentifier(eqSource) + ":EQUalizer:DFE:TAP:MAXV " + maxTapValue.ToString(CultureInfo.InvariantCulture);
             SendCommand(command);
         }
 
@@ -332,11 +333,11 @@ namespace TelbeRen.ValiFrame.Instruments
         {
             if (InstrumentRevisionObject < MiniumVersionForMultiLaneEqualization)
             {
-                SendCommand(":SPRocessing:DFEQualizer:TAP:MIN " + minTapValue);
+                SendCommand(":SPRocessing:DFEQualizer:TAP:MIN " + minTapValue.ToString(CultureInfo.InvariantCulture));
                 return;
             }
 
-            string command = GetLaneIdentifier(eqSource) + ":EQUalizer:DFE:TAP:MINV " + minTapValue;
+            string command = GetLaneIdentifier(eqSource) + ":EQUalizer:DFE:TAP:MINV " + minTapValue.ToString(CultureInfo.InvariantCulture);
             SendCommand(command);
         }
 
@@ -352,11 +353,11 @@ namespace TelbeRen.ValiFrame.Instruments
         {
             if (InstrumentRevisionObject < MiniumVersionForMultiLaneEqualization)
             {
-                SendCommand(":SPRocessing:DFEQualizer:TAP:NORMalize " + setting);
+                SendCommand(":SPRocessing:DFEQualizer:TAP:NORMalize " + setting.ToString(CultureInfo.InvariantCulture));
                 return;
             }
 
-            var command = GetLaneIdentifier(eqSource) + ":EQUalizer:DFE:TAP:NORMalize " + setting;
+            var command = GetLaneIdentifier(eqSource) + ":EQUalizer:DFE:TAP:NORMalize " + setting.ToString(CultureInfo.InvariantCulture);
             SendCommand(command);
         }
 
@@ -372,11 +373,11 @@ namespace TelbeRen.ValiFrame.Instruments
         {
             if (InstrumentRevisionObject < MiniumVersionForMultiLaneEqualization)
             {
-                SendCommand(":SPRocessing:DFEQualizer:TAP:DELay " + delay);
+                SendCommand(":SPRocessing:DFEQualizer:TAP:DELay " + delay.ToString(CultureInfo.InvariantCulture));
                 return;
             }
 
-            string command = GetLaneIdentifier(eqSource) + ":EQUalizer:DFE:TAP:DELay " + delay;
+            string command = GetLaneIdentifier(eqSource) + ":EQUalizer:DFE:TAP:DELay " + delay.ToString(CultureInfo.InvariantCulture);
             SendCommand(command);
         }
 
@@ -413,11 +414,11 @@ namespace TelbeRen.ValiFrame.Instruments
         {
             if (InstrumentRevisionObject < MiniumVersionForMultiLaneEqualization)
             {
-                SendCommand(":SPRocessing:DFEQualizer:TAP:GAIN " + gain);
+                SendCommand(":SPRocessing:DFEQualizer:TAP:GAIN " + gain.ToString(CultureInfo.InvariantCulture));
                 return;
             }
 
-            var command = GetLaneIdentifier(eqSource) + ":EQUalizer:DFE:TAP:GAIN " + gain;
+            var command = GetLaneIdentifier(eqSource) + ":EQUalizer:DFE:TAP:GAIN " + gain.ToString(CultureInfo.InvariantCulture);
             SendCommand(command);
         }
 
@@ -433,11 +434,11 @@ namespace TelbeRen.ValiFrame.Instruments
         {
             if (InstrumentRevisionObject < MiniumVersionForMultiLaneEqualization)
             {
-                SendCommand(":SPRocessing:DFEQualizer:TAP:UTARget " + uTarget);
+                SendCommand(":SPRocessing:DFEQualizer:TAP:UTARget " + uTarget.ToString(CultureInfo.InvariantCulture));
                 return;
             }
 
-            var command = GetLaneIdentifier(eqSource) + ":EQUalizer:DFE:TAP:UTARget " + uTarget;
+            var command = GetLaneIdentifier(eqSource) + ":EQUalizer:DFE:TAP:UTARget " + uTarget.ToString(CultureInfo.InvariantCulture);
             SendCommand(command);
         }
 
@@ -471,11 +472,11 @@ namespace TelbeRen.ValiFrame.Instruments
         {
             if (InstrumentRevisionObject < MiniumVersionForMultiLaneEqualization)
             {
-                SendCommand(":SPRocessing:DFEQualizer:TAP:LTARget " + lTarget);
+                SendCommand(":SPRocessing:DFEQualizer:TAP:LTARget " + lTarget.ToString(CultureInfo.InvariantCulture));
                 return;
             }
 
-            var command = GetLaneIdentifier(eqSource) + ":EQUalizer:DFE:TAP:LTARget " + lTarget;
+            var command = GetLaneIdentifier(eqSource) + ":EQUalizer:DFE:TAP:LTARget " + lTarget.ToString(CultureInfo.InvariantCulture);
             SendCommand(command);
         }
 

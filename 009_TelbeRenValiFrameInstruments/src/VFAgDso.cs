@@ -3,6 +3,7 @@ using TelbeRen.ValiFrame.Base;
 using TelbeRen.ValiFrame.Instruments;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -553,7 +554,7 @@ namespace TelbeRen.ValiFrame.Instruments
                 return;
             }
 
-            SendCommand(":ACQuire:BANDwidth " + bandwidth);
+            SendCommand(":ACQuire:BANDwidth " + bandwidth.ToString(CultureInfo.InvariantCulture));
         }
 
         public double GetCurrentBandwidth()
@@ -589,7 +590,7 @@ namespace TelbeRen.ValiFrame.Instruments
         {
             // Takes the part after ':' in the min:max string, so the default offline answer gives
             // 110e9 Hz.
-            return System.Double.Parse(GetMinMaxBandwidth().Split(':')[1].Trim('\n'));
+            return System.Double.Parse(GetMinMaxBandwidth().Split(':')[1].Trim('\n'), CultureInfo.InvariantCulture);
         }
 
         private string GetMinMaxBandwidth()
@@ -785,7 +786,7 @@ namespace TelbeRen.ValiFrame.Instruments
 
             // Both settings go in one command so the scope applies them together. Sending them
             // separately could let the first one clamp the other.
-            SendCommand(":ACQ:POIN " + noOfPoints + ";:ACQ:SRAT "+ sampleRate);
+            SendCommand(":ACQ:POIN " + noOfPoints.ToString(CultureInfo.InvariantCulture) + ";:ACQ:SRAT "+ sampleRate.ToString(CultureInfo.InvariantCulture));
 
             double setPoints = GetPoints();
             double setSampleRate = GetSampleRate();
@@ -861,8 +862,8 @@ namespace TelbeRen.ValiFrame.Instruments
                 minMaxString1 = Fix80kScientificFormatString(minMaxStrings[0]);
                 minMaxString2 = Fix80kScientificFormatString(minMaxStrings[1]);
             }
-            minValue = double.Parse(minMaxString1);
-            maxValue = double.Parse(minMaxString2);
+            minValue = double.Parse(minMaxString1, CultureInfo.InvariantCulture);
+            maxValue = double.Parse(minMaxString2, CultureInfo.InvariantCulture);
         }
 
         private static string Fix80kScientificFormatString(string str)
