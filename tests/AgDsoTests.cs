@@ -120,6 +120,25 @@ namespace TelbeRen.ValiFrame.Tests
         }
 
         [Fact]
+        public void Numbers_GoToTheScopeWithADecimalPoint_UnderADecimalCommaCulture()
+        {
+            var scope = Connect("DSOX93204A", "6.30");
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                scope.GetChannel(ScopeSourceE.CHANnel2).SetOffset(0.5);
+                scope.SetTimeBaseScale(2.5e-9);
+                Assert.Equal("0.5", scope.QueryString(":CHAN2:OFFS?"));
+                Assert.Equal(2.5e-9, scope.GetTimeBaseScale());
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void MeasureVAmplitude_ReturnsMeanOfItsResultLine()
         {
             // With :MEAS:SEND on, each result carries a status field after the current value.

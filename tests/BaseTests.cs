@@ -189,16 +189,21 @@ namespace TelbeRen.ValiFrame.Tests
             var saved = new VFObjectList("Station");
             saved.Add(new VFInteger("Count", 7));
             saved.Add(new VFString("Label", "a<b> & c"));
+            saved.Add(new VFNumber("Limit", VFNumber.Invalid));
             VFXml2Serializer.Instance.SaveStandaloneFile(saved, file);
 
             var count = new VFInteger("Count", 0);
             var label = new VFString("Label", "");
+            var limit = new VFNumber("Limit", 0);
             var loaded = new VFObjectList("Station");
             loaded.Add(count);
             loaded.Add(label);
+            loaded.Add(limit);
             VFXml2Serializer.Instance.LoadStandaloneFile(loaded, file);
             Assert.Equal(7, count.Value);
             Assert.Equal("a<b> & c", label.Value);
+            // The sentinel is written as "Invalid" and read back as itself.
+            Assert.Equal(VFNumber.Invalid, limit.Value);
 
             // A value that does not parse leaves the object at its value before loading.
             File.WriteAllText(file, File.ReadAllText(file).Replace(">7<", ">seven<"));
@@ -207,6 +212,21 @@ namespace TelbeRen.ValiFrame.Tests
             list.Add(other);
             VFXml2Serializer.Instance.LoadStandaloneFile(list, file);
             Assert.Equal(5, other.Value);
+        }
+
+        [Fact]
+        public void ExportingAStandaloneFileKeepsTheOpenSettings()
+        {
+            string dir = BaseTestHelpers.NewTempDirectory();
+            string main = Path.Combine(dir, "main.vset");
+            File.WriteAllText(main, "<?xml version=\"1.0\" encoding=\"utf-8\"?><Folder name=\"ValiFrame\"><Property name=\"Keep\">1</Property></Folder>");
+            VFXml2Serializer.Instance.LoadSettingsFile(main);
+            var export = new VFObjectList("Export");
+            export.Add(new VFInteger("Count", 7));
+            VFXml2Serializer.Instance.SaveStandaloneFile(export, Path.Combine(dir, "export.vset"));
+
+            VFXml2Serializer.Instance.SaveSettingsFile();
+            Assert.Contains("name=\"Keep\"", File.ReadAllText(main));
         }
     }
 

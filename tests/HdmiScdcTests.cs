@@ -52,14 +52,14 @@ namespace TelbeRen.ValiFrame.Tests
         }
 
         /// <summary>The chosen system and the main window, as Program makes them, shown and connected.</summary>
-        private HdmiScdcSystem Connected(string controller)
+        private HdmiScdcSystem Connected(string controller, string scdcFile = null)
         {
             HdmiScdcSystem system;
             if (controller == "Aardvark")
                 system = new TotalPhaseAardvarkScdcSystem();
             else
             {
-                m_Box = OutputProgram.Start("AllionBox.exe", false, BoxPort, Sample("edid"), Sample("scdc"));
+                m_Box = OutputProgram.Start("AllionBox.exe", false, BoxPort, Sample("edid"), scdcFile ?? Sample("scdc"));
                 Assert.StartsWith("AllionBox on " + BoxPort, m_Box.StandardOutput.ReadLine());
                 system = new AllionScdcSystem();
             }
@@ -144,6 +144,19 @@ namespace TelbeRen.ValiFrame.Tests
             Assert.Contains("Data3: 2", errors);
             Assert.Contains("ChecksumValid: True", errors);
             Assert.Contains("AllErrors: 6", errors);
+        }
+
+        [Fact]
+        public void CharacterErrors_AboveOneByte_KeepAValidChecksumOnTheAllion()
+        {
+            // Lane 0 counts 0x105: the checksum covers its low and high byte, not the 16-bit word.
+            string scdc = Path.GetTempFileName();
+            File.WriteAllText(scdc, File.ReadAllText(Sample("scdc")).Replace("03 80 00 80 01 80 FA 02 80", "05 81 00 80 01 80 F7 02 80"));
+            Connected("Allion", scdc);
+            string errors = Run("Read character errors");
+            File.Delete(scdc);
+            Assert.Contains("Data0: 261", errors);
+            Assert.Contains("ChecksumValid: True", errors);
         }
 
         [Theory]

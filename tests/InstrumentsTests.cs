@@ -126,6 +126,44 @@ namespace TelbeRen.ValiFrame.Tests
             Assert.Equal(new byte[] { 0x81, 0x01, 0x00 }, packet.bHeader);
             Assert.Equal(DataPacketE.VendorSpecific, packet.PacketType);
             Assert.Equal(new byte[] { 0x55 }, packet.bData);
+
+            // A packet made from another is a copy: changing it leaves the original as it was.
+            var copy = new DataPacket(packet);
+            copy.sHeader = "010000010100000010110000";
+            Assert.Equal(new byte[] { 0x81, 0x01, 0x00 }, packet.bHeader);
+        }
+
+        [Fact]
+        public void HdmiColorScale_KeepsItsColourBarsThroughSerialization()
+        {
+            var scale = new ColorScale(8) { ColorSource = ColorSourceE.ColorBar };
+            var stream = new MemoryStream();
+            var formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            formatter.Serialize(stream, scale);
+            stream.Position = 0;
+            var restored = (ColorScale)formatter.Deserialize(stream);
+
+            int red, green, blue;
+            scale.GetColor(0, 0, out red, out green, out blue);
+            Assert.NotEqual(0, red);
+            int restoredRed;
+            restored.GetColor(0, 0, out restoredRed, out green, out blue);
+            Assert.Equal(red, restoredRed);
+        }
+
+        [Fact]
+        public void SwitchSupport_FindsNoRouteThroughALoopOfCables()
+        {
+            // The cable from b back to c makes a loop inside the switch; no route leads to Dst.
+            var switches = new SwitchSupport();
+            switches.AddInstrument("Src", new[] { "out" }, new System.Collections.Generic.List<SwitchConnection>());
+            switches.AddInstrument("Sw", new[] { "a", "b", "c" }, new System.Collections.Generic.List<SwitchConnection>
+                { new SwitchConnection("a", "b"), new SwitchConnection("c", "b") });
+            switches.AddInstrument("Dst", new[] { "in" }, new System.Collections.Generic.List<SwitchConnection>());
+            switches.AddConnection("Src", "out", "Sw", "a");
+            switches.AddConnection("Sw", "b", "Sw", "c");
+
+            Assert.Throws<Exception>(() => switches.MakeConnectionNew("Src", "out", "Dst", "in"));
         }
 
         [Fact]

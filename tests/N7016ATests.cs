@@ -74,6 +74,20 @@ namespace TelbeRen.ValiFrame.Tests
         }
 
         [Fact]
+        public void OfflineInstanceConnectsWithoutReachingTheBoard()
+        {
+            Assert.True(new VFComponentLoader().Load(typeof(VFN7016A).Assembly.Location, out VFComponent creator));
+            var offline = (VFN7016A)creator.CreateOfflineInstance();
+            int connects = Driver.Connects;
+
+            offline.Connect("127.0.0.1", TimeSpan.FromSeconds(1), false, false);
+            offline.SetConfiguration(DataRoleE.DFP, ConfigChannelE.CC1);
+
+            Assert.True(offline.Connected);
+            Assert.Equal(connects, Driver.Connects);
+        }
+
+        [Fact]
         public void DownstreamFacingPortIsRoutedToTheGivenCcLine()
         {
             m_Switch.SetVbusFromSecondaryPort();

@@ -58,6 +58,8 @@ namespace TelbeRen.ValiFrame.Tests
             Assert.Equal(TypeCTestController.Status.PortRole.Provider, controller.ReadStatusRegister().PortRoleStatus);
             Assert.Equal(DataRole.UFP, controller.CurrentConnectionSettings.DataRole);
             Assert.Equal(File.ReadAllBytes(ImagePath("N7018_src_usb_all.bin")), PdControllerFlash(controller));
+            // The default power contract: PP_5V on (bit 0), the four PROG POWER optos off (bits 1-4).
+            Assert.Equal(1u, controller.Driver.Read32FpgaRegister(3) & 0x1F);
         }
 
         [Fact]

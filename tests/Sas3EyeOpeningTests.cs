@@ -115,6 +115,8 @@ namespace TelbeRen.ValiFrame.Tests
         public void OfflineClient_RunsNothingAndReturnsZeroResults()
         {
             var script = Load(true);
+            // Connecting an offline client keeps it offline.
+            script.Connect("127.0.0.1", TimeSpan.FromSeconds(1), false, false);
 
             script.AcquireWaveform(new Sas3EyeOpeningDsoParameters());
             script.CalculateResult(new Sas3EyeOpeningParameters());

@@ -197,6 +197,12 @@ namespace TelbeRen.ValiFrame.Tests
                 Assert.False(checkBox.Enabled);
                 expertMode.Value = true;
                 Assert.True(checkBox.Enabled);
+                // Shown only in expert mode: the check box appears and goes with the mode.
+                enabled.AccessRights.SetValues(AccessRightE.InExpertMode, AccessRightE.InExpertMode, AccessRightE.Always);
+                expertMode.Value = false;
+                Assert.False(checkBox.Visible);
+                expertMode.Value = true;
+                Assert.True(checkBox.Visible);
             }
         }
 
