@@ -8,7 +8,7 @@ using Xunit;
 
 namespace TelbeRen.ValiFrame.Tests
 {
-    // The oscilloscope driver VFAgDso (009), loaded by VFInstrumentManager from a settings file
+    // The oscilloscope driver VFAgDso (TelbeRen.ValiFrame.Instruments.AgDso), loaded by VFInstrumentManager from a settings file
     // through the assembly's VFInstanceCreator, against the SCPI instrument stand-in
     // (stubs/ScpiInstrument) over the VISA stand-in (stubs/Visa). Each test starts its own stand-in.
     [Collection("ValiFrameBase")]

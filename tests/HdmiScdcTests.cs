@@ -11,8 +11,8 @@ using Xunit;
 
 namespace TelbeRen.ValiFrame.Tests
 {
-    // The HDMI I2C controller's jobs, run as the program runs them (002's I2CControllerForm over the chosen
-    // 003 SCDC system) on the Aardvark stand-in (stubs/Aardvark) and on the Allion box stand-in
+    // The HDMI I2C controller's jobs, run as the program runs them (HdmiI2CController's I2CControllerForm over the chosen
+    // TelbeRen.ValiFrame.Instruments.HdmiScdc SCDC system) on the Aardvark stand-in (stubs/Aardvark) and on the Allion box stand-in
     // (stubs/AllionBox, started here on /dev/ttyUSBAllionTest; Mono opens it only with
     // LD_PRELOAD=bin/libptyioctl.so). Both hold the sink of bin/sample-sink-edid.txt and -scdc.txt.
     public class HdmiScdcTests : IDisposable

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace TelbeRen.ValiFrame.Tests
 {
-    // Calibration tables, CalData and specifications of folder 011.
+    // Calibration tables, CalData and specifications of TelbeRen.ValiFrame.Instruments.
     [Collection("ValiFrameBase")]
     public class InstrumentsTests : IDisposable
     {

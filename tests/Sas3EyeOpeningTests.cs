@@ -8,9 +8,9 @@ using Xunit;
 
 namespace TelbeRen.ValiFrame.Tests
 {
-    // The SAS-3 eye-opening script client (016), loaded by VFInstrumentManager, against its server
+    // The SAS-3 eye-opening script client (TelbeRen.ValiFrame.Instruments.Sas3EyeOpeningScript), loaded by VFInstrumentManager, against its server
     // served in this process on TCP port 10312. The server takes the waveform from the SCPI
-    // instrument stand-in through VFAgDso (009) and runs Sas3EyeOpeningScriptStandalone.exe (008),
+    // instrument stand-in through VFAgDso (TelbeRen.ValiFrame.Instruments.AgDso) and runs Sas3EyeOpeningScriptStandalone.exe,
     // whose MATLAB Runtime is the MWArray stand-in: the script is not run and writes no output file.
     [Collection("N7016A switch")]
     public class Sas3EyeOpeningTests : IDisposable

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace TelbeRen.ValiFrame.Tests
 {
-    // Runs the Sas3EyeOpeningScriptStandalone console program (008) as its own process; the MATLAB
+    // Runs the Sas3EyeOpeningScriptStandalone console program as its own process; the MATLAB
     // Runtime is the MWArray stand-in, which reports the script call on standard error.
     public class Sas3StandaloneTests
     {

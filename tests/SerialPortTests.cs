@@ -7,7 +7,7 @@ using Xunit;
 
 namespace TelbeRen.ValiFrame.Tests
 {
-    // VFSerialPortInstrument (017) against the serial device stand-in (stubs/SerialDevice), started here
+    // VFSerialPortInstrument (TelbeRen.ValiFrame.Instruments.SerialPort) against the serial device stand-in (stubs/SerialDevice), started here
     // as its own process on a pseudo-terminal linked into a fresh temp folder; the port is opened by
     // that path, locally and through VFSerialPortRemoteServer on this process's remoting server.
     public class SerialPortTests : IDisposable

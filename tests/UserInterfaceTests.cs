@@ -11,7 +11,7 @@ using Xunit;
 namespace TelbeRen.ValiFrame.Tests
 {
     /// <summary>
-    /// Dialogs of folder 019 under a display (xvfb-run). A modal dialog is answered from a timer
+    /// Dialogs of TelbeRen.ValiFrame.UserInterface under a display (xvfb-run). A modal dialog is answered from a timer
     /// that runs inside its message loop.
     /// </summary>
     public class UserInterfaceTests

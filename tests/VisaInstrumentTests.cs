@@ -7,7 +7,7 @@ using Xunit;
 
 namespace TelbeRen.ValiFrame.Tests
 {
-    // VFVisaInstrument (020) over the VISA stand-in (stubs/Visa) against the SCPI instrument
+    // VFVisaInstrument (TelbeRen.ValiFrame.Instruments.Visa) over the VISA stand-in (stubs/Visa) against the SCPI instrument
     // stand-in (stubs/ScpiInstrument), started here as its own process on a free loopback port.
     public class VisaInstrumentTests : IDisposable
     {

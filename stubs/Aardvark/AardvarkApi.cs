@@ -1,5 +1,5 @@
 // Stand-in for Total Phase's .NET binding of the Aardvark I2C/SPI host adapter (TotalPhase.AardvarkApi,
-// which calls the adapter's native DLL): only the constants and aa_* functions that folder 003 calls.
+// which calls the adapter's native DLL): only the constants and aa_* functions that TelbeRen.ValiFrame.Instruments.HdmiScdc calls.
 // It simulates one adapter, on port 0, whose I2C bus holds an HDMI sink fed by the adapter's target
 // power: the sink's SCDC registers at address 0x54 and its EDID at 0x50 (E-DDC segment pointer at 0x30).
 // The adapter is plugged in while the environment variable AARDVARK_EDID names the sink's EDID file;

@@ -1,5 +1,5 @@
 // Stand-in for a SCPI instrument reached as TCPIP0::127.0.0.1::<port>::SOCKET (e.g. the oscilloscope
-// that VFAgDso in folder 009 drives). It knows no instrument's command set, only these general rules:
+// that VFAgDso in TelbeRen.ValiFrame.Instruments.AgDso drives). It knows no instrument's command set, only these general rules:
 // - one program message per line ('\n'); commands in it are joined by ';'; a header without a leading
 //   ':' continues the path of the command before it in the same message;
 // - headers are case-insensitive and long and short forms are the same key (WAVeform = WAV, CHANnel1 = CHAN1);

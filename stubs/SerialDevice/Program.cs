@@ -1,5 +1,5 @@
 // Stand-in for a device behind a serial port (e.g. the Arduino fixture that VFSerialPortInstrument in
-// folder 017 drives). It opens a pseudo-terminal pair (Linux, libc), links <link path> to the terminal
+// TelbeRen.ValiFrame.Instruments.SerialPort drives). It opens a pseudo-terminal pair (Linux, libc), links <link path> to the terminal
 // side, so that a program opens that path as its serial port, and answers each line it receives
 // ('\n' ends a line, a '\r' before it is dropped) with one line:
 // - "*IDN?" answers the identity given on the command line;

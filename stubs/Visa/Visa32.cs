@@ -1,5 +1,5 @@
 // Stand-in for the VISA library: the Visa32/AgVisa32 declarations of the native visa32/agvisa32 DLLs
-// and their constants, with only the functions, overloads and attributes that VFVisa32 (folder 020)
+// and their constants, with only the functions, overloads and attributes that VFVisa32 (TelbeRen.ValiFrame.Instruments.Visa)
 // calls. Written from those callers. It does real I/O for TCPIP<n>::<host>::<port>::SOCKET resources
 // over a TCP socket; every other resource kind is reported as not found. Status codes are the VISA
 // codes that VFVisa32 knows.
