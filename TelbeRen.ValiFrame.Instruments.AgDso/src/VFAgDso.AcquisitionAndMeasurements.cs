@@ -574,7 +574,7 @@ namespace TelbeRen.ValiFrame.Instruments {
             // A mean above 1e9 is treated as the instrument's "no result" marker. Real amplitudes
             // are many orders of magnitude smaller, so this limit only separates valid values from
             // the sentinel.
-            if (result > 1e9)
+            if (result > VFAgDsoConst.LargestExpectedNumber)
             {
                 Log.Critical("V amptd measurement failed. No valid signals were found.");
                 throw new ApplicationException("V amptd measurement failed. No valid signals were found.");
@@ -620,13 +620,13 @@ namespace TelbeRen.ValiFrame.Instruments {
             // The scope result is rejected if the mean looks like the no-result marker or if its
             // spread reaches maxStdDev. Either case falls back to a direct query of the delta-time
             // value.
-            if ((result > 1e9) || (ret.StdDev >= maxStdDev))
+            if ((result > VFAgDsoConst.LargestExpectedNumber) || (ret.StdDev >= maxStdDev))
             {
                 //try querying
                 result = QueryDouble("Skew", ":MEAS:DELT? " + sourceA + ", " + sourceB);
                 // The retry check only tests the queried value, since the direct query returns no
                 // spread.
-                if (result > 1e9)
+                if (result > VFAgDsoConst.LargestExpectedNumber)
                 {
                     throw new ApplicationException("Skew measurement failed. No valid signals were found.");
                 }
@@ -674,7 +674,7 @@ namespace TelbeRen.ValiFrame.Instruments {
             // Unlike MeasureSkew, no spread limit and no direct-query fallback are applied here.
             double result = GetResult("Time", sourceA, sourceB).Mean;
 
-            if (result > 1e9)
+            if (result > VFAgDsoConst.LargestExpectedNumber)
             {
                 throw new ApplicationException("Skew measurement failed. No valid signals were found.");
             }
@@ -702,7 +702,7 @@ namespace TelbeRen.ValiFrame.Instruments {
             double result = ret.Mean;
 
             // Same no-result limit as the amplitude: a mean above 1e9 means no edges were found.
-            if (result > 1e9)
+            if (result > VFAgDsoConst.LargestExpectedNumber)
             {
                 Log.Critical("Rise time measurement failed. No valid signals were found.");
                 throw new ApplicationException("Rise time measurement failed. No valid signals were found.");
@@ -723,7 +723,7 @@ namespace TelbeRen.ValiFrame.Instruments {
             var ret = this.GetResult("Fall time", source, ScopeSourceE.None);
             double result = ret.Mean;
 
-            if (result > 1e9)
+            if (result > VFAgDsoConst.LargestExpectedNumber)
             {
                 Log.Critical("Fall time measurement failed. No valid signals were found.");
                 throw new ApplicationException("Fall time measurement failed. No valid signals were found.");
@@ -861,7 +861,7 @@ namespace TelbeRen.ValiFrame.Instruments {
             var ret = this.GetResult("Period", source, ScopeSourceE.None);
             // Max is tested instead of Mean. If any single acquisition has no valid edge, the
             // whole period measurement fails, even when the mean would look plausible.
-            if (ret.Max > 1e9)
+            if (ret.Max > VFAgDsoConst.LargestExpectedNumber)
             {
                 Log.Critical("Period measurement failed. No valid signals were found.");
                 throw new ApplicationException("Period measurement failed. No valid signals were found.");

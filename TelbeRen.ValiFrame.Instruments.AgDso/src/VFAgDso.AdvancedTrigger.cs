@@ -27,29 +27,29 @@ namespace TelbeRen.ValiFrame.Instruments
         return false;
       // The reply shape selects the condition: one field is an enter/exit choice, two fields give
       // a keyword plus a time, and three or more give a time range or a glitch pair.
-      string[] strArray1 = line.Split(',');
-      if (strArray1.Length == 1)
+      string[] fields = line.Split(',');
+      if (fields.Length == 1)
       {
-        if (strArray1[0].StartsWith("EN"))
+        if (fields[0].StartsWith("EN"))
           patternSetup.PatternCondition = DsoTriggerPatternCondition.ENTered;
         else
           patternSetup.PatternCondition = DsoTriggerPatternCondition.EXITed;
       }
-      else if (strArray1.Length == 2)
+      else if (fields.Length == 2)
       {
-        if (strArray1[0].StartsWith("L"))
+        if (fields[0].StartsWith("L"))
           patternSetup.PatternCondition = DsoTriggerPatternCondition.LT;
         else
           patternSetup.PatternCondition = DsoTriggerPatternCondition.GT;
         // double.Parse uses the invariant culture, so a reply with a "." decimal separator is read
         // correctly even under a culture that uses ",".
-        patternSetup.Time = double.Parse(strArray1[1], CultureInfo.InvariantCulture);
+        patternSetup.Time = double.Parse(fields[1], CultureInfo.InvariantCulture);
       }
-      else if (strArray1[0].StartsWith("G"))
+      else if (fields[0].StartsWith("G"))
       {
         patternSetup.PatternCondition = DsoTriggerPatternCondition.GT;
-        patternSetup.Time = double.Parse(strArray1[1], CultureInfo.InvariantCulture);
-        if (strArray1[2].StartsWith("P"))
+        patternSetup.Time = double.Parse(fields[1], CultureInfo.InvariantCulture);
+        if (fields[2].StartsWith("P"))
           patternSetup.GtMode = DsoPatternGTModeE.PEXits;
         else
           patternSetup.GtMode = DsoPatternGTModeE.TIMeout;
@@ -57,8 +57,8 @@ namespace TelbeRen.ValiFrame.Instruments
       else
       {
         patternSetup.PatternCondition = DsoTriggerPatternCondition.RANGe;
-        patternSetup.GtTime = double.Parse(strArray1[1], CultureInfo.InvariantCulture);
-        patternSetup.LtTime = double.Parse(strArray1[2], CultureInfo.InvariantCulture);
+        patternSetup.GtTime = double.Parse(fields[1], CultureInfo.InvariantCulture);
+        patternSetup.LtTime = double.Parse(fields[2], CultureInfo.InvariantCulture);
       }
       string command = ":TRIGger:ADVanced:PATTern:LOGic? CHANnel" + patternSetup.ChannelPatternLogic;
       line = this.QueryString(command);
@@ -67,9 +67,8 @@ namespace TelbeRen.ValiFrame.Instruments
       // Only the first character of the reply is used to decide the logic value.
       patternSetup.PatternLogic = this.GetPatternLogicByFirstLetter(line[0]);
       string name = "Pattern threshold level";
-      string str = ":TRIGger:ADVanced:PATTern:THReshold:LEVel? CHANnel" + patternSetup.ChannelThreshold;
-      double num2 = this.QueryDouble(name, str);
-      patternSetup.ThresholdLevel = num2;
+      string thresholdQuery = ":TRIGger:ADVanced:PATTern:THReshold:LEVel? CHANnel" + patternSetup.ChannelThreshold;
+      patternSetup.ThresholdLevel = this.QueryDouble(name, thresholdQuery);
       return true;
     }
 
@@ -100,15 +99,15 @@ namespace TelbeRen.ValiFrame.Instruments
       // are sent, or the instrument would not be in the mode these commands configure.
       this.SetTriggerMode(DsoTriggerModeE.ADV);
       this.SendCommand(":TRIGger:ADVanced:MODE STATe");
-      string str = "";
+      string clockCommand = "";
       if (stateSetup.DontCare)
-        str = ":TRIGger:ADVanced:STATe:CLOCk DONTcare";
+        clockCommand = ":TRIGger:ADVanced:STATe:CLOCk DONTcare";
       else
-        str = ":TRIGger:ADVanced:STATe:CLOCk " + stateSetup.ClockSource.ToString();
+        clockCommand = ":TRIGger:ADVanced:STATe:CLOCk " + stateSetup.ClockSource.ToString();
       // All state settings go in one message joined by ";" with full ":" paths, so each command is
       // rooted and does not depend on the path of the one before it.
-      string command1 = string.Concat(new object[13]{ str, ";:TRIGger:ADVanced:STATe:LOGic CHANnel", stateSetup.ChannelPatternLogic, ",", stateSetup.PatternLogic.ToString(), ";:TRIGger:ADVanced:STATe:LTYPe ", stateSetup.LogicType.ToString(), ";:TRIGger:ADVanced:STATe:SLOPe ", stateSetup.Slope.ToString(), ";:TRIGger:ADVanced:STATe:THReshold:LEVel CHANnel", stateSetup.ChannelThreshold, ",", stateSetup.ThresholdLevel.ToString(CultureInfo.InvariantCulture) });
-      this.SendCommand(command1);
+      string stateCommand = string.Concat(new object[13]{ clockCommand, ";:TRIGger:ADVanced:STATe:LOGic CHANnel", stateSetup.ChannelPatternLogic, ",", stateSetup.PatternLogic.ToString(), ";:TRIGger:ADVanced:STATe:LTYPe ", stateSetup.LogicType.ToString(), ";:TRIGger:ADVanced:STATe:SLOPe ", stateSetup.Slope.ToString(), ";:TRIGger:ADVanced:STATe:THReshold:LEVel CHANnel", stateSetup.ChannelThreshold, ",", stateSetup.ThresholdLevel.ToString(CultureInfo.InvariantCulture) });
+      this.SendCommand(stateCommand);
     }
 
     public bool GetTriggerAdvancedStateMode(out VFTriggerAdvancedStateSetup stateSetup, int channelLogic, int channelThreshold)
@@ -129,13 +128,13 @@ namespace TelbeRen.ValiFrame.Instruments
       if (line.StartsWith("CHAN"))
       {
         // The channel number is the digits at the end of the reply, such as "CHAN1" or "CHAN12".
-        int num1 = TrailingNumber(line);
-        stateSetup.ClockSource = this.GetChannelByNumber(num1);
+        int clockChannel = TrailingNumber(line);
+        stateSetup.ClockSource = this.GetChannelByNumber(clockChannel);
       }
       else if (line.StartsWith("DONT"))
         stateSetup.DontCare = true;
-      string command1 = ":TRIGger:ADVanced:STATe:LOGic? CHANnel" + stateSetup.ChannelPatternLogic;
-      line = this.QueryString(command1);
+      string logicQuery = ":TRIGger:ADVanced:STATe:LOGic? CHANnel" + stateSetup.ChannelPatternLogic;
+      line = this.QueryString(logicQuery);
       if (line.Equals(""))
         return false;
       stateSetup.PatternLogic = this.GetPatternLogicByFirstLetter(line[0]);
@@ -155,8 +154,8 @@ namespace TelbeRen.ValiFrame.Instruments
         stateSetup.Slope = DsoTriggerSlopeE.POSitive;
       else
         stateSetup.Slope = DsoTriggerSlopeE.NEGative;
-      string command2 = ":TRIGger:ADVanced:STATe:THReshold:LEVel? CHANnel" + stateSetup.ChannelThreshold;
-      stateSetup.ThresholdLevel = this.QueryDouble("Trigger State Threshold", command2);
+      string thresholdQuery = ":TRIGger:ADVanced:STATe:THReshold:LEVel? CHANnel" + stateSetup.ChannelThreshold;
+      stateSetup.ThresholdLevel = this.QueryDouble("Trigger State Threshold", thresholdQuery);
       return true;
     }
 
@@ -197,8 +196,8 @@ namespace TelbeRen.ValiFrame.Instruments
         if (line.Equals(""))
           return false;
         // The channel number is the digits at the end of the reply.
-        int num1 = TrailingNumber(line);
-        delaySetup.ArmSource = this.GetChannelByNumber(num1);
+        int armChannel = TrailingNumber(line);
+        delaySetup.ArmSource = this.GetChannelByNumber(armChannel);
         line = this.QueryString(":TRIGger:ADVanced:DELay:TDLY:ARM:SLOPe?");
         if (line.Equals(""))
           return false;
@@ -211,8 +210,8 @@ namespace TelbeRen.ValiFrame.Instruments
         line = this.QueryString(":TRIGger:ADVanced:DELay:TDLY:TRIGger:SOURce?");
         if (line.Equals(""))
           return false;
-        int num2 = TrailingNumber(line);
-        delaySetup.TriggerSource = this.GetChannelByNumber(num2);
+        int triggerChannel = TrailingNumber(line);
+        delaySetup.TriggerSource = this.GetChannelByNumber(triggerChannel);
         line = this.QueryString(":TRIGger:ADVanced:DELay:TDLY:TRIGger:SLOPe?");
         if (line.Equals(""))
           return false;
@@ -226,8 +225,8 @@ namespace TelbeRen.ValiFrame.Instruments
         string line = this.QueryString(":TRIGger:ADVanced:DELay:EDLY:ARM:SOURce?");
         if (line.Equals(""))
           return false;
-        int num1 = TrailingNumber(line);
-        delaySetup.ArmSource = this.GetChannelByNumber(num1);
+        int armChannel = TrailingNumber(line);
+        delaySetup.ArmSource = this.GetChannelByNumber(armChannel);
         line = this.QueryString(":TRIGger:ADVanced:DELay:EDLY:ARM:SLOPe?");
         if (line.Equals(""))
           return false;
@@ -241,8 +240,8 @@ namespace TelbeRen.ValiFrame.Instruments
         line = this.QueryString(":TRIGger:ADVanced:DELay:EDLY:EVENt:SOURce?");
         if (line.Equals(""))
           return false;
-        int num2 = TrailingNumber(line);
-        delaySetup.EventSource = this.GetChannelByNumber(num2);
+        int eventChannel = TrailingNumber(line);
+        delaySetup.EventSource = this.GetChannelByNumber(eventChannel);
         line = this.QueryString(":TRIGger:ADVanced:DELay:EDLY:EVENt:SLOPe?");
         if (line.Equals(""))
           return false;
@@ -253,8 +252,8 @@ namespace TelbeRen.ValiFrame.Instruments
         line = this.QueryString(":TRIGger:ADVanced:DELay:EDLY:TRIGger:SOURce?");
         if (line.Equals(""))
           return false;
-        int num3 = TrailingNumber(line);
-        delaySetup.TriggerSource = this.GetChannelByNumber(num3);
+        int triggerChannel = TrailingNumber(line);
+        delaySetup.TriggerSource = this.GetChannelByNumber(triggerChannel);
         line = this.QueryString(":TRIGger:ADVanced:DELay:EDLY:TRIGger:SLOPe?");
         if (line.Equals(""))
           return false;
@@ -276,10 +275,8 @@ namespace TelbeRen.ValiFrame.Instruments
       else
         this.SendCommand(":TRIGger:ADVanced:TV:MODE L625");
       // Only DsoTriggerSTVFieldE.one sends field 1; every other value sends field 2.
-      string str = !(stvSetup.Field == DsoTriggerSTVFieldE.one) ? ":TRIGger:ADVanced:TV:STV:FIELd 2" : ":TRIGger:ADVanced:TV:STV:FIELd 1";
-      object[] objArray = new object[6]{ str + ";:TRIGger:ADVanced:TV:STV:LINE ", stvSetup.LineNumber, ";:TRIGger:ADVanced:TV:STV:SOURce ", stvSetup.Source.ToString(), ";:TRIGger:ADVanced:TV:STV:SPOLarity ", stvSetup.Polarity.ToString() };
-      string command = string.Concat(objArray);
-      this.SendCommand(command);
+      string fieldCommand = !(stvSetup.Field == DsoTriggerSTVFieldE.one) ? ":TRIGger:ADVanced:TV:STV:FIELd 2" : ":TRIGger:ADVanced:TV:STV:FIELd 1";
+      this.SendCommand(string.Concat(new object[6]{ fieldCommand + ";:TRIGger:ADVanced:TV:STV:LINE ", stvSetup.LineNumber, ";:TRIGger:ADVanced:TV:STV:SOURce ", stvSetup.Source.ToString(), ";:TRIGger:ADVanced:TV:STV:SPOLarity ", stvSetup.Polarity.ToString() }));
     }
 
     public bool GetTriggerAdvancedStandardTVMode(out VFTriggerAdvancedStandardTVSetup stvSetup)
@@ -291,21 +288,21 @@ namespace TelbeRen.ValiFrame.Instruments
       stvSetup.Polarity = DsoTriggerSlopeE.POSitive;
       stvSetup.Field = DsoTriggerSTVFieldE.one;
       stvSetup.LineNumber = 0;
-      string line1 = this.QueryString(":TRIGger:ADVanced:TV:STV:FIELd?");
-      if (line1.Equals(""))
+      string fieldReply = this.QueryString(":TRIGger:ADVanced:TV:STV:FIELd?");
+      if (fieldReply.Equals(""))
         return false;
       // A reply not starting with "1" is read as field 2.
-      stvSetup.Field = !line1.StartsWith("1") ? DsoTriggerSTVFieldE.two : DsoTriggerSTVFieldE.one;
+      stvSetup.Field = !fieldReply.StartsWith("1") ? DsoTriggerSTVFieldE.two : DsoTriggerSTVFieldE.one;
       stvSetup.LineNumber = this.QueryInt("Trigger TV standard line number", ":TRIGger:ADVanced:TV:STV:LINE?");
-      string line2 = this.QueryString(":TRIGger:ADVanced:TV:STV:SOURce?");
-      if (line2.Equals(""))
+      string sourceReply = this.QueryString(":TRIGger:ADVanced:TV:STV:SOURce?");
+      if (sourceReply.Equals(""))
         return false;
-      int num = TrailingNumber(line2);
-      stvSetup.Source = this.GetChannelByNumber(num);
-      string line3 = this.QueryString(":TRIGger:ADVanced:TV:STV:SPOLarity?");
-      if (line3.Equals(""))
+      int sourceChannel = TrailingNumber(sourceReply);
+      stvSetup.Source = this.GetChannelByNumber(sourceChannel);
+      string polarityReply = this.QueryString(":TRIGger:ADVanced:TV:STV:SPOLarity?");
+      if (polarityReply.Equals(""))
         return false;
-      stvSetup.Polarity = !line3.StartsWith("P") ? DsoTriggerSlopeE.NEGative : DsoTriggerSlopeE.POSitive;
+      stvSetup.Polarity = !polarityReply.StartsWith("P") ? DsoTriggerSlopeE.NEGative : DsoTriggerSlopeE.POSitive;
       return true;
     }
 
@@ -316,9 +313,7 @@ namespace TelbeRen.ValiFrame.Instruments
       // User-defined TV shares the TV advanced mode with the standard TV setup and is picked by
       // the UDTV sub-mode.
       this.SendCommand(":TRIGger:ADVanced:TV:MODE UDTV");
-      object[] objArray = new object[8]{ ":TRIGger:ADVanced:TV:UDTV:ENUMber ", udtvSetup.NumberOfEvents, ";" + ":TRIGger:ADVanced:TV:UDTV:PGTHan ", udtvSetup.MinPulseWidth.ToString(CultureInfo.InvariantCulture), ";" + ":TRIGger:ADVanced:TV:UDTV:POLarity ", udtvSetup.Polarity.ToString(), ";:TRIGger:ADVanced:TV:UDTV:SOURce ", udtvSetup.Source.ToString() };
-      string command = string.Concat(objArray);
-      this.SendCommand(command);
+      this.SendCommand(string.Concat(new object[8]{ ":TRIGger:ADVanced:TV:UDTV:ENUMber ", udtvSetup.NumberOfEvents, ";" + ":TRIGger:ADVanced:TV:UDTV:PGTHan ", udtvSetup.MinPulseWidth.ToString(CultureInfo.InvariantCulture), ";" + ":TRIGger:ADVanced:TV:UDTV:POLarity ", udtvSetup.Polarity.ToString(), ";:TRIGger:ADVanced:TV:UDTV:SOURce ", udtvSetup.Source.ToString() }));
     }
 
     public bool GetTriggerAdvancedUserDefinedTVMode(out VFTriggerAdvancedUserDefinedTVSetup udtvSetup)
@@ -331,15 +326,15 @@ namespace TelbeRen.ValiFrame.Instruments
       // query throws partway through.
       udtvSetup.NumberOfEvents = this.QueryInt("TV User Trigger Event Number", ":TRIGger:ADVanced:TV:UDTV:ENUMber?");
       udtvSetup.MinPulseWidth = this.QueryDouble("Trigger TV User Min Pulse Width", ":TRIGger:ADVanced:TV:UDTV:PGTHan?");
-      string line1 = this.QueryString(":TRIGger:ADVanced:TV:UDTV:POLarity?");
-      if (line1.Equals(""))
+      string polarityReply = this.QueryString(":TRIGger:ADVanced:TV:UDTV:POLarity?");
+      if (polarityReply.Equals(""))
         return false;
-      udtvSetup.Polarity = !line1.StartsWith("P") ? DsoTriggerSlopeE.NEGative : DsoTriggerSlopeE.POSitive;
-      string line2 = this.QueryString(":TRIGger:ADVanced:TV:UDTV:SOURce?");
-      if (line2.Equals(""))
+      udtvSetup.Polarity = !polarityReply.StartsWith("P") ? DsoTriggerSlopeE.NEGative : DsoTriggerSlopeE.POSitive;
+      string sourceReply = this.QueryString(":TRIGger:ADVanced:TV:UDTV:SOURce?");
+      if (sourceReply.Equals(""))
         return false;
-      int num = TrailingNumber(line2);
-      udtvSetup.Source = this.GetChannelByNumber(num);
+      int sourceChannel = TrailingNumber(sourceReply);
+      udtvSetup.Source = this.GetChannelByNumber(sourceChannel);
       return true;
     }
 
@@ -363,26 +358,26 @@ namespace TelbeRen.ValiFrame.Instruments
       pwSetup.Polarity = DsoTriggerSlopeE.POSitive;
       pwSetup.Direction = DsoTriggerPWViolationDirE.LTHan;
       pwSetup.TriggerPoint = DsoTriggerPointE.EPULse;
-      string line1 = this.QueryString(":TRIGger:ADVanced:VIOLation:PWIDth:DIRection?");
-      if (line1.Equals(""))
+      string directionReply = this.QueryString(":TRIGger:ADVanced:VIOLation:PWIDth:DIRection?");
+      if (directionReply.Equals(""))
         return false;
       // Only a reply starting with "G" is GTHan; anything else is read as LTHan.
-      pwSetup.Direction = !line1.StartsWith("G") ? DsoTriggerPWViolationDirE.LTHan : DsoTriggerPWViolationDirE.GTHan;
-      string line2 = this.QueryString(":TRIGger:ADVanced:VIOLation:PWIDth:POLarity?");
-      if (line2.Equals(""))
+      pwSetup.Direction = !directionReply.StartsWith("G") ? DsoTriggerPWViolationDirE.LTHan : DsoTriggerPWViolationDirE.GTHan;
+      string polarityReply = this.QueryString(":TRIGger:ADVanced:VIOLation:PWIDth:POLarity?");
+      if (polarityReply.Equals(""))
         return false;
-      pwSetup.Polarity = !line2.StartsWith("P") ? DsoTriggerSlopeE.NEGative : DsoTriggerSlopeE.POSitive;
-      string line3 = this.QueryString(":TRIGger:ADVanced:VIOLation:PWIDth:SOURce?");
-      if (line3.Equals(""))
+      pwSetup.Polarity = !polarityReply.StartsWith("P") ? DsoTriggerSlopeE.NEGative : DsoTriggerSlopeE.POSitive;
+      string sourceReply = this.QueryString(":TRIGger:ADVanced:VIOLation:PWIDth:SOURce?");
+      if (sourceReply.Equals(""))
         return false;
-      int num = TrailingNumber(line3);
-      pwSetup.Source = this.GetChannelByNumber(num);
+      int sourceChannel = TrailingNumber(sourceReply);
+      pwSetup.Source = this.GetChannelByNumber(sourceChannel);
       pwSetup.Width = this.QueryDouble("Trigger Violation PW width", ":TRIGger:ADVanced:VIOLation:PWIDth:WIDTh?");
-      string line4 = this.QueryString(":TRIGger:PWIDth:TPOint?");
-      if (line4.Equals(""))
+      string triggerPointReply = this.QueryString(":TRIGger:PWIDth:TPOint?");
+      if (triggerPointReply.Equals(""))
         return false;
       // A reply starting with "E" is EPULse, any other is TIMeout.
-      pwSetup.TriggerPoint = !line4.StartsWith("E") ? DsoTriggerPointE.TIMeout : DsoTriggerPointE.EPULse;
+      pwSetup.TriggerPoint = !triggerPointReply.StartsWith("E") ? DsoTriggerPointE.TIMeout : DsoTriggerPointE.EPULse;
       return true;
     }
 

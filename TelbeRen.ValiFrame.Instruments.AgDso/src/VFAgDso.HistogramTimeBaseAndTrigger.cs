@@ -179,7 +179,7 @@ namespace TelbeRen.ValiFrame.Instruments
 
             // Values above 1E9 are treated as the instrument's no-result marker; the threshold
             // catches the infinite sentinel without comparing exactly.
-            if (measureMean>1E9)
+            if (measureMean>VFAgDsoConst.LargestExpectedNumber)
             {
                 Log.Critical("DDPWS measurement failed. No valid signals were found.");
                 throw new ApplicationException("DDPWS measurement failed. No valid signals were found."); 
@@ -368,7 +368,7 @@ namespace TelbeRen.ValiFrame.Instruments
         {
             // 10000 is returned unchanged when disconnected, so callers see a plausible count
             // rather than an error.
-            int peakHits = 10000;
+            int peakHits = VFAgDsoConst.OfflineHitsNumber;
             if (!Connected)
                 return peakHits;
             MeasureSendValid.Set(false);
@@ -395,7 +395,7 @@ namespace TelbeRen.ValiFrame.Instruments
         /// <returns></returns>
         public int GetHistogramHits()
         {
-            const int hits = 10000;
+            const int hits = VFAgDsoConst.OfflineHitsNumber;
             if (!Connected)
                 return hits;
             MeasureSendValid.Set(false);

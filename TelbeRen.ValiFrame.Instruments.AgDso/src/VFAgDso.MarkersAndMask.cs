@@ -818,8 +818,7 @@ namespace TelbeRen.ValiFrame.Instruments
                 // While disconnected mask testing is reported as enabled.
                 return true;
             }
-            bool s = (QueryBool("Mask Enable", ":MTES:ENAB?"));
-            return s;
+            return QueryBool("Mask Enable", ":MTES:ENAB?");
         }
 
         public void SetMaskEnable(bool enable)

@@ -888,8 +888,7 @@ namespace TelbeRen.ValiFrame.Instruments
 
             // Unlike the chunked overload, this reads the whole range in one request, so a large
             // size can go over the transfer limit.
-            var res = GetWaveformYDataInternal(highResolution, startIndex, size, yIncrement, yOrigin);
-            return res;
+            return GetWaveformYDataInternal(highResolution, startIndex, size, yIncrement, yOrigin);
         }
 
         private void SetWaveformResolution(bool highResolution)

@@ -70,12 +70,12 @@ namespace TelbeRen.ValiFrame.Instruments
 
             // The reply is one flat comma list of name and value fields for all active
             // measurements; it is searched by name below.
-            string[] resultString = QueryString(":MEAS:RESULTS? ").Split(',');
+            string[] fields = QueryString(":MEAS:RESULTS? ").Split(',');
 
-            string MeasureSource = measurement;
+            string label = measurement;
             string Source1 = "";
             string Source2 = "";
-            ScopeMeasResult ResultMeausre = new ScopeMeasResult();
+            ScopeMeasResult result = new ScopeMeasResult();
 
             Source1 = GetMeasurementSourceName(source1);
             Source2 = GetMeasurementSourceName(source2);
@@ -84,49 +84,49 @@ namespace TelbeRen.ValiFrame.Instruments
             // max(1)", and two sources give "Data TIE(1-2)".
             if ((Source1 != "") && (Source2 != ""))
             {
-                MeasureSource = MeasureSource + "(" + Source1 + "-" + Source2 + ")";
+                label = label + "(" + Source1 + "-" + Source2 + ")";
             }
             else if (Source1 != "")
             {
-                MeasureSource = MeasureSource + "(" + Source1 + ")";
+                label = label + "(" + Source1 + ")";
             }
             else if (Source2 != "")
             {
-                MeasureSource = MeasureSource + "(" + Source2 + ")";
+                label = label + "(" + Source2 + ")";
             }
 
-            for (int i = 0; i < resultString.Length; i++)
+            for (int i = 0; i < fields.Length; i++)
             {
                 // The name must match exactly and at least six fields must follow it, so indexes
                 // i+1..i+6 stay in range; a shorter tail is skipped and the loop keeps searching.
-                if (resultString[i] == MeasureSource && resultString.Length > i + 6)
+                if (fields[i] == label && fields.Length > i + 6)
                 {
-                    ResultMeausre.Current = ParseDouble(resultString[i + 1]);
+                    result.Current = ParseDouble(fields[i + 1]);
 
                     // When per-result validity sending is on, a status field sits after the
                     // current value, so the remaining fields shift one place right; i++ applies
                     // that shift to the reads below.
                     if (sendValid)
                     {
-                        ResultMeausre.ResultState = ParseInt(resultString[i + 2]);
+                        result.ResultState = ParseInt(fields[i + 2]);
                         i++;
                     }
                     else
                     {
                         // -1 marks that no status field was sent, so no state is known.
-                        ResultMeausre.ResultState = -1;
+                        result.ResultState = -1;
                     }
-                    ResultMeausre.Min = ParseDouble(resultString[i + 2]);
-                    ResultMeausre.Max = ParseDouble(resultString[i + 3]);
-                    ResultMeausre.Mean = ParseDouble(resultString[i + 4]);
-                    ResultMeausre.StdDev = ParseDouble(resultString[i + 5]);
-                    ResultMeausre.NoOfMeas = ParseInt(resultString[i + 6]);
-                    return ResultMeausre;
+                    result.Min = ParseDouble(fields[i + 2]);
+                    result.Max = ParseDouble(fields[i + 3]);
+                    result.Mean = ParseDouble(fields[i + 4]);
+                    result.StdDev = ParseDouble(fields[i + 5]);
+                    result.NoOfMeas = ParseInt(fields[i + 6]);
+                    return result;
                 }
             }
             // If no matching name is found, every field keeps the default of a fresh
             // ScopeMeasResult.
-            return ResultMeausre;
+            return result;
         }
 
         /// <summary>
@@ -1068,12 +1068,12 @@ namespace TelbeRen.ValiFrame.Instruments
             value = GetResult("V max", source, ScopeSourceE.None).Mean;
 
             // A mean above 1e9 is taken as no valid signal; one retry after 5 s, then it throws.
-            if (value > 1e9)
+            if (value > VFAgDsoConst.LargestExpectedNumber)
             {
                 Thread.Sleep(5000);
 
                 value = GetResult("V max", source, ScopeSourceE.None).Mean;
-                if (value > 1e9)
+                if (value > VFAgDsoConst.LargestExpectedNumber)
                 {
                     Log.Critical("V max measurement failed. No valid signals were found.");
                     throw new ApplicationException("V max measurement failed. No valid signals were found.");
@@ -1089,7 +1089,7 @@ namespace TelbeRen.ValiFrame.Instruments
             Thread.Sleep((int)(integrationTimeInSeconds * 1000));
 
             double value = GetResult("V max", source, ScopeSourceE.None).Mean;
-            if (value > 1e9)
+            if (value > VFAgDsoConst.LargestExpectedNumber)
             {
                 Log.Critical("V max measurement failed. No valid signals were found.");
                 throw new ApplicationException("V max measurement failed. No valid signals were found.");
@@ -1122,12 +1122,12 @@ namespace TelbeRen.ValiFrame.Instruments
             double value = 0.0d;
             value = GetResult("V min", source, ScopeSourceE.None).Mean;
 
-            if (value > 1e9)
+            if (value > VFAgDsoConst.LargestExpectedNumber)
             { 
                 Thread.Sleep(5000);
 
                 value = GetResult("V min", source, ScopeSourceE.None).Mean;
-                if (value > 1e9)
+                if (value > VFAgDsoConst.LargestExpectedNumber)
                 {
                     Log.Critical("V min measurement failed. No valid signals were found.");
                     throw new ApplicationException("V min measurement failed. No valid signals were found.");
