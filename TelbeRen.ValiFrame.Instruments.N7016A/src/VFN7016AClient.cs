@@ -1,5 +1,6 @@
 using System;
 using System.Net;
+using TelbeRen.ValiFrame.Base;
 
 namespace TelbeRen.ValiFrame.Instruments
 {
@@ -9,7 +10,7 @@ namespace TelbeRen.ValiFrame.Instruments
     /// </summary>
     public class VFN7016AClient : IVFN7016AClient
     {
-        public const int PortNumber = 10312;
+        public const int PortNumber = VFRemoting.Port;
         public const string Name = "VFN7016AServer";
         IVFN7016A m_Server;
         bool m_ConnectedToServer;

@@ -12,7 +12,7 @@ namespace TelbeRen.ValiFrame.Instruments
     /// </summary>
     public class VFN7018A : VFBaseInstrument, TypeC.ITypeCPdoController, TypeC.ITypeCController
     {
-        public const int DefaultRemotingPort = 10312;
+        public const int DefaultRemotingPort = VFRemoting.Port;
         public const string DefaultRemotingServerName = "VFN7018AServer";
         public const string DefaultDeviceName = "Keysight N7018A";
 

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Tcp;
 using System.Runtime.Remoting;
+using TelbeRen.ValiFrame.Base;
 
 namespace TelbeRen.ValiFrame.Instruments
 {
@@ -14,7 +15,7 @@ namespace TelbeRen.ValiFrame.Instruments
         /// <summary>
         /// The port number used to communicate with the host
         /// </summary>
-        public const int PortNumber = 10312;
+        public const int PortNumber = VFRemoting.Port;
 
         /// <summary>
         /// The standard name of the client/server
