@@ -205,9 +205,9 @@ namespace TelbeRen.ValiFrame.Instruments.Hdmi
             int red, green, blue;
             GetColor(x, y, out red, out green, out blue);
             int shift = m_ColorDepth - 8;
-            red = (int)(red >> shift) & 0xff;
-            green = (int)(green >> shift) & 0xff;
-            blue = (int)(blue >> shift) & 0xff;
+            red = (red >> shift) & 0xff;
+            green = (green >> shift) & 0xff;
+            blue = (blue >> shift) & 0xff;
             return Color.FromArgb(red, green, blue);
         }
 
@@ -333,21 +333,21 @@ namespace TelbeRen.ValiFrame.Instruments.Hdmi
         public void GetColorForAspectRatioTestImage(int x, int y, out int red, out int green, out int blue)
         {
             double intensity = (double)ColorBarIntensity / 100;
-            int hr = (int)(m_HResolution / PixelRepetition);
-            int vr = (int)(m_VResolution / PixelRepetition);
+            int hr = m_HResolution / PixelRepetition;
+            int vr = m_VResolution / PixelRepetition;
             int w = 0;
             switch (AspectRatio)
             {
                 // Integer division comes first. At hr = 640: 640/16*9 = 360, so deltaX = 140 and
                 // black covers 140..500. An aspect ratio not listed leaves w = 0, which gives a
                 // full grey frame except one black column at hr/2.
-                case AspectRatioE.A16_9: w = (int)(hr / 16 * 9); break;
-                case AspectRatioE.A21_9: w = (int)(hr / 21 * 9); break;
-                case AspectRatioE.A256_135: w = (int)(hr / 256 * 135); break;
-                case AspectRatioE.A4_3: w = (int)(hr / 4 * 3); break;
-                case AspectRatioE.A64_27: w = (int)(hr / 64 * 27); break;
+                case AspectRatioE.A16_9: w = hr / 16 * 9; break;
+                case AspectRatioE.A21_9: w = hr / 21 * 9; break;
+                case AspectRatioE.A256_135: w = hr / 256 * 135; break;
+                case AspectRatioE.A4_3: w = hr / 4 * 3; break;
+                case AspectRatioE.A64_27: w = hr / 64 * 27; break;
             }
-            int deltaX = (int)((hr - w) / 2);
+            int deltaX = (hr - w) / 2;
 
             // The test uses > rather than >=, so column deltaX + w is still black and the window
             // is w + 1 pixels wide.
@@ -566,10 +566,9 @@ namespace TelbeRen.ValiFrame.Instruments.Hdmi
                         else
                             pos += m_HResolution / PixelRepetition / m_ColorTableData[r].Length;
                     }
-                    // The cast is redundant, since pos is already an int. An empty row makes pos
-                    // 0, and the colour stays black.
+                    // An empty row makes pos 0, and the colour stays black.
                     if (pos > 0)
-                        x %= (int)pos;
+                        x %= pos;
                     pos = 0;
                     for (int i = 0; i < m_ColorTableData[r].Length; i++)
                     {
@@ -692,7 +691,7 @@ namespace TelbeRen.ValiFrame.Instruments.Hdmi
             double intensity = (double)ColorBarIntensity / 100;
 
             // At 640 pixels each column is 80 wide. Pixels from 7*80 to the end are black.
-            int deltaX = (int)(m_HResolution / PixelRepetition / 8);
+            int deltaX = m_HResolution / PixelRepetition / 8;
             if (x < deltaX * 1)
             {
                 red = (int)(m_MaxColorValue * intensity);
@@ -1036,8 +1035,8 @@ namespace TelbeRen.ValiFrame.Instruments.Hdmi
         protected void GetColorForMultiformatColorBar(int x, int y, out int red, out int green, out int blue)
         {
             int C = m_MaxColorValue;
-            int H = (int)(m_HResolution / PixelRepetition);
-            int V = (int)m_VResolution;
+            int H = m_HResolution / PixelRepetition;
+            int V = m_VResolution;
 
             if (y < 7 * V / 12)
             {
@@ -1158,8 +1157,8 @@ namespace TelbeRen.ValiFrame.Instruments.Hdmi
         /// </summary>
         private void GetColorForChessboard(int x, int y, out int red, out int green, out int blue)
         {
-            int H = (int)(m_HResolution / PixelRepetition);
-            int V = (int)m_VResolution;
+            int H = m_HResolution / PixelRepetition;
+            int V = m_VResolution;
             int showRed = x * 8 / H;
             int showBlue = y * 6 / V;
             if ((showRed + showBlue) % 2 == 0)
@@ -1188,7 +1187,7 @@ namespace TelbeRen.ValiFrame.Instruments.Hdmi
             int levelZero = m_MaxColorValue / 2;
             int headRoom = (int)(235 * Math.Pow(2, m_ColorDepth - 8));
             int white = m_MaxColorValue;
-            int H = (int)(m_HResolution / PixelRepetition);
+            int H = m_HResolution / PixelRepetition;
 
             if (x < 3 * H / 15)
                 red = green = blue = levelZero;
