@@ -14,11 +14,11 @@ namespace TelbeRen.ValiFrame.Instruments
     /// </summary>
     public class TotalPhaseAardvark : ITotalPhaseAardvark
     {
-        private byte m_TargetPower = (byte)(AardvarkApi.AA_TARGET_POWER_BOTH);
+        private byte m_TargetPower = AardvarkApi.AA_TARGET_POWER_BOTH;
         private int m_Aardvark = 0;
         private TotalPhaseAardvarkDevice m_Device;
 
-        private byte m_I2CPullUp = (byte)(AardvarkApi.AA_I2C_PULLUP_BOTH);
+        private byte m_I2CPullUp = AardvarkApi.AA_I2C_PULLUP_BOTH;
         /// <summary>
         /// Bitrate in kHz, default 100 and limited to the range 100 to 400.
         /// </summary>
@@ -50,11 +50,11 @@ namespace TelbeRen.ValiFrame.Instruments
             {
                 if (value == TotalPhaseAardvarkPullUpE.I2cPullUp_None)
                 {
-                    m_I2CPullUp = (byte)AardvarkApi.AA_I2C_PULLUP_NONE;
+                    m_I2CPullUp = AardvarkApi.AA_I2C_PULLUP_NONE;
                 }
                 else
                 {
-                    m_I2CPullUp = (byte)AardvarkApi.AA_I2C_PULLUP_BOTH; 
+                    m_I2CPullUp = AardvarkApi.AA_I2C_PULLUP_BOTH; 
                 }
 
                 if (Connected == false)
@@ -131,9 +131,7 @@ namespace TelbeRen.ValiFrame.Instruments
 
         public void Connect()
         {
-            List<TotalPhaseAardvarkDevice> devices = new List<TotalPhaseAardvarkDevice>();
-           
-            devices = DiscoverDevices();
+            List<TotalPhaseAardvarkDevice> devices = DiscoverDevices();
 
             // Exactly one adapter must be present; zero or several throw.
             if (devices.Count == 1)
@@ -169,13 +167,13 @@ namespace TelbeRen.ValiFrame.Instruments
             if (m_Aardvark < 0)
             {
                 m_Connected = false;
-                string errorMessage = AardvarkApi.aa_status_string((int)m_Aardvark);
+                string errorMessage = AardvarkApi.aa_status_string(m_Aardvark);
                 if ((errorMessage == null) || (errorMessage == ""))
                 {
                     errorMessage = "Undefined error occurred.";
                 }
                 VFLogger.Instance.Info("Error, " + errorMessage);
-                AardvarkApi.aa_close((int)m_Aardvark); 
+                AardvarkApi.aa_close(m_Aardvark); 
                 return;
             }
 
@@ -272,7 +270,7 @@ namespace TelbeRen.ValiFrame.Instruments
                         }
                         VFLogger.Instance.Info("Error, " + errorMessage);
                     }
-                    AardvarkApi.aa_close((int)(aardvark));
+                    AardvarkApi.aa_close(aardvark);
                 }
             }
             catch(Exception e)
@@ -287,7 +285,7 @@ namespace TelbeRen.ValiFrame.Instruments
         //  Using the flag AA_I2C_NO_FLAGS will close I2C transactions with stop conditions.
         //  Multiple I2C transactions using repeated start conditions work like this:
         //  1. To start the repeated start condition, specify the flag AA_I2C_NO_STOP.
-        //  2. Keep specifying the flag AA_I2C_NO_STOP for all subsequent I2C transactions (ushortas).
+        //  2. Keep specifying the flag AA_I2C_NO_STOP for all subsequent I2C transactions (register reads/writes).
         //  3. To stop repeated starts and terminate with a standard I2C stop,
         //     specify the flag AA_I2C_NO_FLAGS for the last I2C transaction (last register read).
 
