@@ -34,23 +34,21 @@ namespace TelbeRen.ValiFrame.Instruments
 
             if (m_SerialPort.IsOpen == false)
             {
-                List<string> portNames = new List<string>();
-
                 // Registry entries can outlive an unplugged device, so these names are only
                 // candidates until matched against live ports below.
-                portNames = ComPortNames("0AE3", "0483");
+                List<string> portNames = ComPortNames("0AE3", "0483");
 
                 if (portNames.Count > 0)
                 {
-                    string[] portNamesFromPnpDevices = SerialPort.GetPortNames();
+                    string[] livePortNames = SerialPort.GetPortNames();
                     // Sorting makes the choice repeatable when several matching ports exist: the
                     // lowest name in ordinal order wins, so "COM10" comes before "COM3".
-                    Array.Sort(portNamesFromPnpDevices);
-                    foreach (string names in portNamesFromPnpDevices)
+                    Array.Sort(livePortNames);
+                    foreach (string portName in livePortNames)
                     {
-                        if (portNames.Contains(names))
+                        if (portNames.Contains(portName))
                         {
-                            m_SerialPort.PortName = names;
+                            m_SerialPort.PortName = portName;
                             found = true;
                             break;
                         }
@@ -107,7 +105,7 @@ namespace TelbeRen.ValiFrame.Instruments
         {
             // The unescaped dot matches any single character, usually the "&" between the vendor
             // and product parts.
-            var m_RegexToMatch = new Regex(string.Format("^VID_{0}.PID_{1}", VID, PID), RegexOptions.IgnoreCase);
+            var vidPidPattern = new Regex(string.Format("^VID_{0}.PID_{1}", VID, PID), RegexOptions.IgnoreCase);
             List<string> portNames = new List<string>();
 
             var usbDevices = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Enum");
@@ -117,7 +115,7 @@ namespace TelbeRen.ValiFrame.Instruments
                 var currentSubKey = usbDevices.OpenSubKey(subKey);
                 foreach (var instanceKeyName in currentSubKey.GetSubKeyNames())
                 {
-                    if (m_RegexToMatch.Match(instanceKeyName).Success)
+                    if (vidPidPattern.Match(instanceKeyName).Success)
                     {
                         var instanceKey = currentSubKey.OpenSubKey(instanceKeyName);
                         foreach (var deviceKeyName in instanceKey.GetSubKeyNames())

@@ -78,13 +78,13 @@ namespace TelbeRen.ValiFrame.Instruments.N7018A
             // When not connected this returns 0.0.0 instead of throwing, so callers must treat
             // 0.0.0 as "unknown".
             if (!Connected)
-                return ret = new Version(0, 0, 0);
+                return new Version(0, 0, 0);
 
             // The value comes from the version of the assembly that defines TypeCTestController,
             // not from a query to the instrument, so it changes only when that assembly is
             // replaced.
-            Assembly keysightSendPowerDTSAssembly = typeof(TypeCTestController).Assembly;
-            ret = keysightSendPowerDTSAssembly.GetName().Version;
+            Assembly controllerAssembly = typeof(TypeCTestController).Assembly;
+            ret = controllerAssembly.GetName().Version;
 
             VFLogger.Instance.Internal("FirmwareVersion: '" + ret.ToString() + "'");
 

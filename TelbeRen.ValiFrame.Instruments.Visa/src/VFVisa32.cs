@@ -307,10 +307,10 @@ namespace TelbeRen.ValiFrame.Instruments
                     WriteString("*IDN?", true);
                     // The *IDN? reply is expected as four comma fields: company, model, serial,
                     // firmware.
-                    string[] resourceDescriptor = ReadString().Split(',');
+                    string[] idnFields = ReadString().Split(',');
 
                     // A reply with fewer than four fields is skipped and its session closed.
-                    if (resourceDescriptor.Length < 4)
+                    if (idnFields.Length < 4)
                     {
                         CloseElement(m_InstrumentId);
                         continue;
@@ -318,10 +318,10 @@ namespace TelbeRen.ValiFrame.Instruments
                     var instrumentInfo = new Instrument
                     {
                         VisaAddress = desc,
-                        Company = resourceDescriptor[0],
-                        Model = resourceDescriptor[1],
-                        SerialNumber = resourceDescriptor[2],
-                        Firmware = resourceDescriptor[3]
+                        Company = idnFields[0],
+                        Model = idnFields[1],
+                        SerialNumber = idnFields[2],
+                        Firmware = idnFields[3]
                     };
                     computerOutput.Add(instrumentInfo);
 
@@ -780,26 +780,26 @@ namespace TelbeRen.ValiFrame.Instruments
             }
             else if (type == Instruments.IEEEBinaryType.BinaryType_I1)
             {
-                sbyte[] retVal1 = new sbyte[output.Length];
-                for (int i = 0; i < retVal1.Length; i++)
+                sbyte[] signedBytes = new sbyte[output.Length];
+                for (int i = 0; i < signedBytes.Length; i++)
                 {
-                    retVal1[i] = (sbyte)output[i];
+                    signedBytes[i] = (sbyte)output[i];
                 }
-                return retVal1;
+                return signedBytes;
             }
             else if (type == Instruments.IEEEBinaryType.BinaryType_I2)
             {
                 // Two bytes per value; an odd trailing byte is dropped.
-                short[] retVal2 = new short[output.Length / 2];
+                short[] words = new short[output.Length / 2];
                 int j = 0;
 
                 for (int i = 0; i < output.Length; i += 2)
                 {
                     // Bytes are swapped before BitConverter, converting the big-endian data on a
                     // little-endian host.
-                    retVal2[j++] = BitConverter.ToInt16(new byte[] { output[i + 1], output[i] }, 0);
+                    words[j++] = BitConverter.ToInt16(new byte[] { output[i + 1], output[i] }, 0);
                 }
-                return retVal2;
+                return words;
             }
 
             // Any other IEEEBinaryType is not handled.

@@ -417,8 +417,8 @@ namespace TelbeRen.ValiFrame.Instruments
         /// </summary>
         static public string CreateIEEEBlockHeader( string sequenceString )
         {
-            string sgetList = (sequenceString.Length).ToString();
-            return "#" + (sgetList.Length).ToString() + sgetList;
+            string lengthDigits = (sequenceString.Length).ToString();
+            return "#" + (lengthDigits.Length).ToString() + lengthDigits;
         }
 
         public override void Connect(string address, TimeSpan timeOut, bool queryIdentity, bool performReset)

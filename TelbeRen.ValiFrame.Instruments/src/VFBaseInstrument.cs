@@ -224,30 +224,30 @@ namespace TelbeRen.ValiFrame.Instruments
             string Delimiter = "::";
             // Splits on "::" only, so a VISA resource string must have four fields, or five or six for USB,
             // to get past Other. Any other count, including an empty address, always yields Other.
-            string[] result1 = address.Split(new string[] { Delimiter }, StringSplitOptions.None);
-            if (result1.Length == 4 || ((result1.Length == 5 || result1.Length == 6) && result1[0].Contains("USB")))//It's a socket, tcpip, usb
+            string[] addressFields = address.Split(new string[] { Delimiter }, StringSplitOptions.None);
+            if (addressFields.Length == 4 || ((addressFields.Length == 5 || addressFields.Length == 6) && addressFields[0].Contains("USB")))//It's a socket, tcpip, usb
             {
                 // The first field is tested with Contains, so the board index may follow the
                 // interface name. The USB test runs first, so a first field that holds both names
                 // counts as Usb.
-                if (result1[0].Contains("USB"))
+                if (addressFields[0].Contains("USB"))
                 {
                     result = VisaInstrumentConnectionTypeE.Usb;
                 }
-                else if (result1[0].Contains("TCPIP"))
+                else if (addressFields[0].Contains("TCPIP"))
                 {
                     // The inst and hislip checks use Contains on the third field, while the socket
                     // check needs an exact "SOCKET" in the fourth. A TCPIP address that matches
                     // none of them stays Other.
-                    if (result1[2].Contains("inst"))
+                    if (addressFields[2].Contains("inst"))
                     {
                         result = VisaInstrumentConnectionTypeE.TcpIp_inst;
                     }
-                    else if (result1[2].Contains("hislip"))
+                    else if (addressFields[2].Contains("hislip"))
                     {
                         result = VisaInstrumentConnectionTypeE.TcpIp_hislip;
                     }
-                    else if (result1[3] == "SOCKET")
+                    else if (addressFields[3] == "SOCKET")
                     {
                         result = VisaInstrumentConnectionTypeE.TcpIp_socket;
                     }

@@ -291,7 +291,7 @@ namespace TelbeRen.ValiFrame.Instruments.Hdmi
         /// <inheritdoc />
         public override void GetCounter(out double bitCounter, out double errorCounter)
         {
-            CharacterError cer = new CharacterError();
+            CharacterError cer;
             GetCounter(out bitCounter, out errorCounter, out cer);
         }
 
@@ -661,24 +661,24 @@ namespace TelbeRen.ValiFrame.Instruments.Hdmi
         public override void SetFrlNoRetrain(byte frlNoRetrainByteCode)
         {
             // Only code 2 turns no-retrain on, and every other value turns it off.
-            string m_NorRetrainValue = (frlNoRetrainByteCode == 2) ? "1" : "0";
+            string noRetrainValue = (frlNoRetrainByteCode == 2) ? "1" : "0";
 
-          m_AllionController.SendCommand("flt_nr "+m_NorRetrainValue);
+          m_AllionController.SendCommand("flt_nr "+noRetrainValue);
         }
 
         /// <inheritdoc />
         public override UpdateFlags ReadUpdateFlags()
         {
-            bool t_FLT_Update, t_FRL_Start;
+            bool fltUpdate, frlStart;
             // Each flag is the last space-separated token of the reply, parsed as a decimal
             // integer. Any non-zero value counts as true.
-            t_FLT_Update = Convert.ToBoolean(Convert.ToInt32(m_AllionController.SendCommand("flt_update?").Trim().Split(new char[] { ' ' }).Last()));
-            t_FRL_Start = Convert.ToBoolean(Convert.ToInt32(m_AllionController.SendCommand("frl_start?").Trim().Split(new char[] { ' ' }).Last()));
+            fltUpdate = Convert.ToBoolean(Convert.ToInt32(m_AllionController.SendCommand("flt_update?").Trim().Split(new char[] { ' ' }).Last()));
+            frlStart = Convert.ToBoolean(Convert.ToInt32(m_AllionController.SendCommand("frl_start?").Trim().Split(new char[] { ' ' }).Last()));
 
             return new UpdateFlags()
             {
-                FLT_update = t_FLT_Update,
-                FRL_start = t_FRL_Start
+                FLT_update = fltUpdate,
+                FRL_start = frlStart
             };
         }
 
@@ -692,8 +692,8 @@ namespace TelbeRen.ValiFrame.Instruments.Hdmi
             // "Clock_Detected:" lines, or ElementAt throws.
             IEnumerable<ushort> lockedFlags = AllLines
                 .Where(line => line.Contains("Locked:"))
-                .Select(errorCountLine =>
-                                Convert.ToUInt16(errorCountLine.Split(new[] { ' ' })
+                .Select(lockedLine =>
+                                Convert.ToUInt16(lockedLine.Split(new[] { ' ' })
                                     .Last(), 16));
             StatusFlags retval = new StatusFlags();
             retval.Ch0_Ln0_Locked = Convert.ToBoolean(lockedFlags.ElementAt(0));
