@@ -200,7 +200,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 			}
 			set
 			{
-				var ret = Set(() => ForceSbuLineReversal, ref forceSbuLineReversal, value);
+				Set(() => ForceSbuLineReversal, ref forceSbuLineReversal, value);
 			}
 		}
 
@@ -215,7 +215,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 			}
 			set
 			{
-				var ret = Set(() => DriverConnected, ref driverConnected, value);
+				Set(() => DriverConnected, ref driverConnected, value);
 			}
 		}
 
@@ -230,7 +230,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 			}
 			set
 			{
-				var ret = Set(() => TypeCConnected, ref typeCConnected, value);
+				Set(() => TypeCConnected, ref typeCConnected, value);
 			}
 		}
 		#endregion
@@ -571,7 +571,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 			}
 			set
 			{
-				var ret = Set(() => DutPowerRole, ref dutPowerRole, value);
+				Set(() => DutPowerRole, ref dutPowerRole, value);
 			}
 		}
 		#endregion
@@ -753,7 +753,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 			}
 			set
 			{
-				var ret = Set(() => SelectedConfigChannel, ref selectedConfigChannel, value);
+				Set(() => SelectedConfigChannel, ref selectedConfigChannel, value);
 			}
 		}
 
@@ -768,7 +768,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 			}
 			set
 			{
-				var ret = Set(() => SelectedPowerRole, ref selectedPowerRole, value);
+				Set(() => SelectedPowerRole, ref selectedPowerRole, value);
 			}
 		}
 
@@ -780,7 +780,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 			}
 			set
 			{
-				var ret = Set(() => SelectedDataRole, ref selectedDataRole, value);
+				Set(() => SelectedDataRole, ref selectedDataRole, value);
 			}
 		}
 
@@ -792,7 +792,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 			}
 			set
 			{
-				var ret = Set(() => SelectedOperatingMode, ref selectedOperatingMode, value);
+				Set(() => SelectedOperatingMode, ref selectedOperatingMode, value);
 			}
 		}
 		#endregion
@@ -817,7 +817,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 			}
 			set
 			{
-				var ret = Set(() => ConfiguredConfigChannel, ref configuredConfigChannel, value);
+				Set(() => ConfiguredConfigChannel, ref configuredConfigChannel, value);
 			}
 		}
 
@@ -832,7 +832,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 			}
 			set
 			{
-				var ret = Set(() => ConfiguredPowerRole, ref configuredPowerRole, value);
+				Set(() => ConfiguredPowerRole, ref configuredPowerRole, value);
 			}
 		}
 
@@ -844,7 +844,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 			}
 			set
 			{
-				var ret = Set(() => ConfiguredDataRole, ref configuredDataRole, value);
+				Set(() => ConfiguredDataRole, ref configuredDataRole, value);
 			}
 		}
 
@@ -856,7 +856,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 			}
 			set
 			{
-				var ret = Set(() => ConfiguredOperatingMode, ref configuredOperatingMode, value);
+				Set(() => ConfiguredOperatingMode, ref configuredOperatingMode, value);
 			}
 		}
 		#endregion
@@ -883,7 +883,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 			}
 			set
 			{
-				var ret = Set(() => IsConnected, ref mIsConnected, value);
+				Set(() => IsConnected, ref mIsConnected, value);
 				// These lines run even when Set reports no change, so the status text and color
 				// always follow the current value.
 				ControllerConnectionStatus = IsConnected ? "Connected" : "Disconnected";
@@ -902,7 +902,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 			}
 			set
 			{
-				var ret = Set(() => ControllerConnectionStatus, ref controllerConnectionStatus, value);
+				Set(() => ControllerConnectionStatus, ref controllerConnectionStatus, value);
 			}
 		}
 
@@ -917,7 +917,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 			}
 			set
 			{
-				var ret = Set(() => ControllerConnectionStatusColor, ref controllerConnectionStatusColor, value);
+				Set(() => ControllerConnectionStatusColor, ref controllerConnectionStatusColor, value);
 			}
 		}
 		#endregion
@@ -948,7 +948,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 			}
 			set
 			{
-				var ret = Set(() => LogText, ref logText, value);
+				Set(() => LogText, ref logText, value);
 			}
 		}
 
@@ -963,7 +963,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 			}
 			set
 			{
-				var ret = Set(() => LogAutoScroll, ref logAutoScroll, value);
+				Set(() => LogAutoScroll, ref logAutoScroll, value);
 			}
 		}
 		#endregion
@@ -1047,7 +1047,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 			}
 			set
 			{
-				var ret = Set(() => DataConnectionMade, ref dataConnectionMade, value);
+				Set(() => DataConnectionMade, ref dataConnectionMade, value);
 				// The status text and color are refreshed on every assignment, not only on a
 				// change.
 				DataConnectionStatus = DataConnectionMade ? "Connected" : "Disconnected";
@@ -1066,7 +1066,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 			}
 			set
 			{
-				var ret = Set(() => DataConnectionStatus, ref dataConnectionStatus, value);
+				Set(() => DataConnectionStatus, ref dataConnectionStatus, value);
 			}
 		}
 
@@ -1081,7 +1081,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 			}
 			set
 			{
-				var ret = Set(() => DataConnectionStatusColor, ref dataConnectionStatusColor, value);
+				Set(() => DataConnectionStatusColor, ref dataConnectionStatusColor, value);
 			}
 		}
 
@@ -1096,7 +1096,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 			}
 			set
 			{
-				var ret = Set(() => CurrentConnectionType, ref currentConnectionType, value);
+				Set(() => CurrentConnectionType, ref currentConnectionType, value);
 			}
 		}
 
@@ -1147,7 +1147,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 			}
 			set
 			{
-				var ret = Set(() => CurrentDataRole, ref currentDataRole, value);
+				Set(() => CurrentDataRole, ref currentDataRole, value);
 			}
 		}
 
@@ -1179,7 +1179,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 			}
 			set
 			{
-				var ret = Set(() => CurrentConfigChannel, ref currentConfigChannel, value);
+				Set(() => CurrentConfigChannel, ref currentConfigChannel, value);
 			}
 		}
 
@@ -1210,7 +1210,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 			}
 			set
 			{
-				var ret = Set(() => PowerContractConcise, ref powerContractConcise, value);
+				Set(() => PowerContractConcise, ref powerContractConcise, value);
 			}
 		}
 
@@ -1225,7 +1225,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 			}
 			set
 			{
-				var ret = Set(() => PowerContractStatusColor, ref powerContractStatusColor, value);
+				Set(() => PowerContractStatusColor, ref powerContractStatusColor, value);
 			}
 		}
 
@@ -1276,7 +1276,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 			}
 			set
 			{
-				var ret = Set(() => VbusReading, ref vbusReading, value);
+				Set(() => VbusReading, ref vbusReading, value);
 			}
 		}
 
@@ -1291,7 +1291,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 			}
 			set
 			{
-				var ret = Set(() => ExtVoltageReading, ref extVoltageReading, value);
+				Set(() => ExtVoltageReading, ref extVoltageReading, value);
 			}
 		}
 
@@ -1392,7 +1392,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 			}
 			set
 			{
-				var ret = Set(() => LfpsTx1Enabled, ref lfpsTx1Enabled, value);
+				Set(() => LfpsTx1Enabled, ref lfpsTx1Enabled, value);
 			}
 		}
 
@@ -1407,7 +1407,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 			}
 			set
 			{
-				var ret = Set(() => LfpsTx2Enabled, ref lfpsTx2Enabled, value);
+				Set(() => LfpsTx2Enabled, ref lfpsTx2Enabled, value);
 			}
 		}
 
@@ -1425,7 +1425,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 				// Values outside 1 to 32 are ignored and the previous count is kept.
 				if (1 <= value && value <= 32)
 				{
-					var ret = Set(() => LfpsPingNumBursts, ref lfpsPingNumBursts, value);
+					Set(() => LfpsPingNumBursts, ref lfpsPingNumBursts, value);
 				}
 			}
 		}
@@ -1444,7 +1444,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 				// The same 1 to 32 window applies to the SCD count; out-of-range input is ignored.
 				if (1 <= value && value <= 32)
 				{
-					var ret = Set(() => ScdCount, ref scdCount, value);
+					Set(() => ScdCount, ref scdCount, value);
 				}
 			}
 		}
@@ -1464,7 +1464,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 				// property unchanged.
 				if (1 <= value && value <= 16)
 				{
-					var ret = Set(() => LbpmCapByteCount, ref lbpmCapByteCount, value);
+					Set(() => LbpmCapByteCount, ref lbpmCapByteCount, value);
 				}
 			}
 		}
@@ -1480,7 +1480,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 			}
 			set
 			{
-				var ret = Set(() => LfpsSpeedCapability, ref lfpsSpeedCapability, value);
+				Set(() => LfpsSpeedCapability, ref lfpsSpeedCapability, value);
 			}
 		}
 
@@ -1495,7 +1495,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 			}
 			set
 			{
-				var ret = Set(() => LfpsPollingEnabled, ref lfpsPollingEnabled, value);
+				Set(() => LfpsPollingEnabled, ref lfpsPollingEnabled, value);
 
 				// Update the string used on the GUI
 				LfpsPollingToggleButtonString = LfpsPollingEnabled ? "Disable" : "Enable";
@@ -1513,7 +1513,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 			}
 			set
 			{
-				var ret = Set(() => LfpsPollingToggleButtonString, ref lfpsPollingToggleButtonString, value);
+				Set(() => LfpsPollingToggleButtonString, ref lfpsPollingToggleButtonString, value);
 			}
 		}
 
@@ -1578,7 +1578,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 			}
 			private set
 			{
-				var ret = Set(() => AvailableI2cDeviceList, ref mAvailableI2cDeviceList, value);
+				Set(() => AvailableI2cDeviceList, ref mAvailableI2cDeviceList, value);
 			}
 		}
 
@@ -1651,7 +1651,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 			}
 			set
 			{
-				var ret = Set(() => SelectedAdcChannel, ref mSelectedAdcChannel, value);
+				Set(() => SelectedAdcChannel, ref mSelectedAdcChannel, value);
 			}
 		}
 
@@ -1666,7 +1666,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 			}
 			set
 			{
-				var ret = Set(() => CustomAdcChannel, ref mCustomAdcChannel, value);
+				Set(() => CustomAdcChannel, ref mCustomAdcChannel, value);
 			}
 		}
 
@@ -1681,7 +1681,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 			}
 			set
 			{
-				var ret = Set(() => CustomAdcReadingRaw, ref mCustomAdcReadingRaw, value);
+				Set(() => CustomAdcReadingRaw, ref mCustomAdcReadingRaw, value);
 			}
 		}
 
@@ -1696,7 +1696,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 			}
 			set
 			{
-				var ret = Set(() => AdcReadingRaw, ref mAdcReadingRaw, value);
+				Set(() => AdcReadingRaw, ref mAdcReadingRaw, value);
 			}
 		}
 
@@ -1711,7 +1711,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 			}
 			set
 			{
-				var ret = Set(() => AdcReadingConverted, ref mAdcReadingConverted, value);
+				Set(() => AdcReadingConverted, ref mAdcReadingConverted, value);
 			}
 		}
 		#endregion
@@ -1733,7 +1733,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 				// keeps its previous value. The pattern also accepts an optional 0x or 0X prefix.
 				if (value.Length == 0 || IsHexNumber(value))
 				{
-					var ret = Set(() => I2cWriteBuffer, ref mI2cWriteBuffer, value);
+					Set(() => I2cWriteBuffer, ref mI2cWriteBuffer, value);
 
 					// Update number of bytes automatically to match block size
 					I2cNumBytes = (uint)Math.Ceiling(I2cWriteBuffer.Length / 2.0);
@@ -1752,7 +1752,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 			}
 			set
 			{
-				var ret = Set(() => IsI2cWriteValid, ref mIsI2cWriteValid, value);
+				Set(() => IsI2cWriteValid, ref mIsI2cWriteValid, value);
 			}
 		}
 
@@ -1819,7 +1819,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 			}
 			set
 			{
-				var ret = Set(() => I2cTimeout, ref mI2cTimeout, value);
+				Set(() => I2cTimeout, ref mI2cTimeout, value);
 			}
 		}
 
@@ -1836,7 +1836,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 			{
 				if (value.Length == 0 || IsHexNumber(value))
 				{
-					var ret = Set(() => I2cAddress, ref mI2cAddress, value);
+					Set(() => I2cAddress, ref mI2cAddress, value);
 				}
 			}
 		}
@@ -1852,7 +1852,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 			}
 			set
 			{
-				var ret = Set(() => I2cNumBytes, ref mI2cNumBytes, value);
+				Set(() => I2cNumBytes, ref mI2cNumBytes, value);
 				if (I2cWriteBuffer is object)
 				{
 					// The write is valid only when the buffer holds at least two hex characters
@@ -1875,7 +1875,7 @@ namespace Keysight.Velmevio.Apps.UsbTypeCIaController.ViewModels
 			}
 			set
 			{
-				var ret = Set(() => I2cReadBuffer, ref mI2cReadBuffer, value);
+				Set(() => I2cReadBuffer, ref mI2cReadBuffer, value);
 			}
 		}
 
