@@ -44,7 +44,7 @@ namespace TelbeRen.ValiFrame.Base.Drawing
 		private string m_InstructionIndent;
 
 		/// <summary>
-		/// Tracks each object's progress: named, created, written. The flags only ever go from
+		/// Tracks each object's progress: named, declared, created, written. The flags only ever go from
 		/// false to true.
 		/// </summary>
 		private class ObjectState

@@ -35,8 +35,9 @@ namespace TelbeRen.ValiFrame.Base.Drawing
             m_Dso = new Dso(internalConnection, root, vfiFilePath);
             m_DrawingObjects.Add(m_Dso);
 
-            // Probe 1 always exists. Probe 2 exists only for the "AND" connections, so members
-            // that read it throw for single-probe setups.
+            // Probe 1 always exists. Probe 2 exists only for the "AND" connections; for
+            // single-probe setups only SecondaryDataInputsDescription throws, while AllDataInputs
+            // gives one pair and SecondaryTerminationConnector gives null.
             AddNewProbe(ref m_DifferentialProbe1, probeHead, root);
 
             if ((connection == DsoDiffConnectionE.Ch3_Diff) || (connection == DsoDiffConnectionE.Ch4_Diff))
