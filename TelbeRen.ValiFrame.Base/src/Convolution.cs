@@ -38,8 +38,8 @@ namespace TelbeRen.ValiFrame.Base
             int minRangePerThread = m_RawData.Count / usedThreadCount;
             // The remainder of the division goes to the last chunk. Worked example: 10 samples on
             // 3 tasks gives chunks of 3, 3 and 4.
-            int m_noOfCoreLeftOut = m_RawData.Count - minRangePerThread * usedThreadCount;
-            int lastRangePerThread = minRangePerThread + m_noOfCoreLeftOut;
+            int leftoverSamples = m_RawData.Count - minRangePerThread * usedThreadCount;
+            int lastRangePerThread = minRangePerThread + leftoverSamples;
             int lastChunkNo = usedThreadCount - 1;
             for (int ChunkNo = 0; ChunkNo < usedThreadCount; ChunkNo++)
             {
@@ -73,7 +73,7 @@ namespace TelbeRen.ValiFrame.Base
             // reach past its own samples.
             for (int index = startIndex; index < startIndex + dataCount +m_Kernel.Count - 1 ; index++)
             {
-                float cnvv = 0;
+                float convolvedValue = 0;
                 for (int p = 0; p < m_Kernel.Count; p++)
                 {
                     int rawIndex = index - p;
@@ -92,10 +92,9 @@ namespace TelbeRen.ValiFrame.Base
                         break;
                     }
 
-                    cnvv = cnvv + m_RawData[rawIndex] * m_Kernel[p];
+                    convolvedValue = convolvedValue + m_RawData[rawIndex] * m_Kernel[p];
                 }
 
-                float convolvedValue = cnvv;
                 task_out.Add(convolvedValue);
             }
             // Skipping half the kernel length centres the output on the input samples and keeps

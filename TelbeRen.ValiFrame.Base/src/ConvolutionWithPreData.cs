@@ -79,7 +79,7 @@ namespace TelbeRen.ValiFrame.Base
             // Computes the full output for the range, including the kernel-length-minus-one tail.
             for (int i = startIndex; i < startIndex + dataCount + m_Kernel.Count - 1; i++)
             {
-                float temp = 0;
+                float sum = 0;
                 for (int j = 0; j < m_Kernel.Count; j++)
                 {
                     int indexOfrawDataToProcess = i - j;
@@ -91,17 +91,15 @@ namespace TelbeRen.ValiFrame.Base
 
                     if (indexOfrawDataToProcess >= 0)
                     {
-                        temp += m_RawData[indexOfrawDataToProcess] * m_Kernel[j];
+                        sum += m_RawData[indexOfrawDataToProcess] * m_Kernel[j];
                     }
                     else if (indexOfrawDataToProcess < 0 && m_PreRawData != null)
                     {
-                        temp += m_PreRawData[m_PreRawData.Count + indexOfrawDataToProcess] * m_Kernel[j];
+                        sum += m_PreRawData[m_PreRawData.Count + indexOfrawDataToProcess] * m_Kernel[j];
                     }
                 }
 
-                var temp2 = temp;
-                    
-                resultT.Add(temp2);
+                resultT.Add(sum);
             }           
             // The first Count/2 outputs are dropped to centre the kernel, and dataCount samples
             // are kept, so the output has the same length as the input. For example, a 5-tap

@@ -74,7 +74,6 @@ namespace TelbeRen.ValiFrame.Base {
             if (Directory.Exists(mainDirectory)) {
                 var appDirectories = new List<String>(Directory.GetDirectories(mainDirectory));
 
-                Process myProcess = Process.GetCurrentProcess();
                 List<Process> processList = new List<Process>(Process.GetProcesses());
 
                 foreach (Process p in processList) {

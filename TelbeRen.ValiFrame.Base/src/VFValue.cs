@@ -652,10 +652,8 @@ namespace TelbeRen.ValiFrame.Base
 			} while (digitPosition >= 0);
 			if (lastDigitPosition < 0)
 			{
-				String numberValue;
 				if (str.StartsWith("Infinity"))
 				{
-					numberValue = "Infinity";
 					// The unit search starts one character after the word, so for "Infinity Hz" it
 					// skips the space. For "InfinityHz" it would skip the 'H'.
 					lastDigitPosition = "Infinity".Length;
@@ -667,7 +665,6 @@ namespace TelbeRen.ValiFrame.Base
 				}
 				else if (str.StartsWith("-Infinity"))
 				{
-					numberValue = "-Infinity";
 					lastDigitPosition = "-Infinity".Length;
 
                     // try to extract the unit and its prefix
@@ -679,8 +676,6 @@ namespace TelbeRen.ValiFrame.Base
 				}
 				else if (str.StartsWith("Invalid"))
 				{
-					numberValue = "Invalid";
-					lastDigitPosition = "Invalid".Length;
 					// to be compatible with SetValue when printing to syslog
 					retVal = new VFValue(double.NaN, UnitType.NoUnit);
 					
@@ -689,15 +684,12 @@ namespace TelbeRen.ValiFrame.Base
 				{
 					// Text with no digits and no special word parses to 0 in whatever unit the
 					// text names.
-					numberValue = "0";
 					UnitFromString(str, out factor, out unit);
 					retVal = new VFValue(0.0, unit);
 				}
 			}
 			else
 			{
-				// try to extract the number
-				String numberValue = str.Substring(0, lastDigitPosition + 1);
 				// try to extract the unit and its prefix
 				String numberUnit = str.Substring(lastDigitPosition + 1).Trim();
 				UnitFromString(numberUnit, out factor, out unit);

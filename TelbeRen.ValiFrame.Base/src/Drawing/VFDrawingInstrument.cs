@@ -701,9 +701,6 @@ namespace TelbeRen.ValiFrame.Base.Drawing
                 // The selection frame is drawn after the children, so it lies on top of them.
                 if (IsGroupSelected)
                 {
-                    PointF location = FinalLocation;
-                    SizeF size = FinalSize;
-
                     g.DrawRectangle(SelectionColorPen, VFDrawingHelper.makeRectangleSizePositiveInteger(FinalBounds));
                 }
 
