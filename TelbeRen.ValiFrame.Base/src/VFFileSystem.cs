@@ -455,19 +455,19 @@ namespace TelbeRen.ValiFrame.Base
             try
             {
                 FileInfo fi = new FileInfo(filename);
-                System.Security.AccessControl.FileSecurity dirAcl = File.GetAccessControl(fi.FullName);
+                System.Security.AccessControl.FileSecurity fileAcl = File.GetAccessControl(fi.FullName);
 
                 System.Security.Principal.SecurityIdentifier everyone
                     = new System.Security.Principal.SecurityIdentifier
                         (System.Security.Principal.WellKnownSidType.WorldSid, null);
 
-                dirAcl.AddAccessRule(new System.Security.AccessControl.FileSystemAccessRule(everyone,
+                fileAcl.AddAccessRule(new System.Security.AccessControl.FileSystemAccessRule(everyone,
                     System.Security.AccessControl.FileSystemRights.FullControl,
                     System.Security.AccessControl.AccessControlType.Allow));
 
                 // Failures, such as missing rights, are logged and not thrown, so the caller
                 // cannot tell whether this worked.
-                File.SetAccessControl(fi.FullName, dirAcl);
+                File.SetAccessControl(fi.FullName, fileAcl);
             }
             catch (Exception e)
             {

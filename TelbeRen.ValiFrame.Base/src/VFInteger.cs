@@ -144,7 +144,7 @@ namespace TelbeRen.ValiFrame.Base
 
         public override bool FromString(string str)
         {
-            bool flag = true;
+            bool parsed = true;
             int val;
             // A failed parse keeps the previous Value.
             if (int.TryParse(str, out val))
@@ -154,9 +154,9 @@ namespace TelbeRen.ValiFrame.Base
             else
             {
                 Log.Internal("Could not convert string \"" + str + "\" into an integer");
-                flag = false;
+                parsed = false;
             }
-            return flag;
+            return parsed;
         }
         public bool CheckMinLimit()
         {

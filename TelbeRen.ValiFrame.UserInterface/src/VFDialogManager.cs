@@ -164,25 +164,25 @@ namespace TelbeRen.ValiFrame.UserInterface
 				soundName += ".wav";
 			
 			const string namespaceName = "TelbeRen.ValiFrame.UserInterface";			
-			Assembly runningExeName = typeof(VFDialogManager).Assembly;
+			Assembly uiAssembly = typeof(VFDialogManager).Assembly;
 			
 			Stream myStream=null;
 			
 			try
 			{
-				myStream = runningExeName.GetManifestResourceStream(namespaceName + "." + soundName);
+				myStream = uiAssembly.GetManifestResourceStream(namespaceName + "." + soundName);
 				// GetManifestResourceStream yields null for an unknown name, which the
 				// NullReferenceException branch logs as a missing file.
-				byte[] dataSet = new byte[myStream.Length];
-				myStream.Read(dataSet, 0, (int)myStream.Length);
+				byte[] soundData = new byte[myStream.Length];
+				myStream.Read(soundData, 0, (int)myStream.Length);
 				// SND_MEMORY plays from the byte array and SND_ASYNC returns at once, so dialogs
 				// are not held up by playback.
 				lock (lockObject)
 				{
 					PlaySound(null, IntPtr.Zero, 0);
 					if (s_soundHandle.IsAllocated) s_soundHandle.Free();
-					s_soundHandle = GCHandle.Alloc(dataSet, GCHandleType.Pinned);
-					PlaySound(dataSet, IntPtr.Zero, SND_ASYNC | SND_MEMORY);
+					s_soundHandle = GCHandle.Alloc(soundData, GCHandleType.Pinned);
+					PlaySound(soundData, IntPtr.Zero, SND_ASYNC | SND_MEMORY);
 				}
 			}
 			catch(System.NullReferenceException)

@@ -203,13 +203,13 @@ namespace TelbeRen.ValiFrame.Logging
 			base.View = View.Details;
 			base.DoubleClick += LogListView_DoubleClick;
 			m_SeverityColumnHeader.Text = "Severity";
-			m_SeverityColumnHeader.Width = 60;
+			m_SeverityColumnHeader.Width = m_SeverityWidth;
 			m_DateColumnHeader.Text = "Date";
-			m_DateColumnHeader.Width = 140;
+			m_DateColumnHeader.Width = m_DateWidth;
 			m_DetailsColumnHeader.Text = "Details";
 			m_DetailsColumnHeader.Width = 0;
 			m_TextColumnHeader.Text = "Message";
-			m_TextColumnHeader.Width = 300;
+			m_TextColumnHeader.Width = m_TextWidth;
 			SetTextColumnWidth();
 			VFLogger.Instance.NewLogEntryInsertFiltered += NewLogEntryInsert;
 			base.SizeChanged += VFLogListView_SizeChanged;
@@ -220,17 +220,17 @@ namespace TelbeRen.ValiFrame.Logging
 		{
 			// The text column is only fitted while the date column keeps its default width of 140,
 			// so a width the user has set by dragging is left alone.
-			if (140 != m_DateColumnHeader.Width)
+			if (m_DateWidth != m_DateColumnHeader.Width)
 			{
 				return;
 			}
 			// The widest difference between outer and client width seen so far is kept as the
 			// scrollbar width, so the text column does not jump when the scrollbar appears or
 			// disappears.
-			int num = base.Width - base.ClientSize.Width;
-			if (num > m_VScrollbarWidth)
+			int borderWidth = base.Width - base.ClientSize.Width;
+			if (borderWidth > m_VScrollbarWidth)
 			{
-				m_VScrollbarWidth = num;
+				m_VScrollbarWidth = borderWidth;
 			}
 			// For example, a width of 600 with columns of 75, 140 and 0 and a scrollbar of 21
 			// leaves 364 for the text.
@@ -238,7 +238,7 @@ namespace TelbeRen.ValiFrame.Logging
 			// Below 60 the text column falls back to 300 and the user scrolls sideways.
 			if (width < 60)
 			{
-				m_TextColumnHeader.Width = 300;
+				m_TextColumnHeader.Width = m_TextWidth;
 			}
 			else
 			{
@@ -397,13 +397,13 @@ namespace TelbeRen.ValiFrame.Logging
 			string[] items;
 			// Longer texts are cut so that the text plus the marker is exactly 259 characters
 			// long. The full text stays in the log file.
-			if (entry.Text.Length > 259)
+			if (entry.Text.Length > m_MaxLogEntryTextLength)
 			{
 				string text = "[...] (For more details right-click here and select \"Show Log File\")";
 				items = new string[4]
 				{
 					entry.Severity.ToString(),
-					entry.Text.Substring(0, 259 - text.Length) + text,
+					entry.Text.Substring(0, m_MaxLogEntryTextLength - text.Length) + text,
 					entry.DateTime.ToString("G", new CultureInfo("en-US", false)),
 					entry.Details
 				};
@@ -499,21 +499,21 @@ namespace TelbeRen.ValiFrame.Logging
 			{
 				// The severity is read back from the text of the first column, so that column must
 				// hold the enum name.
-				VFLogSeverityE num = VFUtilities.ParseEnum<VFLogSeverityE>(item.SubItems[0].Text);
+				VFLogSeverityE severity = VFUtilities.ParseEnum<VFLogSeverityE>(item.SubItems[0].Text);
 				int alpha = 191;
-				if (num == VFLogSeverityE.Critical)
+				if (severity == VFLogSeverityE.Critical)
 				{
 					item.BackColor = Color.FromArgb(alpha, 255, 172, 179);
 				}
-				else if (num == VFLogSeverityE.Warning)
+				else if (severity == VFLogSeverityE.Warning)
 				{
 					item.BackColor = Color.FromArgb(alpha, 255, 255, 185);
 				}
-				else if (num == VFLogSeverityE.Info)
+				else if (severity == VFLogSeverityE.Info)
 				{
 					item.BackColor = Color.FromArgb(alpha, 188, 255, 188);
 				}
-				else if (num == VFLogSeverityE.Progress)
+				else if (severity == VFLogSeverityE.Progress)
 				{
 					item.BackColor = Color.FromArgb(alpha, 192, 236, 255);
 				}
