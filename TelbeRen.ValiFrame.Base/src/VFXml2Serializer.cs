@@ -596,13 +596,7 @@ namespace TelbeRen.ValiFrame.Base
             //if folder does not exist
             if (itemFolder == null)
             {
-                //create main node if the document has none
-                if (m_Settings.DocumentElement == null)
-                {
-                    XmlElement rootFolder = m_Settings.CreateElement("Folder");
-                    rootFolder.SetAttribute("name", "ValiFrame");
-                    m_Settings.AppendChild(rootFolder);
-                }
+                CreateMainNodeIfMissing();
 
                 //create folder
                 XmlElement newPropertyFolder = m_Settings.CreateElement("Folder");
@@ -643,6 +637,19 @@ namespace TelbeRen.ValiFrame.Base
             }
         }
 
+        /// <summary>
+        /// Creates the main node of a document that has none, so a save into an empty document has a root.
+        /// </summary>
+        private void CreateMainNodeIfMissing()
+        {
+            if (m_Settings.DocumentElement == null)
+            {
+                XmlElement rootFolder = m_Settings.CreateElement("Folder");
+                rootFolder.SetAttribute("name", "ValiFrame");
+                m_Settings.AppendChild(rootFolder);
+            }
+        }
+
         private void SaveObject(VFObject obj, string parentKeyName)
         {
             //find setting
@@ -650,13 +657,7 @@ namespace TelbeRen.ValiFrame.Base
             //if setting doesn't exist
             if (itemFolder == null)
             {
-                //create main node if the document has none
-                if (m_Settings.DocumentElement == null)
-                {
-                    XmlElement rootFolder = m_Settings.CreateElement("Folder");
-                    rootFolder.SetAttribute("name", "ValiFrame");
-                    m_Settings.AppendChild(rootFolder);
-                }
+                CreateMainNodeIfMissing();
 
                 //create setting
                 XmlNode xmlElement = null;
