@@ -72,7 +72,7 @@ namespace TelbeRen.ValiFrame.Base
         {
             var serverProv = new BinaryServerFormatterSinkProvider()
             {
-                TypeFilterLevel = System.Runtime.Serialization.Formatters.TypeFilterLevel.Full
+                TypeFilterLevel = System.Runtime.Serialization.Formatters.TypeFilterLevel.Low
             };
 
             var clientProv = new BinaryClientFormatterSinkProvider();
