@@ -31,10 +31,13 @@ namespace TelbeRen.ValiFrame.Instruments
             // If measurement is infinite wait a few 100 ms till we take the next measurement, until the value is measurable
             
             double measuredVpp;
-            // Polls every 250 ms with no upper bound, so a source that never yields a measurable
-            // value keeps this call blocked indefinitely.
+            // Polls every 250 ms for at most the instrument's timeout, then gives up with a
+            // TimeoutException.
+            DateTime giveUp = DateTime.Now + TimeOut;
             do
             {
+                if (DateTime.Now > giveUp)
+                    throw new TimeoutException("DSO: V p-p stayed unmeasurable for the instrument timeout.");
                 Thread.Sleep(250);
                 measuredVpp = GetResult("V p-p", source, ScopeSourceE.WMEMory1).Mean;
             } while ( Math.Abs(measuredVpp - infinite) < 1E-8 ) ;  
@@ -78,8 +81,11 @@ namespace TelbeRen.ValiFrame.Instruments
             var queryText = ":MEAS:VRMS? " + averageSetup + "," + option + "," + source;
             // Same poll-until-finite pattern as GetVPP, but using the shared Infinite member and a
             // direct VRMS query instead of GetResult.
+            DateTime giveUp = DateTime.Now + TimeOut;
             do
             {
+                if (DateTime.Now > giveUp)
+                    throw new TimeoutException("DSO: Voltage RMS stayed unmeasurable for the instrument timeout.");
                 Thread.Sleep(250);
                 vrms = QueryDouble("Voltage RMS", queryText);
             } while ( Math.Abs(vrms - Infinite) < 1E-8 ) ;
