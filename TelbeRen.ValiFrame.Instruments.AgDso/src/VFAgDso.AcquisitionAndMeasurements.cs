@@ -1208,9 +1208,9 @@ namespace TelbeRen.ValiFrame.Instruments {
                                         + measurementSetup.GetSCPIforTransitions(measurementSetup.StopEdgeDirection)
                                         + ", " + measurementSetup.StopEdgeNumber + ", MIDD");
 
-                                // The leading empty field after EWIN is kept as sent. The window
-                                // values follow as the second to fourth fields.
-                                SendCommand(":MEAS:CGR:EWIN , " + measurementSetup.HorizontalStartingPoint + ", " + measurementSetup.HorizontalStoppingPoint + ", " + measurementSetup.NumberOfHitsBeforeStart);
+                                // The window values follow in the order the EWINdow case sends
+                                // them.
+                                SendCommand(":MEAS:CGR:EWIN " + measurementSetup.HorizontalStartingPoint + ", " + measurementSetup.HorizontalStoppingPoint + ", " + measurementSetup.NumberOfHitsBeforeStart);
                                 if (measurementSetup.ThresholdRelative)
                                 {
                                     SendCommand(":MEAS:THR:METH " + measurementSetup.Source + ", PERC");

@@ -292,17 +292,17 @@ namespace TelbeRen.ValiFrame.Instruments
         }
 
         /// <summary>
-        /// The term and channel follow the trigger source, but the glitch source, polarity and
-        /// width are always written to GLITch2.
+        /// As for the edge term, one number serves as the sequence term index, the glitch trigger
+        /// index and the channel number.
         /// </summary>
         public void SetTriggerSequenceTermGlitch(VFTriggerSetup trigger)
         {
             Int32 source = trigger.GetTriggerSource();
             SendCommand(":TRIGger:SEQuence:TERM" + source
               + " GLITch" + source);
-            SendCommand(":TRIGger:GLITch2:SOURce CHANnel" + source);
-            SendCommand(":TRIGger:GLITch2:POLarity " + trigger.GetGlitchPolarity());
-            SendCommand(":TRIGger:GLITch2:WIDTh " + trigger.GetGlitchWidth().ToString(CultureInfo.InvariantCulture));
+            SendCommand(":TRIGger:GLITch" + source + ":SOURce CHANnel" + source);
+            SendCommand(":TRIGger:GLITch" + source + ":POLarity " + trigger.GetGlitchPolarity());
+            SendCommand(":TRIGger:GLITch" + source + ":WIDTh " + trigger.GetGlitchWidth().ToString(CultureInfo.InvariantCulture));
             SendCommand(":TRIGger:LEVel CHANnel" + source + ", " + trigger.GetTriggerLevel().ToString(CultureInfo.InvariantCulture));
         }
 

@@ -1332,10 +1332,6 @@ namespace TelbeRen.ValiFrame.Instruments
         /// <exception cref="System.ArgumentException">Currently only 2 or 3 poles are supported!</exception>
         public void SetEqualCtleNumberOfPoles(int nPoles, EqualizerSourceE eqSource = EqualizerSourceE.EQualizer)
         {
-            // The lane prefix is built before any version check. On old connected software this
-            // throws NotSupportedException, even though the branch below it would use the global
-            // command.
-            var laneS = this.GetLaneIdentifier(eqSource);
             if (nPoles != 2 && nPoles != 3)
             {
                 throw new ArgumentException("Currently only 2 or 3 poles are supported!");
@@ -1348,7 +1344,7 @@ namespace TelbeRen.ValiFrame.Instruments
             }
             else
             {
-                string command = laneS + ":EQUalizer:CTLE:NUMP POLE" + nPoles;
+                string command = this.GetLaneIdentifier(eqSource) + ":EQUalizer:CTLE:NUMP POLE" + nPoles;
                 SendCommand(command);
             }
         }
