@@ -150,6 +150,59 @@ namespace TelbeRen.ValiFrame.Tests
         }
 
         [Fact]
+        public void Setups_SendTheirSettingsToWhatTheySelect()
+        {
+            var scope = Connect("DSOX93204A", "6.30");
+
+            // A sequence glitch term on source 1 configures glitch trigger 1, the one it selects.
+            scope.SetTriggerSequenceTermGlitch(new VFTriggerGlitchSetupClass(1, 0.2, DsoTriggerPolarityE.NEGative, 1e-9));
+            Assert.Equal("GLITch1", scope.QueryString(":TRIGger:SEQuence:TERM1?"));
+            Assert.Equal("CHANnel1", scope.QueryString(":TRIGger:GLITch1:SOURce?"));
+
+            // The eye-opening window goes as start, stop and hits, as the horizontal window does.
+            scope.SetMeasurementParameter(new VFScopeMeasurementSetup("Eye", new[] { DsoMeasParTypeE.All }));
+            Assert.Equal("40, 60, 1", scope.QueryString(":MEASure:CGRade:EWINdow?"));
+
+            // Scope software older than 6.40 has one equalizer, which gets the pole count.
+            scope.SetEqualCtleNumberOfPoles(3);
+            Assert.Equal("POLE3", scope.QueryString(":SPR:CTL:NUMP?"));
+        }
+
+        [Fact]
+        public void VoltageMeasurements_OnASourceThatStaysUnmeasurable_GiveUpAfterTheTimeout()
+        {
+            const string unmeasurable = "9.99999E+37";
+            var scope = Connect("DSOX93204A", "6.30", "--set", ":CHANnel1:DIFFerential OFF", "--set", ":MEASure:SEND 1",
+                "--set", ":MEASure:RESults V p-p(1)," + string.Join(",", unmeasurable, "0", unmeasurable, unmeasurable, unmeasurable, "0", "1"),
+                "--set", ":MEASure:VRMS " + unmeasurable);
+            scope.TimeOut = TimeSpan.FromSeconds(1);
+
+            foreach (Func<double> measure in new Func<double>[] {
+                () => scope.MeasureVPPRepeated(ScopeSourceE.CHANnel1, 0),
+                () => scope.MeasureVRMSRepeated(ScopeSourceE.CHANnel1, AvergaeMeasE.DISPlay, VRMSOptionE.AC, 0) })
+            {
+                var measuring = System.Threading.Tasks.Task.Run(measure);
+                Assert.True(((IAsyncResult)measuring).AsyncWaitHandle.WaitOne(TimeSpan.FromSeconds(30)), "still polling");
+                Assert.IsType<TimeoutException>(measuring.Exception.InnerException);
+            }
+        }
+
+        [Fact]
+        public void DigitizedPattern_WithTheDefaultSetup_CapturesChannel1TriggeredOnChannel4()
+        {
+            File.WriteAllBytes(BlockFile, new byte[] { 0xFF, 0x9C, 0x00, 0x00, 0x00, 0xFA, 0x03, 0xE8 });
+            var scope = Connect("DSOX93204A", "6.30", BlockFile, "--set", ":WAVeform:YINCrement 0.001",
+                "--set", ":WAVeform:YORigin -0.05", "--set", ":WAVeform:POINts 4");
+
+            scope.GetDigitizedPattern(new VFScopeDigitizeSetup("Digitize"));
+
+            Assert.Equal("CHANnel1", scope.QueryString(":WAVeform:SOURce?"));
+            VFTriggerEdgeSetup trigger;
+            Assert.True(scope.GetTriggerEdgeMode(out trigger));
+            Assert.Equal(DsoTriggerSourceE.CHANnel4, trigger.Source);
+        }
+
+        [Fact]
         public void GetWaveformYData_ScalesWordBlockToVolts()
         {
             // Samples -100, 0, 250, 1000 as 16-bit most significant byte first.
