@@ -63,11 +63,14 @@ namespace TelbeRen.Controls
 
             WaitCallback wait = delegate(object not_used)
                                     {
-                                        // The finally block sets the finished flag even if the
-                                        // worker throws, so the animation loop always ends.
-                                        // Without it the text thread would spin forever.
+                                        // A worker's exception is logged, as nothing outside this
+                                        // thread-pool callback could catch it. The finally block
+                                        // sets the finished flag, so the animation loop always ends.
                                         try {
                                             worker();
+                                        }
+                                        catch ( System.Exception exc ) {
+                                            VFLogger.Instance.Critical(exc);
                                         }
                                         finally {
                                             m_WorkFinished = true;
