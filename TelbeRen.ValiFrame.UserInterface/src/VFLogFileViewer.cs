@@ -230,9 +230,10 @@ namespace TelbeRen.ValiFrame.UserInterface
                 int i;
                 for (i = 0; i < n_lines - 1; ++i)
                 {
-                    // Only a match after the first character of a line counts. With no match, the
-                    // loop stops on the last line and that line is selected.
-                    if (lines[i].IndexOf(id) > 0)
+                    // Only a whole number after the first character of a line counts, not digits
+                    // inside another number, a date or a time. With no match, the loop stops on
+                    // the last line and that line is selected.
+                    if (System.Text.RegularExpressions.Regex.Match(lines[i], @"(?<![\d.:/])" + id + @"(?![\d.:/])").Index > 0)
                         break;
                     start += lines[i].Length;
                     start += 2;
