@@ -101,12 +101,12 @@ namespace TelbeRen.ValiFrame.Tests
         public void LogFileViewerSelectsTheEntry()
         {
             string log = Path.GetTempFileName();
-            File.WriteAllText(log, "10:00 entry 41 start\r\n10:01 entry 42 measure\r\n10:02 entry 43 end\r\n");
+            File.WriteAllText(log, "10:42 entry 41 start\r\n10:43 entry 42 measure\r\n10:44 entry 43 end\r\n");
             using (var viewer = new VFLogFileViewer())
             {
                 Assert.True(viewer.LoadLogFile(log, 42));
                 var text = Find<TextBox>(viewer, t => true);
-                Assert.StartsWith("10:01 entry 42 measure", text.SelectedText);
+                Assert.StartsWith("10:43 entry 42 measure", text.SelectedText);
             }
         }
 
@@ -228,6 +228,28 @@ namespace TelbeRen.ValiFrame.Tests
                 {
                     manager.SuppressAllDialogs = false;
                 }
+            }
+        }
+
+        [Fact]
+        public void ProgressButtonComesBackAfterAWorkerThatFails()
+        {
+            // The failure goes to the log instead of ending the process.
+            string logged = null;
+            EventHandler<TelbeRen.ValiFrame.Logging.VFLogEntryEventArgs> onEntry = (s, e) => { if (e.LogEntry.Text.Contains("worker failed")) logged = e.LogEntry.Text; };
+            TelbeRen.ValiFrame.Logging.VFLogger.Instance.NewLogEntryInsert += onEntry;
+            using (var form = new Form())
+            {
+                var button = new TelbeRen.Controls.VFProgressButton();
+                form.Controls.Add(button);
+                form.Show();
+                button.DoWork(() => { throw new InvalidOperationException("worker failed"); });
+                DateTime until = DateTime.Now.AddSeconds(10);
+                while ((!button.Enabled || logged == null) && DateTime.Now < until)
+                    Application.DoEvents();
+                TelbeRen.ValiFrame.Logging.VFLogger.Instance.NewLogEntryInsert -= onEntry;
+                Assert.True(button.Enabled);
+                Assert.NotNull(logged);
             }
         }
 
