@@ -97,10 +97,10 @@ namespace TelbeRen.ValiFrame.Base.Drawing
                 //Note: Makes sense to scale the line path, because direction should be identical.
                 //Size will not be scaled down to zero, but to narrow possible.
                 CalculateSize();
-                // A straight horizontal or vertical path has a zero dimension, so that factor
-                // turns infinite or NaN.
-                m_XFactor = value.Width / m_Size.Width;
-                m_YFactor = value.Height / m_Size.Height;
+                // A straight horizontal or vertical path has a zero dimension, which no factor
+                // scales, so that factor is left as it is.
+                if (m_Size.Width != 0) m_XFactor = value.Width / m_Size.Width;
+                if (m_Size.Height != 0) m_YFactor = value.Height / m_Size.Height;
             }
         }
 
@@ -165,11 +165,11 @@ namespace TelbeRen.ValiFrame.Base.Drawing
         /// <param name="g">A Graphics object to draw the line path onto.</param>
         public override void Draw(Graphics g)
         {
-            if (m_Visible == false) return;
+            // DrawLines needs at least two points, so a path with no vectors draws nothing.
+            if (m_Visible == false || m_Vectors.Count == 0) return;
             Pen p = new Pen(GetDrawingLineColor(), m_LineWidth);
             p.LineJoin = this.LineJoin;
-            // DrawLines needs at least two points, so a path with no vectors throws here. The pen
-            // is not disposed.
+            // The pen is not disposed.
             g.DrawLines(p, GenerateLineList(true));
         }
 
