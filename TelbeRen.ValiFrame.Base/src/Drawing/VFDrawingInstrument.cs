@@ -1114,12 +1114,13 @@ namespace TelbeRen.ValiFrame.Base.Drawing
                 {
                     code.BeginStatement(this);
                     code.Append("AddConnectionPoint(new "
-                            + "TelbeRen.ValiFrame.Base.Drawing.VFConnectionPoint(new System.Drawing.PointF(");
-                    // The generated calls keep only each point's location and name; angle and
-                    // zindex are not written, so the rebuilt points get the constructor defaults.
+                            + "TelbeRen.ValiFrame.Base.Drawing.VFConnectionPoint(");
+                    // The generated calls keep each point's location, name, angle and zindex.
                     code.Append(cpt.Location.X, cpt.Location.Y);
-                    code.Append("), ");
+                    code.Append(", ");
                     code.AppendString(cpt.Name);
+                    code.Append(", ");
+                    code.Append(cpt.PreferredAngle, cpt.Zindex);
                     code.Append("))");
                     code.EndStatement();
                 }
