@@ -39,6 +39,26 @@ namespace TelbeRen.ValiFrame.Tests
         }
     }
 
+    public class LinePathTests
+    {
+        [Fact]
+        public void EmptyAndStraightPathsDrawAndScale()
+        {
+            var path = new VFLinePath();
+            using (var bitmap = new Bitmap(50, 50))
+            using (Graphics g = Graphics.FromImage(bitmap))
+            {
+                // A new path has no vectors yet and draws nothing.
+                path.Draw(g);
+                // A horizontal path has no height; only its width scales.
+                path.AddLine(20, 0);
+                path.Size = new SizeF(40, 0);
+                Assert.Equal(new SizeF(40, 0), path.Size);
+                path.Draw(g);
+            }
+        }
+    }
+
     public class ConnectionDiagramTests
     {
         /// <summary>
@@ -72,10 +92,9 @@ namespace TelbeRen.ValiFrame.Tests
             Assert.Equal(new PointF(200, 30), (PointF)connection.Points.Single());
         }
 
-        [Fact]
-        public void GeneratedCodeRebuildsTheConnection()
+        private static VFDrawingObjectList Rebuild(VFDrawingObjectList list)
         {
-            var generator = new CodeGenerator(MakeDiagram(), new Dictionary<VFDrawingObject, IBooleanExpression>(),
+            var generator = new CodeGenerator(list, new Dictionary<VFDrawingObject, IBooleanExpression>(),
                 names => "public static class Diagram { public static TelbeRen.ValiFrame.Base.Drawing.VFDrawingObjectList Make() {\n",
                 names => "return drawingObjects; } }\n");
             string code = generator.Generate();
@@ -83,9 +102,25 @@ namespace TelbeRen.ValiFrame.Tests
             var parameters = new System.CodeDom.Compiler.CompilerParameters(new[] { "System.dll", "System.Drawing.dll", typeof(VFDrawingObjectList).Assembly.Location }) { GenerateInMemory = true };
             System.CodeDom.Compiler.CompilerResults results = new CSharpCodeProvider().CompileAssemblyFromSource(parameters, code);
             Assert.False(results.Errors.HasErrors, string.Join("\n", results.Errors.Cast<System.CodeDom.Compiler.CompilerError>()));
-            var rebuilt = (VFDrawingObjectList)results.CompiledAssembly.GetType("Diagram").GetMethod("Make").Invoke(null, null);
+            return (VFDrawingObjectList)results.CompiledAssembly.GetType("Diagram").GetMethod("Make").Invoke(null, null);
+        }
 
-            AssertConnection(rebuilt);
+        [Fact]
+        public void GeneratedCodeRebuildsTheConnection()
+        {
+            AssertConnection(Rebuild(MakeDiagram()));
+        }
+
+        [Fact]
+        public void GeneratedCodeKeepsTheDirectionAndOrderOfAStandaloneInstrumentsPoints()
+        {
+            var instrument = new VFDrawingInstrument("Probe") { Type = "Instrument", IsStandalone = true };
+            instrument.AddConnectionPoint(new VFConnectionPoint(100, 30, "Tip", 90, 5));
+            var list = new VFDrawingObjectList();
+            list.AddObjects(instrument);
+
+            VFConnectionPoint point = ((VFDrawingInstrument)Rebuild(list).Single()).OwnConnectionPoints.Single();
+            Assert.Equal(new[] { 90, 5 }, new[] { point.PreferredAngle, point.Zindex });
         }
 
         [Fact]
