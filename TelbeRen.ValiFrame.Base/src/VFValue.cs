@@ -111,6 +111,7 @@ namespace TelbeRen.ValiFrame.Base
 		/// <summary>
 		/// Throws ArgumentException instead of returning false, so callers never get a half-parsed
 		/// value. The limits are set before parsing because assigning Value may check against them.
+		/// The unit is taken from the text after the number, as FromString reads it.
 		/// </summary>
 		public VFValue(string value)
 		: base("", 0.0)
@@ -121,6 +122,8 @@ namespace TelbeRen.ValiFrame.Base
 			{
 				throw new ArgumentException("Could not parse " + value + "!");
 			}
+			double factor;
+			UnitFromString(value.Substring(value.LastIndexOfAny(VFValue.m_digits) + 1).Trim(), out factor, out m_unit);
 		}
 
 		public virtual void SetValue(double value)
@@ -393,7 +396,7 @@ namespace TelbeRen.ValiFrame.Base
 				FindSuitableUnitExponent(number, out exponent, out newNumber);
 				return String.Format("{" + scalingExpression + "}{1}{2}", newNumber, exponent, VFValue.UnitText(unitType));
 			}
-			else if ((unitType != UnitType.PartsPerMillion) && (unitType != UnitType.Percentage))
+			else if ((unitType != UnitType.PartsPerMillion) && (unitType != UnitType.Percentage) && (unitType != UnitType.Decibel) && (unitType != UnitType.Temperature))
 			{
 				string sPrefix;
 				// Times of one second and above are never scaled to kilo or mega, so 90 s stays
@@ -463,28 +466,29 @@ namespace TelbeRen.ValiFrame.Base
 		}
 
 		/// <summary>
-		/// Only the first matching prefix counts, and only when it is not at index 0. "ppm" is
-		/// tested before "m" so that it is not read as milli. A number with an exponent such as
-		/// "1e-3" containing no prefix letter is parsed as it is.
+		/// The prefix is the first letter of the unit text after the number, so "5 nm" is nano and
+		/// "10 dBm" or "50 Ohm" has none. "ppm" is tested before "m" so that it is not read as
+		/// milli. A number with an exponent such as "1e-3" containing no prefix letter is parsed as
+		/// it is.
 		/// </summary>
 		public static double ParseDimValue(String sValue)
 		{
-			char[] charsToTrim = { 'k', 'm', 'n', 'p', 'M', 'G', 'H', 'z', 'd', 'B', 'i', 't', '/', 's', 'u', 'µ', 'U', 'I', 'V', 'O', '%', ' ' };
+			char[] charsToTrim = { 'k', 'm', 'n', 'p', 'M', 'G', 'H', 'z', 'd', 'B', 'i', 't', '/', 's', 'u', 'µ', 'U', 'I', 'V', 'O', 'h', '%', ' ' };
 			double faktor = 1.0;
 			double dblRetVal = 0.0;
 
-			// Some letters that TrimEnd strips, such as 'm', 'k' and 'G', can also occur inside
-			// unit names. Once they are stripped, a string that still does not parse yields 0.0
+			// A string that still does not parse once the unit letters are stripped yields 0.0
 			// times the factor, because FormatException is swallowed.
-			if (sValue.IndexOf("k") > 0) faktor = 1000.0;
-			else if (sValue.IndexOf("ppm") > 0) faktor = 1e-6;
-			else if (sValue.IndexOf("m") > 0) faktor = 1e-3;
-			else if (sValue.IndexOf("M") > 0) faktor = 1e6;
-			else if (sValue.IndexOf("G") > 0) faktor = 1e9;
-			else if (sValue.IndexOf("p") > 0) faktor = 1e-12;
-			else if (sValue.IndexOf("n") > 0) faktor = 1e-9;
-			else if (sValue.IndexOf("µ") > 0) faktor = 1e-6;
-			else if (sValue.IndexOf("%") > 0) faktor = 0.01;
+			string unitText = sValue.Substring(sValue.LastIndexOfAny(m_digits) + 1).Trim();
+			if (unitText.StartsWith("k")) faktor = 1000.0;
+			else if (unitText.StartsWith("ppm")) faktor = 1e-6;
+			else if (unitText.StartsWith("m")) faktor = 1e-3;
+			else if (unitText.StartsWith("M")) faktor = 1e6;
+			else if (unitText.StartsWith("G")) faktor = 1e9;
+			else if (unitText.StartsWith("p")) faktor = 1e-12;
+			else if (unitText.StartsWith("n")) faktor = 1e-9;
+			else if (unitText.StartsWith("µ")) faktor = 1e-6;
+			else if (unitText.StartsWith("%")) faktor = 0.01;
 			sValue = sValue.TrimEnd(charsToTrim);
 			try
 			{
