@@ -103,9 +103,7 @@ namespace TelbeRen.ValiFrame.Base
         /// copy this instance to another instance.
         /// </summary>
         internal void CopyTo(VFAccessRights accessRights) {
-            // Values are read from accessRights and assigned to this instance; accessRights itself
-            // is left unchanged.
-            SetValues(accessRights.Writeable, accessRights.VisibleInEditor, accessRights.VisibleInReport);
+            accessRights.SetValues(Writeable, VisibleInEditor, VisibleInReport);
         }
         /// <summary>
         /// sets the fields
