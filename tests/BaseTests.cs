@@ -230,6 +230,37 @@ namespace TelbeRen.ValiFrame.Tests
         }
     }
 
+    [Collection("ValiFrameBase")]
+    public class ParameterTests
+    {
+        [Fact]
+        public void ValueTextKeepsItsUnitAndPrefix()
+        {
+            // The unit named in the text is kept: 2.5 mV is a voltage.
+            var value = new VFValue("2.5 mV");
+            Assert.Equal(UnitType.Voltage, value.Unit);
+            Assert.Equal(2.5e-3, value.Value, 12);
+            // The prefix is the letter in front of the unit: nano in "5 nm", none in "10 dBm" or "50 Ohm".
+            Assert.Equal(5e-9, VFValue.ParseDimValue("5 nm"), 15);
+            Assert.Equal(10, VFValue.ParseDimValue("10 dBm"));
+            Assert.Equal(50, VFValue.ParseDimValue("50 Ohm"));
+            // Decibels and degrees get no metric prefix, as in ToString.
+            Assert.Equal("0.5 dB", VFValue.ToFormattedNumberString(UnitType.Decibel, 0.5));
+            Assert.Equal("1500 °C", VFValue.ToFormattedNumberString(UnitType.Temperature, 1500));
+        }
+
+        [Fact]
+        public void ACopiedParameterTakesTheSourcesAccessRights()
+        {
+            var source = new VFInteger("Count", 3);
+            source.AccessRights.SetValues(VFAccessRights.ReadOnly);
+            var copy = new VFInteger("Count", 0);
+            source.CopyTo(copy);
+            Assert.Equal(VFAccessRights.ReadOnly, copy.AccessRights);
+            Assert.Equal(VFAccessRights.ReadOnly, source.AccessRights);
+        }
+    }
+
     public class SignalMathTests
     {
         [Fact]
