@@ -969,9 +969,9 @@ namespace TelbeRen.ValiFrame.Instruments.Hdmi
         }
 
         /// <summary>
-        /// Restores the depth, source, channel limits, resolution and table. Picture,
-        /// PixelRepetition, ColorBarIntensity, AspectRatio and the register are not read, so they
-        /// keep their field defaults. The maximum colour value is recomputed from the depth.
+        /// Restores the depth, source, channel limits, resolution, pixel repetition, colour bar
+        /// intensity, aspect ratio and table. Picture and the register are not read, so they keep
+        /// their field defaults. The maximum colour value is recomputed from the depth.
         /// </summary>
         protected ColorScale(SerializationInfo info, StreamingContext context)
         {
@@ -991,6 +991,9 @@ namespace TelbeRen.ValiFrame.Instruments.Hdmi
             this.HResolution = info.GetInt32("HResolution");
             this.VResolution = info.GetInt32("VResolution");
             this.RawTableData = info.GetBoolean("RawTableData");
+            this.PixelRepetition = info.GetInt32("PixelRepetition");
+            this.ColorBarIntensity = info.GetInt32("ColorBarIntensity");
+            this.AspectRatio = (AspectRatioE)Enum.Parse(typeof(AspectRatioE), info.GetString("AspectRatio"));
             // The table is only read when the stored count is positive, which matches the count
             // that GetObjectData writes.
             int count = info.GetInt32("ColorTableDataCount");
@@ -1018,6 +1021,9 @@ namespace TelbeRen.ValiFrame.Instruments.Hdmi
             info.AddValue("HResolution", this.HResolution);
             info.AddValue("VResolution", this.VResolution);
             info.AddValue("RawTableData", this.RawTableData);
+            info.AddValue("PixelRepetition", this.PixelRepetition);
+            info.AddValue("ColorBarIntensity", this.ColorBarIntensity);
+            info.AddValue("AspectRatio", this.AspectRatio.ToString());
             if (this.m_ColorTableData == null)
                 info.AddValue("ColorTableDataCount", 0);
             else
