@@ -322,9 +322,8 @@ namespace TelbeRen.ValiFrame.Instruments
         /// <returns>Result</returns>
         public virtual bool SetDigitalChannels(bool[] states)
         {
-            // The loop runs over the channel count, not over states, so a shorter states array
-            // throws IndexOutOfRangeException. Only a longer array is truncated.
-            for (int i=0; i<m_digitalChannelStateList.Length; i++)
+            // A shorter states array sets only the first channels; a longer one is truncated.
+            for (int i=0; i<System.Math.Min(states.Length, m_digitalChannelStateList.Length); i++)
             {
                 m_digitalChannelStateList[i] = states[i];
             }
