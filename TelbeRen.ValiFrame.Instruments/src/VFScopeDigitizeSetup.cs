@@ -20,8 +20,8 @@ namespace TelbeRen.ValiFrame.Instruments
         /// <summary>
         /// The sources are stored as text and converted to ScopeSourceE on each read.
         /// </summary>
-        VFString m_Source = new VFString("Source", "CHAN1");
-        VFString m_TriggerSource = new VFString("Trigger Source", "CHAN4");
+        VFString m_Source = new VFString("Source", ScopeSourceE.CHANnel1.ToString());
+        VFString m_TriggerSource = new VFString("Trigger Source", ScopeSourceE.CHANnel4.ToString());
         VFValue m_TriggerLevel = new VFValue("Trigger Level", 0.0, UnitType.Voltage);
         VFEnum<DsoTriggerSweepE> m_TriggerSweep = new VFEnum<DsoTriggerSweepE>("Trigger Sweep", DsoTriggerSweepE.AUTO);
         VFValue m_DataRate = new VFValue("Data Rate", 2.5E9, UnitType.DataRate);
