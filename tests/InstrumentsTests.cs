@@ -136,7 +136,7 @@ namespace TelbeRen.ValiFrame.Tests
         [Fact]
         public void HdmiColorScale_KeepsItsColourBarsThroughSerialization()
         {
-            var scale = new ColorScale(8) { ColorSource = ColorSourceE.ColorBar };
+            var scale = new ColorScale(8) { ColorSource = ColorSourceE.ColorBar, ColorBarIntensity = 100, PixelRepetition = 2, AspectRatio = AspectRatioE.A21_9 };
             var stream = new MemoryStream();
             var formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
             formatter.Serialize(stream, scale);
@@ -149,6 +149,17 @@ namespace TelbeRen.ValiFrame.Tests
             int restoredRed;
             restored.GetColor(0, 0, out restoredRed, out green, out blue);
             Assert.Equal(red, restoredRed);
+            Assert.Equal(new object[] { 100, 2, AspectRatioE.A21_9 }, new object[] { restored.ColorBarIntensity, restored.PixelRepetition, restored.AspectRatio });
+        }
+
+        [Fact]
+        public void ClimateChamber_SetsTheChannelsThatStatesAreGivenFor()
+        {
+            var chamber = new VFClimateChamber { NumberOfDigitalChannels = 4 };
+            Assert.True(chamber.SetDigitalChannels(new[] { true, false }));
+            bool[] states;
+            chamber.GetDigitalChannelStates(out states);
+            Assert.Equal(new[] { true, false, false, false }, states);
         }
 
         [Fact]
