@@ -225,15 +225,15 @@ namespace TelbeRen.ValiFrame.UserInterface
             }
             else
             {
-                string id = entryID.ToString();
+                // The id as a whole number, not digits inside another number, a date or a time.
+                var id = new System.Text.RegularExpressions.Regex(@"(?<![\d.:/])" + entryID + @"(?![\d.:/])");
                 start = 0;
                 int i;
                 for (i = 0; i < n_lines - 1; ++i)
                 {
-                    // Only a whole number after the first character of a line counts, not digits
-                    // inside another number, a date or a time. With no match, the loop stops on
-                    // the last line and that line is selected.
-                    if (System.Text.RegularExpressions.Regex.Match(lines[i], @"(?<![\d.:/])" + id + @"(?![\d.:/])").Index > 0)
+                    // Only a match after the first character of a line counts. With no match, the
+                    // loop stops on the last line and that line is selected.
+                    if (id.Match(lines[i]).Index > 0)
                         break;
                     start += lines[i].Length;
                     start += 2;
